@@ -838,7 +838,7 @@ namespace FIUReporting
                         // Names are compared upper-cased, so arfacc.txt and ARFACC.TXT both match.
                         // A .TXT file with any other name is skipped without a message, and a
                         // sheet whose extract is absent keeps the template's content.
-                        var fileName = path.Split('\\').Last();
+                        var fileName = Path.GetFileName(path);
                         if (fileName.ToUpper()== "ARFBRC.TXT")
                         PasteBrc(path, WsBrc);
                         else if(fileName.ToUpper() == "ARFACC.TXT")
