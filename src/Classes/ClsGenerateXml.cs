@@ -3966,7 +3966,7 @@ namespace FIUReporting.Classes
             return xdoc;
         }
 
-        List<string> GetParenttagList(IEnumerable<ClsMapping> lstClsDocument)
+        List<string> GetParenttagList(IEnumerable<ClsParentMapping> lstClsDocument)
         {
             return lstClsDocument.Select(p => p.PropPubStrParentTag).Distinct().ToList();
 
