@@ -11,7 +11,8 @@
 // fixed range stops at the sheet's last row. Rows whose cells are all empty are left out.
 // Cells: empty and "" -> NULL; whole numbers -> INTEGER, other numbers -> REAL (dates are numbers);
 // text -> TEXT; booleans -> 'TRUE'/'FALSE'; errors -> their text ('#N/A'); formulas -> their cached
-// result (evaluated when the file has none). Columns in SQLite have no type, so values keep these.
+// result (evaluated when the file has none). Columns in SQLite have no type, so values keep these;
+// they compare text without case, as Jet does.
 // Result: a column is Int64 when all its values are whole numbers, Double when all are numbers,
 // else String (numbers in it as text: 5 -> "5", 2.5 -> "2.5"); NULL -> DBNull.
 using System.Collections.Generic;
@@ -139,7 +140,7 @@ namespace System.Data.OleDb
                     name = "F" + (c - c1 + 1);
                 names.Add(name);
             }
-            using (SqliteCommand cmd = new SqliteCommand("CREATE TABLE " + table + " (" + string.Join(",", names.Select(n => "\"" + n.Replace("\"", "\"\"") + "\"")) + ")", db))
+            using (SqliteCommand cmd = new SqliteCommand("CREATE TABLE " + table + " (" + string.Join(",", names.Select(n => "\"" + n.Replace("\"", "\"\"") + "\" COLLATE NOCASE")) + ")", db))
                 cmd.ExecuteNonQuery();
             using (SqliteTransaction tr = db.BeginTransaction())
             using (SqliteCommand cmd = new SqliteCommand("INSERT INTO " + table + " VALUES (" + string.Join(",", names.Select((n, i) => "@p" + i)) + ")", db, tr))
