@@ -103,6 +103,29 @@ namespace FIUReporting.Tests
         }
 
         /// <summary>
+        /// Runs a report through the report panel of the main window as a user would: picks the
+        /// report type, source workbook, output folder and reports per batch, clicks Generate and
+        /// waits for the worker. Returns the panel's progress log.
+        /// </summary>
+        public static string GenerateThroughForm(int reportId, string workbook, string outputFolder, string reportsPerBatch = "100")
+        {
+            AnswerMessageBoxes();
+            using (FrmCreateXml frm = new FrmCreateXml())
+            {
+                frm.Show();
+                ((ComboBox)Field(frm, "CmbReportType")).SelectedValue = reportId;
+                ((TextBox)Field(frm, "TxtSourcePath")).Text = workbook;
+                ((TextBox)Field(frm, "TxtOutputPath")).Text = outputFolder;
+                ((TextBox)Field(frm, "txtNoOfReport")).Text = reportsPerBatch;
+                BackgroundWorker worker = (BackgroundWorker)Field(frm, "BGWorker");
+                Call(frm, "BtnGenerateOutput_Click", null, EventArgs.Empty);
+                Assert.True(PumpUntil(() => !worker.IsBusy, 300));
+                Application.DoEvents();
+                return ((TextBox)Field(frm, "txtResult")).Text;
+            }
+        }
+
+        /// <summary>
         /// Runs the form's message loop until the condition holds or the time is up.
         /// </summary>
         public static bool PumpUntil(Func<bool> condition, int seconds = 60)
