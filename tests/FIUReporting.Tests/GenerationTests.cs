@@ -1,4 +1,9 @@
+using System;
+using System.Data;
 using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using FIUReporting.Classes;
 using NPOI.XSSF.UserModel;
 using Xunit;
 
@@ -27,6 +32,21 @@ namespace FIUReporting.Tests
 
             Assert.Contains("Please Select Non Excel ReportType", log);
             Assert.Equal(new[] { workbook }, Directory.GetFiles(dir));
+        }
+    
+        [Fact]
+        public void ReorderPutsNestedElementsBackAtTheirSchemaPosition()
+        {
+            DataSet schema = new DataSet();
+            schema.ReadXmlSchema(AppDomain.CurrentDomain.BaseDirectory + "\\Data\\1001\\CounterfeitCurrencyReport.xsd");
+            XElement written = XElement.Parse("<Batch><ReportType>CCR</ReportType><PODesignation/><POEmail>a@b.c</POEmail>"
+                + "<POAddress><City>Pune</City><Address>1 Road</Address></POAddress></Batch>");
+
+            XElement root = new ClsDataSetExt().InitXDoc("1001").ReorderXDocByDSOrdinal(schema, written);
+
+            Assert.Equal(new[] { "ReportType", "PODesignation", "POAddress", "POEmail" }, root.Elements().Select(e => e.Name.LocalName));
+            Assert.Equal(new[] { "Address", "City" }, root.Element("POAddress").Elements().Select(e => e.Name.LocalName));
+            Assert.Equal("", root.Element("PODesignation").Value);
         }
     }
 }
