@@ -26,7 +26,10 @@ namespace FIUReporting.Tests
         [Fact]
         public void CleanWorkbookGivesTheXmlAndItsBatchFiles()
         {
-            string dir = Run(b => Set(b, "ARFRPT", 6, "G", "AI02"), 2);
+            string dir = TestSupport.NewFolder();
+            string book = Path.Combine(TestSupport.NewFolder(), "ARF.xlsm");
+            ArfWorkbook(book, b => Set(b, "ARFRPT", 6, "G", "AI02"));
+            string log = TestSupport.GenerateThroughForm(1002, book, dir, "2");
             Assert.Equal(new[] { XmlName + ".xml", XmlName + "_1.xml", XmlName + "_2.xml" }, Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(n => n));
             string xml = File.ReadAllText(Path.Combine(dir, XmlName + ".xml"));
             Assert.Equal(3, Count(xml, "<Report>"));
@@ -35,7 +38,8 @@ namespace FIUReporting.Tests
             Assert.Contains("<LegalPerson>", xml);
             Assert.Equal(2, Count(File.ReadAllText(Path.Combine(dir, XmlName + "_1.xml")), "<Report>"));
             Assert.Contains("<BatchNumber>B1_2</BatchNumber>", File.ReadAllText(Path.Combine(dir, XmlName + "_2.xml")));
-            Assert.Contains("100:DataQuality Validation Succeeded", progress);
+            Assert.Contains("DataQuality Validation Succeeded", log);
+            Assert.Equal(new[] { "{0} Hash File Created Successfully" }, TestSupport.TakeMessages());
         }
 
         [Fact]
@@ -93,12 +97,12 @@ namespace FIUReporting.Tests
         /// Builds the workbook (changed by change), runs report 1002 on it into a new folder and
         /// checks that no message box but the closing one came up (no exception shown).
         /// </summary>
-        private string Run(Action<IWorkbook> change, int reportsPerBatch = 100)
+        private string Run(Action<IWorkbook> change)
         {
             string dir = TestSupport.NewFolder();
             string book = Path.Combine(TestSupport.NewFolder(), "ARF.xlsm");
             ArfWorkbook(book, change);
-            new ClsGenerateXml { ProPubIntNoofReport = reportsPerBatch }.FunPubGenerateXml(book, dir, "1002", "AccountBasedReport.xsd", "AccountBasedReport.xslt", TestSupport.Worker(progress));
+            new ClsGenerateXml { ProPubIntNoofReport = 100 }.FunPubGenerateXml(book, dir, "1002", "AccountBasedReport.xsd", "AccountBasedReport.xslt", TestSupport.Worker(progress));
             Assert.All(TestSupport.TakeMessages(), m => Assert.Equal("{0} Hash File Created Successfully", m));
             return dir;
         }
