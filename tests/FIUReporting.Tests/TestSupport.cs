@@ -42,7 +42,7 @@ namespace FIUReporting.Tests
                     foreach (Form box in forms.Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible && f.IsHandleCreated))
                     {
                         FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                        bool hasYes = box.Controls.OfType<Button>().Any(b => b.DialogResult == DialogResult.Yes);
+                        bool hasYes = box.Controls.OfType<Button>().Any(b => b.DialogResult == DialogResult.Yes || b.Text == "Yes");
                         try
                         {
                             box.Invoke((MethodInvoker)(() =>
