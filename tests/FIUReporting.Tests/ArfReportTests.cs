@@ -6,6 +6,7 @@ using FIUReporting.Classes;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using Xunit;
+using static FIUReporting.Tests.TestSupport;
 
 namespace FIUReporting.Tests
 {
@@ -19,17 +20,17 @@ namespace FIUReporting.Tests
 
         public ArfReportTests()
         {
-            TestSupport.AnswerMessageBoxes();
-            TestSupport.TakeMessages();
+            AnswerMessageBoxes();
+            TakeMessages();
         }
 
         [Fact]
         public void CleanWorkbookGivesTheXmlAndItsBatchFiles()
         {
-            string dir = TestSupport.NewFolder();
-            string book = Path.Combine(TestSupport.NewFolder(), "ARF.xlsm");
+            string dir = NewFolder();
+            string book = Path.Combine(NewFolder(), "ARF.xlsm");
             ArfWorkbook(book, b => Set(b, "ARFRPT", 6, "G", "AI02"));
-            string log = TestSupport.GenerateThroughForm(1002, book, dir, "2");
+            string log = GenerateThroughForm(1002, book, dir, "2");
             Assert.Equal(new[] { XmlName + ".xml", XmlName + "_1.xml", XmlName + "_2.xml" }, Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(n => n));
             string xml = File.ReadAllText(Path.Combine(dir, XmlName + ".xml"));
             Assert.Equal(3, Count(xml, "<Report>"));
@@ -39,7 +40,7 @@ namespace FIUReporting.Tests
             Assert.Equal(2, Count(File.ReadAllText(Path.Combine(dir, XmlName + "_1.xml")), "<Report>"));
             Assert.Contains("<BatchNumber>B1_2</BatchNumber>", File.ReadAllText(Path.Combine(dir, XmlName + "_2.xml")));
             Assert.Contains("DataQuality Validation Succeeded", log);
-            Assert.Equal(new[] { "{0} Hash File Created Successfully" }, TestSupport.TakeMessages());
+            Assert.Equal(new[] { "{0} Hash File Created Successfully" }, TakeMessages());
         }
 
         [Fact]
@@ -88,23 +89,19 @@ namespace FIUReporting.Tests
 
         private List<string> progress = new List<string>();
 
-        private static int Count(string text, string part)
-        {
-            return text.Split(new[] { part }, StringSplitOptions.None).Length - 1;
-        }
-
         /// <summary>
-        /// Builds the workbook (changed by change), runs report 1002 on it into a new folder and
-        /// checks that no message box but the closing one came up (no exception shown).
+        /// Builds the workbook (changed by change) and runs report 1002 on it into a new folder.
         /// </summary>
         private string Run(Action<IWorkbook> change)
         {
-            string dir = TestSupport.NewFolder();
-            string book = Path.Combine(TestSupport.NewFolder(), "ARF.xlsm");
+            string book = Path.Combine(NewFolder(), "ARF.xlsm");
             ArfWorkbook(book, change);
-            new ClsGenerateXml { ProPubIntNoofReport = 100 }.FunPubGenerateXml(book, dir, "1002", "AccountBasedReport.xsd", "AccountBasedReport.xslt", TestSupport.Worker(progress));
-            Assert.All(TestSupport.TakeMessages(), m => Assert.Equal("{0} Hash File Created Successfully", m));
-            return dir;
+            return Generate("1002", book, progress);
+        }
+
+        private static int Count(string text, string part)
+        {
+            return text.Split(new[] { part }, StringSplitOptions.None).Length - 1;
         }
 
         /// <summary>
@@ -139,9 +136,7 @@ namespace FIUReporting.Tests
             Set(book, "ARFLPE", 6, "X", "Company"); Set(book, "ARFLPE", 6, "AB", "IN");
             if (change != null)
                 change(book);
-            book.GetCreationHelper().CreateFormulaEvaluator().EvaluateAll();
-            using (FileStream fs = File.Create(path))
-                book.Write(fs);
+            Save(book, path);
         }
 
         /// <summary>
@@ -152,25 +147,6 @@ namespace FIUReporting.Tests
             string[] values = { "STR", "1.0", "Sample Bank", "BAPUB", "REG001", "FIU123", "P Officer", "Manager", "1 Main Road", "Mumbai", "MH", "400001", "IN", "0221234567", "", "", "po@example.com", "B1", "2024-04-10", "03", "2024", "P", "N", "", "" };
             for (int i = 0; i < values.Length; i++)
                 Set(book, "ARFBAT", i + 2, "F", values[i]);
-        }
-
-        private static void Row(IWorkbook book, string sheet, int row, params string[] cells)
-        {
-            for (int c = 0; c < cells.Length; c++)
-                Set(book, sheet, row, ((char)('A' + c)).ToString(), cells[c]);
-        }
-
-        /// <summary>
-        /// Sets a cell (sheet row number, column letters) to text; "" leaves it empty.
-        /// </summary>
-        internal static void Set(IWorkbook book, string sheet, int row, string column, string value)
-        {
-            if (value == "")
-                return;
-            ISheet s = book.GetSheet(sheet);
-            IRow r = s.GetRow(row - 1) ?? s.CreateRow(row - 1);
-            int col = column.Aggregate(0, (n, ch) => n * 26 + ch - 'A' + 1) - 1;
-            r.CreateCell(col).SetCellValue(value);
         }
     }
 }

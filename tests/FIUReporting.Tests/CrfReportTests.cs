@@ -7,6 +7,7 @@ using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using NPOI.XSSF.UserModel;
 using Xunit;
+using static FIUReporting.Tests.TestSupport;
 
 namespace FIUReporting.Tests
 {
@@ -19,8 +20,8 @@ namespace FIUReporting.Tests
 
         public CrfReportTests()
         {
-            TestSupport.AnswerMessageBoxes();
-            TestSupport.TakeMessages();
+            AnswerMessageBoxes();
+            TakeMessages();
         }
 
         [Fact]
@@ -76,17 +77,13 @@ namespace FIUReporting.Tests
         private List<string> progress = new List<string>();
 
         /// <summary>
-        /// Builds the workbook (changed by change), runs report 1001 on it into a new folder and
-        /// checks that no message box but the closing one came up (no exception shown).
+        /// Builds the workbook (changed by change) and runs report 1001 on it into a new folder.
         /// </summary>
         private string Run(Action<IWorkbook> change)
         {
-            string dir = TestSupport.NewFolder();
-            string book = Path.Combine(TestSupport.NewFolder(), "CRF.xlsm");
+            string book = Path.Combine(NewFolder(), "CRF.xlsm");
             CrfWorkbook(book, change);
-            new ClsGenerateXml { ProPubIntNoofReport = 100 }.FunPubGenerateXml(book, dir, "1001", "CounterfeitCurrencyReport.xsd", "CounterfeitCurrencyReport.xslt", TestSupport.Worker(progress));
-            Assert.All(TestSupport.TakeMessages(), m => Assert.Equal("{0} Hash File Created Successfully", m));
-            return dir;
+            return Generate("1001", book, progress);
         }
 
         /// <summary>
@@ -96,13 +93,9 @@ namespace FIUReporting.Tests
         /// </summary>
         public static void CrfWorkbook(string path, Action<IWorkbook> change)
         {
-            string[] fields = { "ReportType", "DataStructureVersion", "ReportingEntityName", "ReportingEntityCategory", "RERegistrationNumber", "FIUREID", "POName", "PODesignation", "Address", "City", "StateCode", "PinCode", "CountryCode", "Telephone", "Mobile", "Fax", "POEmail", "BatchNumber", "BatchDate", "MonthOfReport", "YearOfReport", "OperationalMode", "BatchType", "OriginalBatchID", "ReasonOfRevision" };
             string[] values = { "CCR", "1.0", "Sample Bank", "BAPUB", "REG001", "FIU0001", "P Officer", "Manager", "1 Main Road", "Mumbai", "MH", "400001", "IN", "0221234567", "", "", "po@example.com", "B1", "2024-04-05", "03", "2024", "P", "N", "", "" };
             IWorkbook book = new XSSFWorkbook();
-            ISheet bat = book.CreateSheet("CRFBAT");
-            Row(bat, 0, "No", "Field", "", "", "", "Value");
-            for (int i = 0; i < fields.Length; i++)
-                Row(bat, i + 1, (i + 1).ToString(), fields[i], "", "", "", values[i]);
+            BatchSheet(book, "CRFBAT", values);
             Sheet(book, "CRFRPT", new[] { "No", "ReportSerialNum", "TotalPieces", "TotalValue", "Remarks" },
                 new[] { "1", "1", "2", "600", "" });
             Sheet(book, "CRFBRC", new[] { "No", "ReportSerialNum", "BranchRefNum", "BranchName", "Address", "City", "StateCode", "PinCode", "CountryCode", "Telephone" },
@@ -115,50 +108,10 @@ namespace FIUReporting.Tests
                 new[] { "K2", "Branch report", "CRFBRC", "ReportSerialNum of CRFBRC not in CRFRPT", "IF(CRFBRC!B{0}=\"\",\"\",IF(COUNTIF(CRFRPT!B$6:B$1000,CRFBRC!B{0})>0,TRUE,\"Row {0}: ReportSerialNum \"&CRFBRC!B{0}&\" not in CRFRPT\"))" },
                 new[] { "K3", "Note report", "CRFTRN", "ReportSerialNum of CRFTRN not in CRFRPT", "IF(CRFTRN!B{0}=\"\",\"\",IF(COUNTIF(CRFRPT!B$6:B$1000,CRFTRN!B{0})>0,TRUE,\"Row {0}: ReportSerialNum \"&CRFTRN!B{0}&\" not in CRFRPT\"))" }
             };
-            ISheet key = book.CreateSheet("KEY0");
-            for (int r = 0; r < 14; r++)
-            {
-                IRow row = key.CreateRow(r);
-                for (int c = 0; c < rules.Length; c++)
-                {
-                    if (r < 4)
-                        row.CreateCell(c).SetCellValue(rules[c][r]);
-                    else
-                        row.CreateCell(c).SetCellFormula(string.Format(rules[c][4], r + 2));
-                }
-            }
+            KeySheet(book, rules);
             if (change != null)
                 change(book);
-            book.GetCreationHelper().CreateFormulaEvaluator().EvaluateAll();
-            using (FileStream fs = File.Create(path))
-                book.Write(fs);
-        }
-
-        private static void Sheet(IWorkbook book, string name, string[] columns, params string[][] rows)
-        {
-            ISheet sheet = book.CreateSheet(name);
-            Row(sheet, 0, name);
-            Row(sheet, 4, columns);
-            for (int r = 0; r < rows.Length; r++)
-                Row(sheet, r + 5, rows[r]);
-        }
-
-        private static void Row(ISheet sheet, int index, params string[] cells)
-        {
-            IRow row = sheet.CreateRow(index);
-            for (int c = 0; c < cells.Length; c++)
-                if (cells[c] != "")
-                    row.CreateCell(c).SetCellValue(cells[c]);
-        }
-
-        /// <summary>
-        /// Writes text into a cell given by sheet row number and column letter.
-        /// </summary>
-        private static void Set(IWorkbook book, string sheet, int row, string column, string value)
-        {
-            ISheet s = book.GetSheet(sheet);
-            IRow r = s.GetRow(row - 1) ?? s.CreateRow(row - 1);
-            r.CreateCell(CellReference.ConvertColStringToIndex(column)).SetCellValue(value);
+            Save(book, path);
         }
     }
 }

@@ -50,7 +50,7 @@ namespace FIUReporting.Tests
 
             // The extracted workbook, with its batch values and the missing field filled in, is the report's source.
             ArfReportTests.FillBatch(book);
-            ArfReportTests.Set(book, "ARFACC", 7, "E", "CA");
+            TestSupport.Set(book, "ARFACC", 7, "E", "CA");
             book.GetCreationHelper().CreateFormulaEvaluator().EvaluateAll();
             using (FileStream fs = File.Create(workbook))
                 book.Write(fs);

@@ -6,6 +6,9 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using FIUReporting.Classes;
+using NPOI.SS.UserModel;
+using NPOI.SS.Util;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -137,6 +140,100 @@ namespace FIUReporting.Tests
                 Thread.Sleep(20);
             }
             return condition();
+        }
+    
+
+        /// <summary>
+        /// The batch sheet's fields, column B of rows 2 to 26.
+        /// </summary>
+        public static readonly string[] BatchFields = { "ReportType", "DataStructureVersion", "ReportingEntityName", "ReportingEntityCategory", "RERegistrationNumber", "FIUREID", "POName", "PODesignation", "Address", "City", "StateCode", "PinCode", "CountryCode", "Telephone", "Mobile", "Fax", "POEmail", "BatchNumber", "BatchDate", "MonthOfReport", "YearOfReport", "OperationalMode", "BatchType", "OriginalBatchID", "ReasonOfRevision" };
+
+        /// <summary>
+        /// Sets a cell (sheet row number, column letters) to text; "" leaves it empty.
+        /// </summary>
+        public static void Set(IWorkbook book, string sheet, int row, string column, string value)
+        {
+            if (value == "")
+                return;
+            ISheet s = book.GetSheet(sheet);
+            IRow r = s.GetRow(row - 1) ?? s.CreateRow(row - 1);
+            r.CreateCell(CellReference.ConvertColStringToIndex(column)).SetCellValue(value);
+        }
+
+        /// <summary>
+        /// Sets the cells of a sheet row from column A on.
+        /// </summary>
+        public static void Row(IWorkbook book, string sheet, int row, params string[] cells)
+        {
+            for (int c = 0; c < cells.Length; c++)
+                Set(book, sheet, row, CellReference.ConvertNumToColString(c), cells[c]);
+        }
+
+        /// <summary>
+        /// A new record sheet: its name in row 1, the column names in row 5, the rows from row 6.
+        /// </summary>
+        public static void Sheet(IWorkbook book, string name, string[] columns, params string[][] rows)
+        {
+            book.CreateSheet(name);
+            Row(book, name, 1, name);
+            Row(book, name, 5, columns);
+            for (int r = 0; r < rows.Length; r++)
+                Row(book, name, r + 6, rows[r]);
+        }
+
+        /// <summary>
+        /// A new batch sheet: the fields in column B and their values in column F.
+        /// </summary>
+        public static void BatchSheet(IWorkbook book, string name, string[] values)
+        {
+            book.CreateSheet(name);
+            Row(book, name, 1, "No", "Field", "", "", "", "Value");
+            for (int i = 0; i < BatchFields.Length; i++)
+                Row(book, name, i + 2, (i + 1).ToString(), BatchFields[i], "", "", "", values[i]);
+        }
+
+        /// <summary>
+        /// A new KEY0 sheet: for each rule its header, rule, sheet and description in rows 1 to 4,
+        /// then its formula ({0} the sheet row checked) in rows 5 to 14 for sheet rows 6 to 15.
+        /// </summary>
+        public static void KeySheet(IWorkbook book, string[][] rules)
+        {
+            ISheet key = book.CreateSheet("KEY0");
+            for (int r = 0; r < 14; r++)
+            {
+                IRow row = key.CreateRow(r);
+                for (int c = 0; c < rules.Length; c++)
+                {
+                    if (r < 4)
+                        row.CreateCell(c).SetCellValue(rules[c][r]);
+                    else
+                        row.CreateCell(c).SetCellFormula(string.Format(rules[c][4], r + 2));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Saves the workbook with its formula results evaluated, as Excel stores them.
+        /// </summary>
+        public static void Save(IWorkbook book, string path)
+        {
+            book.GetCreationHelper().CreateFormulaEvaluator().EvaluateAll();
+            using (FileStream fs = File.Create(path))
+                book.Write(fs);
+        }
+
+        /// <summary>
+        /// Runs the report on the workbook into a new folder through ClsGenerateXml with the
+        /// catalogue's files, and checks that no message box but the closing one came up (no
+        /// exception shown). Returns the folder.
+        /// </summary>
+        public static string Generate(string reportId, string workbook, List<string> progress)
+        {
+            string dir = NewFolder();
+            ClsReport report = new ClsReports().FunPubSelectByReportId(int.Parse(reportId));
+            new ClsGenerateXml { ProPubIntNoofReport = 100 }.FunPubGenerateXml(workbook, dir, reportId, report.PropPubStrXSDFile, report.PropPubStrXSLTFile, Worker(progress));
+            Assert.All(TakeMessages(), m => Assert.Equal("{0} Hash File Created Successfully", m));
+            return dir;
         }
     }
 }

@@ -6,6 +6,7 @@ using FIUReporting.Classes;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using Xunit;
+using static FIUReporting.Tests.TestSupport;
 
 namespace FIUReporting.Tests
 {
@@ -18,8 +19,8 @@ namespace FIUReporting.Tests
 
         public TrfReportTests()
         {
-            TestSupport.AnswerMessageBoxes();
-            TestSupport.TakeMessages();
+            AnswerMessageBoxes();
+            TakeMessages();
         }
 
         [Fact]
@@ -75,17 +76,13 @@ namespace FIUReporting.Tests
         private List<string> progress = new List<string>();
 
         /// <summary>
-        /// Builds the workbook (changed by change), runs report 1005 on it into a new folder and
-        /// checks that no message box but the closing one came up (no exception shown).
+        /// Builds the workbook (changed by change) and runs report 1005 on it into a new folder.
         /// </summary>
         private string Run(Action<IWorkbook> change)
         {
-            string dir = TestSupport.NewFolder();
-            string book = Path.Combine(TestSupport.NewFolder(), "TRF.xlsm");
+            string book = Path.Combine(NewFolder(), "TRF.xlsm");
             TrfWorkbook(book, change);
-            new ClsGenerateXml { ProPubIntNoofReport = 100 }.FunPubGenerateXml(book, dir, "1005", "TransactionBasedReport.xsd", "TransactionBasedReport.xslt", TestSupport.Worker(progress));
-            Assert.All(TestSupport.TakeMessages(), m => Assert.Equal("{0} Hash File Created Successfully", m));
-            return dir;
+            return Generate("1005", book, progress);
         }
 
         /// <summary>
@@ -96,13 +93,9 @@ namespace FIUReporting.Tests
         /// </summary>
         internal static void TrfWorkbook(string path, Action<IWorkbook> change)
         {
-            string[] fields = { "ReportType", "DataStructureVersion", "ReportingEntityName", "ReportingEntityCategory", "RERegistrationNumber", "FIUREID", "POName", "PODesignation", "Address", "City", "StateCode", "PinCode", "CountryCode", "Telephone", "Mobile", "Fax", "POEmail", "BatchNumber", "BatchDate", "MonthOfReport", "YearOfReport", "OperationalMode", "BatchType", "OriginalBatchID", "ReasonOfRevision" };
             string[] values = { "EFT", "1.0", "Sample Bank", "BAPUB", "REG001", "FIU123", "P Officer", "Manager", "1 Main Road", "Mumbai", "MH", "400001", "IN", "0221234567", "", "", "po@example.com", "B1", "2024-01-10", "01", "2024", "P", "N", "", "" };
             IWorkbook book = new XSSFWorkbook(XSSFWorkbookType.XLSM);
-            ISheet bat = book.CreateSheet("TRFBAT");
-            Row(bat, 0, "No", "Field", "", "", "", "Value");
-            for (int i = 0; i < fields.Length; i++)
-                Row(bat, i + 1, (i + 1).ToString(), fields[i], "", "", "", values[i]);
+            BatchSheet(book, "TRFBAT", values);
             Sheet(book, "TRFRPT", new[] { "SrNo", "ReportSerialNum", "MainPersonName" },
                 new[] { "1", "1", "Asha Rao" });
             Sheet(book, "TRFBRC", new[] { "SrNo", "ReportSerialNum", "InstitutionName", "InstitutionRefNum", "Address", "City", "PinCode", "Telephone" },
@@ -122,50 +115,10 @@ namespace FIUReporting.Tests
                 new[] { "K4", "PersonName", "TRFINP", "PersonName (C) once only, its report in TRFRPT", "IF(TRFINP!C{0}=\"\",\"\",IF(COUNTIF(TRFRPT!B$6:B$1000,TRFINP!B{0})=0,\"Row {0}: ReportSerialNum \"&TRFINP!B{0}&\" not in TRFRPT\",IF(COUNTIF(TRFINP!C$6:C$1000,TRFINP!C{0})=1,TRUE,\"Row {0}: PersonName \"&TRFINP!C{0}&\" repeated\")))" },
                 new[] { "K5", "PersonName", "TRFLPE", "PersonName (C) once only, its report in TRFRPT", "IF(TRFLPE!C{0}=\"\",\"\",IF(COUNTIF(TRFRPT!B$6:B$1000,TRFLPE!B{0})=0,\"Row {0}: ReportSerialNum \"&TRFLPE!B{0}&\" not in TRFRPT\",IF(COUNTIF(TRFLPE!C$6:C$1000,TRFLPE!C{0})=1,TRUE,\"Row {0}: PersonName \"&TRFLPE!C{0}&\" repeated\")))" }
             };
-            ISheet key = book.CreateSheet("KEY0");
-            for (int r = 0; r < 14; r++)
-            {
-                IRow row = key.CreateRow(r);
-                for (int c = 0; c < rules.Length; c++)
-                {
-                    if (r < 4)
-                        row.CreateCell(c).SetCellValue(rules[c][r]);
-                    else
-                        row.CreateCell(c).SetCellFormula(string.Format(rules[c][4], r + 2));
-                }
-            }
+            KeySheet(book, rules);
             if (change != null)
                 change(book);
-            book.GetCreationHelper().CreateFormulaEvaluator().EvaluateAll();
-            using (FileStream fs = File.Create(path))
-                book.Write(fs);
-        }
-
-        private static void Sheet(IWorkbook book, string name, string[] columns, params string[][] rows)
-        {
-            ISheet sheet = book.CreateSheet(name);
-            Row(sheet, 0, name);
-            Row(sheet, 4, columns);
-            for (int r = 0; r < rows.Length; r++)
-                Row(sheet, r + 5, rows[r]);
-        }
-
-        private static void Row(ISheet sheet, int index, params string[] cells)
-        {
-            IRow row = sheet.CreateRow(index);
-            for (int c = 0; c < cells.Length; c++)
-                if (cells[c] != "")
-                    row.CreateCell(c).SetCellValue(cells[c]);
-        }
-
-        /// <summary>
-        /// Sets a cell (sheet row number, column letter) to text.
-        /// </summary>
-        private static void Set(IWorkbook book, string sheet, int row, string column, string value)
-        {
-            ISheet s = book.GetSheet(sheet);
-            IRow r = s.GetRow(row - 1) ?? s.CreateRow(row - 1);
-            r.CreateCell(column[0] - 'A').SetCellValue(value);
+            Save(book, path);
         }
     }
 }
