@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using FIUReporting.Classes;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using Xunit;
@@ -51,12 +50,10 @@ namespace FIUReporting.Tests
             // The extracted workbook, with its batch values and the missing field filled in, is the report's source.
             ArfReportTests.FillBatch(book);
             TestSupport.Set(book, "ARFACC", 7, "E", "CA");
-            book.GetCreationHelper().CreateFormulaEvaluator().EvaluateAll();
-            using (FileStream fs = File.Create(workbook))
-                book.Write(fs);
+            TestSupport.Save(book, workbook);
             List<string> progress = new List<string>();
-            new ClsGenerateXml { ProPubIntNoofReport = 100 }.FunPubGenerateXml(workbook, output, "1002", "AccountBasedReport.xsd", "AccountBasedReport.xslt", TestSupport.Worker(progress));
-            Assert.Equal(2, File.ReadAllText(Path.Combine(output, "STR_ARF_FIU123_03.xml")).Split(new[] { "<Report>" }, StringSplitOptions.None).Length - 1);
+            string dir = TestSupport.Generate("1002", workbook, progress);
+            Assert.Equal(2, File.ReadAllText(Path.Combine(dir, "STR_ARF_FIU123_03.xml")).Split(new[] { "<Report>" }, StringSplitOptions.None).Length - 1);
             Assert.Equal("100:DataQuality Validation Succeeded", progress.Last());
         }
 
