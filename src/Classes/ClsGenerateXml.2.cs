@@ -74,8 +74,8 @@ namespace FIUReporting.Classes
                 ExcelMonthCopy = new ClsCommon().FunPubDTQueryOnExcel(InputFilePath, objClsReports.PropPubStrRptMonthQuery).Rows[0][0].ToString();
             }
 
-            if (objClsReports.PropPubStrRptMonthQuery != null &&
-                objClsReports.PropPubStrRptMonthQuery.Trim() != string.Empty)
+            if (objClsReports.PropPubStrFIUREIDQuery != null &&
+                objClsReports.PropPubStrFIUREIDQuery.Trim() != string.Empty)
             {
                 FIUCopy = new ClsCommon().FunPubDTQueryOnExcel(InputFilePath, objClsReports.PropPubStrFIUREIDQuery).Rows[0][0].ToString();
             }
@@ -153,7 +153,7 @@ namespace FIUReporting.Classes
 
                 foreach (ClsErrorHandling dr in Metadata)
                 {
-                    sw1.WriteLine("<tr><td>" + dr.PropPubStrRule + "</td><td>" + dr.PropPubStrSheet + "</td><td>" + dr.PropPubStrErrorDescr + "</td><td>" + dr.PropPubStrErrorDetails + "</td></tr>");
+                    sw1.WriteLine("<tr><td>" + System.Net.WebUtility.HtmlEncode(dr.PropPubStrRule) + "</td><td>" + System.Net.WebUtility.HtmlEncode(dr.PropPubStrSheet) + "</td><td>" + System.Net.WebUtility.HtmlEncode(dr.PropPubStrErrorDescr) + "</td><td>" + System.Net.WebUtility.HtmlEncode(dr.PropPubStrErrorDetails) + "</td></tr>");
                 }
                 sw1.WriteLine("</table></html>");
                 sw1.Close();
@@ -166,7 +166,7 @@ namespace FIUReporting.Classes
                 // of separate runs sit side by side.
                 if (bool.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
                 {
-                    string ErrorFilesFoler = OutputFolderPath + "\\ErrorFiles";
+                    string ErrorFilesFoler = OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1];
 
                     if (!System.IO.Directory.Exists(ErrorFilesFoler))
                         System.IO.Directory.CreateDirectory(ErrorFilesFoler);
@@ -431,10 +431,9 @@ namespace FIUReporting.Classes
             string TimeStamp = System.DateTime.Now.ToString("dd-MM-yyyy HH.mm.ss");
             var AllErrors = System.IO.File.ReadAllText(OutputFolderPath + "\\" + XMLfile + "_DQR_Errors.html");
             // The DQR run counts as clean only when the file, once NUL characters are removed and
-            // the text is trimmed, equals this header-only table exactly. The NULs come from the
-            // MemoryStream's spare buffer bytes that FunPriDQRValidation writes out. Any change in
-            // the stylesheet's output (declaration, spacing, attribute quotes or header cells)
-            // makes a clean run fall into the error branch below.
+            // the text is trimmed, equals this header-only table exactly. Any change in the
+            // stylesheet's output (declaration, spacing, attribute quotes or header cells) makes
+            // a clean run fall into the error branch below.
             if (AllErrors.Replace("\0", "").Trim() == @"<?xml version=""1.0"" encoding=""utf-8""?><table border=""1""><tr><th>Severity</th><th>Type</th><th>Description</th><th>Position</th></tr></table>")
             {
                 System.IO.File.Delete(OutputFolderPath + "\\" + XMLfile + "_DQR_Errors.html");
@@ -450,7 +449,7 @@ namespace FIUReporting.Classes
                 // file over it, so they are passed the same TimeStamp used here to find it.
                 if (bool.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
                 {
-                    string ErrorFilesFoler = OutputFolderPath + "\\ErrorFiles";
+                    string ErrorFilesFoler = OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1];
 
                     if (!System.IO.Directory.Exists(ErrorFilesFoler))
                         System.IO.Directory.CreateDirectory(ErrorFilesFoler);
@@ -1709,14 +1708,17 @@ namespace FIUReporting.Classes
                     System.IO.File.Delete(excelCopy);
                 }
                 // The backup path is rebuilt from the caller's TransactionEx and TimeStamp and
-                // must match the one FunPubGenerateXml produced. The raw copy is then replaced by
-                // the mapped file. This runs even when mapping failed, in which case the file
-                // copied is the original text without its XML declaration.
-                System.IO.File.Delete(OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] +
-                        "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
-                System.IO.File.Copy(OriginalFileNm,
-                        OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] +
-                        "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                // must match the one FunPubGenerateXml produced. With backups on, the raw copy is
+                // then replaced by the mapped file. This runs even when mapping failed, in which
+                // case the file copied is the original text without its XML declaration.
+                if (bool.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
+                {
+                    System.IO.File.Delete(OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] +
+                            "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                    System.IO.File.Copy(OriginalFileNm,
+                            OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] +
+                            "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                }
 
                 if (System.IO.Directory.Exists(OutputFolderPath + "\\DQRErrorExcel" + ExcelTimeStamp + "_files"))
                 {
@@ -2330,11 +2332,14 @@ namespace FIUReporting.Classes
                 {
                     System.IO.File.Delete(excelCopy);
                 }
-                System.IO.File.Delete(OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] +
-                        "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
-                System.IO.File.Copy(OriginalFileNm,
-                        OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] +
-                        "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                if (bool.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
+                {
+                    System.IO.File.Delete(OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] +
+                            "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                    System.IO.File.Copy(OriginalFileNm,
+                            OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] +
+                            "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                }
 
                 if (System.IO.Directory.Exists(OutputFolderPath + "\\DQRErrorExcel" + ExcelTimeStamp + "_files"))
                 {
@@ -2683,18 +2688,16 @@ namespace FIUReporting.Classes
 
                     xsTransformer.Load(ParamStrXSLTFile, xsSettings, null);
 
-                    // The output goes to memory first and is then written out in one call; the
-                    // bytes written include the spare buffer described below.
+                    // The output goes to memory first and is then written out in one call.
                     xsTransformer.Transform(xmlrTemp, null, mem);
                     mem.Seek(0, SeekOrigin.Begin);
                     txWr = new StreamWriter(mem);
 
                     var htm = (IXmlLineInfo)xmlrTemp;
                     var Row = htm.LineNumber;
-                    // GetBuffer returns the whole internal buffer, which is usually longer than
-                    // the transform output, so the file ends in zero bytes. The comparison in
-                    // FunPubGenerateXml strips those NULs before it tests for an empty report.
-                    System.IO.File.WriteAllBytes(ParamStrOutputFile, mem.GetBuffer());
+                    // ToArray gives only the bytes of the transform output, not the spare
+                    // capacity of the internal buffer.
+                    System.IO.File.WriteAllBytes(ParamStrOutputFile, mem.ToArray());
 
                 }
             }

@@ -134,7 +134,7 @@ namespace FIUReporting.Classes
                 writer.WriteLine("<html><table border=\"1\"><tr><th>Rule</th><th>Sheet</th><th>Error Description</th><th>Details</th></tr>");
                 foreach (ClsErrorHandling clsError in lstError)
                 {
-                    writer.WriteLine("<tr><td>" + clsError.PropPubStrRule + "</td><td>" + clsError.PropPubStrSheet + "</td><td>" + clsError.PropPubStrErrorDescr + "</td><td>" + clsError.PropPubStrErrorDetails + "</td></tr>");
+                    writer.WriteLine("<tr><td>" + System.Net.WebUtility.HtmlEncode(clsError.PropPubStrRule) + "</td><td>" + System.Net.WebUtility.HtmlEncode(clsError.PropPubStrSheet) + "</td><td>" + System.Net.WebUtility.HtmlEncode(clsError.PropPubStrErrorDescr) + "</td><td>" + System.Net.WebUtility.HtmlEncode(clsError.PropPubStrErrorDetails) + "</td></tr>");
                 }
                 writer.WriteLine("</table></html>");
                 writer.Close();
@@ -144,7 +144,7 @@ namespace FIUReporting.Classes
                 // is the backup subfolder of the output folder.
                 if (Boolean.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
                 {
-                    string FileBackupLocation = OutputFolderPath + "\\ErrorFiles";
+                    string FileBackupLocation = OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1];
                     if (!Directory.Exists(FileBackupLocation))
                         Directory.CreateDirectory(FileBackupLocation);
                     // The "dd-MM-yyyy HH.mm.ss" stamp uses dots because ':' is not allowed in
@@ -444,10 +444,9 @@ namespace FIUReporting.Classes
 
                 string text = System.IO.File.ReadAllText(OutputFolderPath + "\\" + XMLFileName + "_DQR_Errors.html");
                 // The stylesheet result counts as "no errors" only when, after dropping NUL
-                // characters and trimming, it is exactly this header-only table. The NULs come
-                // from FunPriDQRValidation writing the whole MemoryStream buffer, and the unused
-                // part of that buffer is zero-filled. Any change in the stylesheet's XML
-                // declaration, spacing or header text sends every run into the error branch.
+                // characters and trimming, it is exactly this header-only table. Any change in
+                // the stylesheet's XML declaration, spacing or header text sends every run into
+                // the error branch.
                 if (text.Replace("\0", "").Trim() == "<?xml version=\"1.0\" encoding=\"utf-8\"?><table border=\"1\"><tr><th>Severity</th><th>Type</th><th>Description</th><th>Position</th></tr></table>")
                 {
                     File.Delete(OutputFolderPath + "\\" + XMLFileName + "_DQR_Errors.html");
@@ -458,7 +457,7 @@ namespace FIUReporting.Classes
                 {
                     if (Boolean.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
                     {
-                        string FileBackupLocation = OutputFolderPath + "\\ErrorFiles";
+                        string FileBackupLocation = OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1];
                         if (!Directory.Exists(FileBackupLocation))
                             Directory.CreateDirectory(FileBackupLocation);
                         File.Copy(OutputFolderPath + "\\" + XMLFileName + "_DQR_Errors.html", OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + XMLFileNameCopy + "_DQR_Errors_" + DqrTimestamp + ".html");
@@ -1386,7 +1385,7 @@ namespace FIUReporting.Classes
                             else
                             {
                                 //Key Validation
-                                range5 = _excelSheet1.Cells[iRow, "F"] as Microsoft.Office.Interop.Excel.Range;
+                                range5 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
                                 string aboveErr = range5.Value2.ToString().Trim();
 
                                 string actualErr = aboveErr.Split('#').Last().Trim();
@@ -1394,17 +1393,16 @@ namespace FIUReporting.Classes
                                 if (Destination.Name.LocalName == "BatchDate")
                                 {
                                     string PTransactionID = "";
-                                    range3 = _excelSheet2.Cells[20, "F"] as Microsoft.Office.Interop.Excel.Range;
+                                    range3 = _excelSheet1.Cells[20, "F"] as Microsoft.Office.Interop.Excel.Range;
                                     if (actualErr.Contains("BatchDate") && actualErr.Contains("value should not be greater than system date"))
                                     {
                                         if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
                                         {
-                                            DateTime Date = Convert.ToDateTime(range3.Value2);
+                                            DateTime Date = range3.Value2 is double ? DateTime.FromOADate((double)range3.Value2) : Convert.ToDateTime(range3.Value2);
 
                                             if (Date > System.DateTime.Now)
                                             {
                                                 PTransactionID = Convert.ToString(20);
-                                                break;
                                             }
                                         }
 
@@ -1415,12 +1413,11 @@ namespace FIUReporting.Classes
                                     {
                                         if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
                                         {
-                                            DateTime Date = Convert.ToDateTime(range3.Value2);
+                                            DateTime Date = range3.Value2 is double ? DateTime.FromOADate((double)range3.Value2) : Convert.ToDateTime(range3.Value2);
 
                                             if (Date < System.DateTime.Now.AddYears(-1))
                                             {
                                                 PTransactionID = Convert.ToString(20);
-                                                break;
                                             }
                                         }
 
@@ -1431,8 +1428,8 @@ namespace FIUReporting.Classes
                                     {
                                         for (int i = 6; i <= 1000; i++)
                                         {
-                                            range3 = _excelSheet2.Cells[10, "F"] as Microsoft.Office.Interop.Excel.Range;
-                                            if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
+                                            range3 = _excelSheet2.Cells[i, "F"] as Microsoft.Office.Interop.Excel.Range;
+                                            if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
                                             {
                                                 if (range3.Value2.ToString().Length < 8)
                                                 {
@@ -1448,7 +1445,7 @@ namespace FIUReporting.Classes
                                 }
 
                                 //sheet TRFRPT
-                                range6 = _excelSheet7.Cells[iRow, "D"] as Microsoft.Office.Interop.Excel.Range;
+                                range6 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
                                 string aboveErrs = range6.Value2.ToString().Trim();
 
                                 string actualErrs = aboveErrs.Split('#').Last().Trim();
@@ -1471,7 +1468,7 @@ namespace FIUReporting.Classes
 
                                 }
 
-                                range6 = _excelSheet7.Cells[iRow, "O"] as Microsoft.Office.Interop.Excel.Range;
+                                range6 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
                                 aboveErrs = range6.Value2.ToString().Trim();
 
                                 actualErrs = aboveErrs.Split('#').Last().Trim();
@@ -1494,17 +1491,17 @@ namespace FIUReporting.Classes
 
                                 }
 
-                                range7 = _excelSheet7.Cells[iRow, "G"] as Microsoft.Office.Interop.Excel.Range;
+                                range7 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
                                 string aboveErrG = range7.Value2.ToString().Trim();
 
                                 string actualErrG = aboveErrG.Split('#').Last().Trim();
                                 string theRow = "";
-                                if (actualErr == "Address length should be minimum 8")
+                                if (actualErrG == "Address length should be minimum 8")
                                 {
                                     for (int i = 6; i <= 1000; i++)
                                     {
-                                        range3 = _excelSheet2.Cells[10, "G"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
+                                        range3 = _excelSheet7.Cells[i, "G"] as Microsoft.Office.Interop.Excel.Range;
+                                        if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
                                         {
                                             if (range3.Value2.ToString().Length < 8)
                                             {
@@ -1522,7 +1519,7 @@ namespace FIUReporting.Classes
 
 
                                 //sheet TRFINP
-                                range9 = _excelSheet3.Cells[iRow, "W"] as Microsoft.Office.Interop.Excel.Range;
+                                range9 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
                                 string aboveErrInp = range9.Value2.ToString().Trim();
 
                                 string actualErrInp = aboveErrInp.Split('#').Last().Trim();
@@ -1536,7 +1533,7 @@ namespace FIUReporting.Classes
                                         range3 = _excelSheet3.Cells[i, "W"] as Microsoft.Office.Interop.Excel.Range;
                                         if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
                                         {
-                                            DateTime EnteredDate = Convert.ToDateTime(range3.Value2);
+                                            DateTime EnteredDate = range3.Value2 is double ? DateTime.FromOADate((double)range3.Value2) : Convert.ToDateTime(range3.Value2);
                                             if (EnteredDate > System.DateTime.Now)
                                             {
                                                 PArow = i.ToString();
@@ -1550,7 +1547,7 @@ namespace FIUReporting.Classes
 
                                 }
 
-                                range9 = _excelSheet3.Cells[iRow, "AD"] as Microsoft.Office.Interop.Excel.Range;
+                                range9 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
                                 aboveErrInp = range9.Value2.ToString().Trim();
 
                                 actualErrInp = aboveErrInp.Split('#').Last().Trim();
@@ -1574,7 +1571,7 @@ namespace FIUReporting.Classes
                                 }
 
 
-                                range9 = _excelSheet3.Cells[iRow, "F"] as Microsoft.Office.Interop.Excel.Range;
+                                range9 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
                                 aboveErrInp = range9.Value2.ToString().Trim();
 
                                 actualErrInp = aboveErrInp.Split('#').Last().Trim();
@@ -1584,8 +1581,8 @@ namespace FIUReporting.Classes
                                     string PArow = "";
                                     for (int i = 6; i <= 1000; i++)
                                     {
-                                        range3 = _excelSheet2.Cells[10, "F"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
+                                        range3 = _excelSheet3.Cells[i, "F"] as Microsoft.Office.Interop.Excel.Range;
+                                        if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
                                         {
                                             if (range3.Value2.ToString().Length < 8)
                                             {
@@ -1599,7 +1596,7 @@ namespace FIUReporting.Classes
                                 }
 
                                 //sheet TRFLPE
-                                range10 = _excelSheet6.Cells[iRow, "X"] as Microsoft.Office.Interop.Excel.Range;
+                                range10 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
                                 string aboveErrsence = range10.Value2.ToString().Trim();
 
                                 string actualErrsence = aboveErrsence.Split('#').Last().Trim();
@@ -1612,7 +1609,7 @@ namespace FIUReporting.Classes
                                         range3 = _excelSheet6.Cells[i, "X"] as Microsoft.Office.Interop.Excel.Range;
                                         if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
                                         {
-                                            DateTime EnteredDate = Convert.ToDateTime(range3.Value2);
+                                            DateTime EnteredDate = range3.Value2 is double ? DateTime.FromOADate((double)range3.Value2) : Convert.ToDateTime(range3.Value2);
                                             if (EnteredDate > DateTime.Now)
                                             {
                                                 PArow = i.ToString();
@@ -1625,7 +1622,7 @@ namespace FIUReporting.Classes
                                     range4.Value2 = PArow;
                                 }
 
-                                range10 = _excelSheet6.Cells[iRow, "F"] as Microsoft.Office.Interop.Excel.Range;
+                                range10 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
                                 aboveErrsence = range10.Value2.ToString().Trim();
 
                                 actualErrsence = aboveErrsence.Split('#').Last().Trim();
@@ -1634,8 +1631,8 @@ namespace FIUReporting.Classes
                                     string PArow = "";
                                     for (int i = 6; i <= 1000; i++)
                                     {
-                                        range3 = _excelSheet2.Cells[10, "F"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
+                                        range3 = _excelSheet6.Cells[i, "F"] as Microsoft.Office.Interop.Excel.Range;
+                                        if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
                                         {
                                             if (range3.Value2.ToString().Length < 8)
                                             {
@@ -1650,10 +1647,10 @@ namespace FIUReporting.Classes
 
 
                                 //sheet TRFTRN
-                                range8 = _excelSheet6.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
-                                string __aboveErr = range6.Value2.ToString().Trim();
+                                range8 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
+                                string __aboveErr = range8.Value2.ToString().Trim();
 
-                                string __actualErr = aboveErrs.Split('#').Last().Trim();
+                                string __actualErr = __aboveErr.Split('#').Last().Trim();
                                 string _PTransactionID = "";
 
 
@@ -1664,7 +1661,7 @@ namespace FIUReporting.Classes
                                         range3 = _excelSheet2.Cells[i, "C"] as Microsoft.Office.Interop.Excel.Range;
                                         if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
                                         {
-                                            DateTime EnteredDate = Convert.ToDateTime(range3.Value2);
+                                            DateTime EnteredDate = range3.Value2 is double ? DateTime.FromOADate((double)range3.Value2) : Convert.ToDateTime(range3.Value2);
                                             if (EnteredDate > System.DateTime.Now)
                                             {
                                                 _PTransactionID = i.ToString();
@@ -1685,7 +1682,7 @@ namespace FIUReporting.Classes
                                         range3 = _excelSheet2.Cells[i, "C"] as Microsoft.Office.Interop.Excel.Range;
                                         if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
                                         {
-                                            DateTime EnteredDate = Convert.ToDateTime(range3.Value2);
+                                            DateTime EnteredDate = range3.Value2 is double ? DateTime.FromOADate((double)range3.Value2) : Convert.ToDateTime(range3.Value2);
                                             if (EnteredDate < System.DateTime.Now.AddYears(-1))
                                             {
                                                 _PTransactionID = i.ToString();
@@ -1699,17 +1696,17 @@ namespace FIUReporting.Classes
 
                                 }
 
-                                range8 = _excelSheet6.Cells[iRow, "AC"] as Microsoft.Office.Interop.Excel.Range;
-                                __aboveErr = range6.Value2.ToString().Trim();
+                                range8 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
+                                __aboveErr = range8.Value2.ToString().Trim();
 
-                                __actualErr = aboveErrs.Split('#').Last().Trim();
+                                __actualErr = __aboveErr.Split('#').Last().Trim();
 
                                 if (__actualErr == "IdentificationNumber length should be minimum 5")
                                 {
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet2.Cells[i, "AC"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
+                                        if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
                                         {
                                             if (range3.Value2.ToString().Length < 5)
                                             {
@@ -1722,17 +1719,17 @@ namespace FIUReporting.Classes
                                     range4.Value2 = _PTransactionID;
                                 }
 
-                                range8 = _excelSheet6.Cells[iRow, "AH"] as Microsoft.Office.Interop.Excel.Range;
-                                __aboveErr = range6.Value2.ToString().Trim();
+                                range8 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
+                                __aboveErr = range8.Value2.ToString().Trim();
 
-                                __actualErr = aboveErrs.Split('#').Last().Trim();
+                                __actualErr = __aboveErr.Split('#').Last().Trim();
 
                                 if (__actualErr == "Address length should be minimum 8")
                                 {
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet2.Cells[i, "AH"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
+                                        if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
                                         {
                                             if (range3.Value2.ToString().Length < 8)
                                             {
@@ -1745,17 +1742,17 @@ namespace FIUReporting.Classes
                                     range4.Value2 = _PTransactionID;
                                 }
 
-                                range8 = _excelSheet6.Cells[iRow, "P"] as Microsoft.Office.Interop.Excel.Range;
-                                __aboveErr = range6.Value2.ToString().Trim();
+                                range8 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
+                                __aboveErr = range8.Value2.ToString().Trim();
 
-                                __actualErr = aboveErrs.Split('#').Last().Trim();
+                                __actualErr = __aboveErr.Split('#').Last().Trim();
 
                                 if (__actualErr == "Value of single cash transaction Rupees exceeds 1billion")
                                 {
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet2.Cells[i, "P"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
+                                        if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
                                         {
                                             if (Convert.ToInt32(range3.Value2.ToString()) > 1000000000)
                                             {
@@ -1768,10 +1765,10 @@ namespace FIUReporting.Classes
                                     range4.Value2 = _PTransactionID;
                                 }
 
-                                range8 = _excelSheet6.Cells[iRow, "Q"] as Microsoft.Office.Interop.Excel.Range;
-                                __aboveErr = range6.Value2.ToString().Trim();
+                                range8 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
+                                __aboveErr = range8.Value2.ToString().Trim();
 
-                                __actualErr = aboveErrs.Split('#').Last().Trim();
+                                __actualErr = __aboveErr.Split('#').Last().Trim();
 
 
                                 if (__actualErr == "Value of single cash transaction Rupees exceeds 1billion")
@@ -1779,7 +1776,7 @@ namespace FIUReporting.Classes
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet2.Cells[i, "Q"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
+                                        if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
                                         {
                                             if (Convert.ToInt32(range3.Value2.ToString()) > 1000000000)
                                             {
@@ -1821,6 +1818,10 @@ namespace FIUReporting.Classes
                 if (eObj != null && eClient != null)
                 {
                     FunKillExcelObj(eObj, eClient);
+                }
+                else if (eObj != null)
+                {
+                    ExcelKiller(eObj);
                 }
                 if (range1 != null)
                 {
@@ -1908,13 +1909,14 @@ namespace FIUReporting.Classes
                 }
 
                 // The backup written in FunPubGenerateXml under the same timestmp is replaced with
-                // the rewritten seven-column list. File.Delete does not throw for a missing file,
-                // but it does throw when the folder named after '~' in IsErrorBackUpEnabled does
-                // not exist. This runs whether or not backups are enabled.
-                File.Delete(OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
-               
-                string strSourceFilePath = OriginalFileNm;
-                File.Copy(strSourceFilePath, OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                // the rewritten seven-column list, only when backups are enabled in
+                // IsErrorBackUpEnabled.
+                if (Boolean.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
+                {
+                    File.Delete(OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                    string strSourceFilePath = OriginalFileNm;
+                    File.Copy(strSourceFilePath, OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                }
 
 
                 // Excel may leave a "<name>_files" folder beside a workbook saved from HTML. The
@@ -2909,6 +2911,10 @@ namespace FIUReporting.Classes
                 {
                     FunKillExcelObj(eObj, eClient);
                 }
+                else if (eObj != null)
+                {
+                    ExcelKiller(eObj);
+                }
                 if (range1 != null)
                 {
                     Marshal.ReleaseComObject(range1);
@@ -2977,13 +2983,14 @@ namespace FIUReporting.Classes
                     File.Delete(ClientExcelCpy);
                 }
                 
-                // The backup made under the same timestmp is replaced with the rewritten list. The
-                // backup folder from IsErrorBackUpEnabled has to exist even when backups are
-                // disabled.
-                File.Delete(OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
-               
-                string strSourceFilePath =OriginalFileNm;
-                File.Copy(strSourceFilePath, OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                // The backup made under the same timestmp is replaced with the rewritten list when
+                // backups are enabled.
+                if (Boolean.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
+                {
+                    File.Delete(OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                    string strSourceFilePath =OriginalFileNm;
+                    File.Copy(strSourceFilePath, OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                }
                 if (Directory.Exists(OutputFolderPath + "\\" + "DQRErrorExcel" + newEndTemp + "_files"))
                     Directory.Delete(OutputFolderPath + "\\" + "DQRErrorExcel" + newEndTemp + "_files", true);
             }
@@ -3560,6 +3567,10 @@ namespace FIUReporting.Classes
                 {
                     FunKillExcelObj(eObj, eClient);
                 }
+                else if (eObj != null)
+                {
+                    ExcelKiller(eObj);
+                }
                 if (range1 != null)
                 {
                     Marshal.ReleaseComObject(range1);
@@ -3621,13 +3632,14 @@ namespace FIUReporting.Classes
                     File.Delete(ClientExcelCpy);
                 }
               
-                // The backup made under the same timestmp is replaced with the rewritten list. The
-                // backup folder from IsErrorBackUpEnabled has to exist even when backups are
-                // disabled.
-                File.Delete(OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
-               
-                string strSourceFilePath =OriginalFileNm;
-                File.Copy(strSourceFilePath, OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                // The backup made under the same timestmp is replaced with the rewritten list when
+                // backups are enabled.
+                if (Boolean.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
+                {
+                    File.Delete(OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                    string strSourceFilePath =OriginalFileNm;
+                    File.Copy(strSourceFilePath, OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                }
 
                 if (Directory.Exists(OutputFolderPath + "\\" + "DQRErrorExcel" + newEndTemp + "_files"))
                     Directory.Delete(OutputFolderPath + "\\" + "DQRErrorExcel" + newEndTemp + "_files", true);
@@ -3928,12 +3940,9 @@ namespace FIUReporting.Classes
                         // To access object properties
                         int t = info.LineNumber;
 
-                        // GetBuffer returns the stream's whole internal array, not just the Length
-                        // bytes that were written. The file therefore ends in NUL bytes up to the
-                        // buffer's capacity, and readers of it strip "\0" before comparing.
-                        // Example: 700 bytes written grow the buffer from 256 to 512 to 1024
-                        // bytes, which leaves 324 trailing NULs.
-                        File.WriteAllBytes(ParamStrOutputFile, mem.GetBuffer());
+                        // ToArray gives only the Length bytes that were written, not the spare
+                        // capacity of the stream's internal array.
+                        File.WriteAllBytes(ParamStrOutputFile, mem.ToArray());
                     }
                 }
             }

@@ -47,7 +47,7 @@ namespace FIUReporting.Tests
         {
             string dir = Run(b => Set(b, "ARFTRN", 7, "D", "ACC9"));
             string html = File.ReadAllText(Path.Combine(dir, XmlName + "_Key_Errors.html"));
-            Assert.Contains("<td>Account of the transaction exists</td><td>ARFTRN</td><td>ReportSerialNum and AccountNumber (columns B, D) must be an account of ARFACC</td><td>Row 7: account 'ACC9' of report '1' is not in ARFACC</td>", html);
+            Assert.Contains("<td>Account of the transaction exists</td><td>ARFTRN</td><td>ReportSerialNum and AccountNumber (columns B, D) must be an account of ARFACC</td><td>Row 7: account &#39;ACC9&#39; of report &#39;1&#39; is not in ARFACC</td>", html);
             Assert.False(File.Exists(Path.Combine(dir, XmlName + ".xml")));
             Assert.Single(Directory.GetFiles(Path.Combine(dir, "ErrorFiles")));
             Assert.Equal("100:Key Validation Failed", progress.Last());

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -98,6 +99,20 @@ namespace FIUReporting.Tests
         public static object Field(object obj, string name)
         {
             return obj.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
+        }
+
+        /// <summary>
+        /// Sets an appSettings value in the configuration that Mono has loaded (it builds
+        /// AppSettings anew from it on each read) and returns the value it replaces.
+        /// </summary>
+        public static string Setting(string key, string value)
+        {
+            object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Configuration config = (Configuration)system.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(system);
+            KeyValueConfigurationElement setting = config.AppSettings.Settings[key];
+            string old = setting.Value;
+            setting.Value = value;
+            return old;
         }
 
         public static object Call(object obj, string name, params object[] args)

@@ -72,6 +72,23 @@ namespace FIUReporting.Tests
             Assert.Equal("100:DataQuality Validation Failed", progress.Last());
         }
 
+        [Fact]
+        public void DataQualityErrorsWithBackupsOffAreTracedWithoutBackup()
+        {
+            string dir;
+            string old = Setting("IsErrorBackUpEnabled", "false~ErrorFiles");
+            try
+            {
+                dir = Run(b => Set(b, "TRFTRN", 7, "C", "2099-01-06"));
+            }
+            finally
+            {
+                Setting("IsErrorBackUpEnabled", old);
+            }
+            Assert.Contains("<td>TRFTRN</td><td>TransactionDate(C)</td><td>7</td>", File.ReadAllText(Path.Combine(dir, XmlName + "_DQR_Errors.html")));
+            Assert.False(Directory.Exists(Path.Combine(dir, "ErrorFiles")));
+        }
+
         private List<string> progress = new List<string>();
 
         /// <summary>
