@@ -85,12 +85,12 @@ namespace FIUReporting.Classes
             // that is not well formed still throws XmlException from Read.
             settings.ValidationEventHandler += new ValidationEventHandler(settings_ValidationEventHandler);
             settings.ValidationType = ValidationType.Schema;
-            XmlReader xsdvalidator = XmlReader.Create(OutPath + "\\" + XmlFile, settings);
-
             // Validation happens as a side effect of reading, so the whole document is read and
             // the nodes are discarded.
-            while (xsdvalidator.Read()) { }
-            xsdvalidator.Close();
+            using (XmlReader xsdvalidator = XmlReader.Create(OutPath + "\\" + XmlFile, settings))
+            {
+                while (xsdvalidator.Read()) { }
+            }
 
             // The previous run's error file is removed first. Otherwise a valid file would leave
             // an older error list beside it.
@@ -174,8 +174,8 @@ namespace FIUReporting.Classes
 
             foreach (ClsError Error in ErrorList)
             {
-                // Descriptions are written into the HTML as they are, without encoding.
-                sw.WriteLine("<tr><td>" + ((Error.PropPubBoolIsWarning == true) ? "Warning" : "Error") + "</td><td>" + Error.PropPubStrDescription + "</td><td>" + Error.PropPubIntLineNumber + "</td><td>" + Error.PropPubIntLinePosition + "</td></tr>");
+                // Descriptions are HTML-encoded, so values echoed in them stay text.
+                sw.WriteLine("<tr><td>" + ((Error.PropPubBoolIsWarning == true) ? "Warning" : "Error") + "</td><td>" + System.Net.WebUtility.HtmlEncode(Error.PropPubStrDescription) + "</td><td>" + Error.PropPubIntLineNumber + "</td><td>" + Error.PropPubIntLinePosition + "</td></tr>");
             }
             sw.WriteLine("</table></html>");
             sw.Close();
@@ -191,10 +191,9 @@ namespace FIUReporting.Classes
             // <OutPath>\Backup\<shortname>_Schema_Errors_<timestamp>.html.
             if (bool.Parse((ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
             {
-                string targetR = OutFilePath + "\\ErrorFiles";
+                string targetR = OutFilePath + "\\" + ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1];
 
-                // Only the ErrorFiles folder is created here. The copy below goes to the folder
-                // named in the setting, and File.Copy needs that folder to exist already.
+                // The folder named in the setting is created here, before the copy below.
                 if (!Directory.Exists(targetR))
                     Directory.CreateDirectory(targetR);
                 string sourcefile = OutFilePath + "\\" + Path.GetFileNameWithoutExtension(OutFilePath + "\\" + XmlFileName) + "_Schema_Errors.html";
@@ -387,7 +386,7 @@ namespace FIUReporting.Classes
                                 // Each one gets a fixed column F and a fixed row, because the
                                 // ARFBAT sheet is never opened here.
                                 cell.Value2 = "ARFBAT";
-                                cell1.Value2 = "F";
+                                cell1.Value2 = "ReportType(F)";
                                 cell2.Value2 = "2";
 
                             }
@@ -1146,18 +1145,24 @@ namespace FIUReporting.Classes
             }
             finally
             {
-                // The two Excel processes are killed only when both instances were created. If the
-                // second instance failed to start, the first one is left running.
+                // Both Excel processes are killed when both instances were created. If the second
+                // instance failed to start, the first one is killed alone.
                 if (eobj != null && eClient != null)
                 {
 
                     // AutoRecover is turned off on both temporary workbooks before their processes
                     // are killed.
-                    book1.EnableAutoRecover = false;
-                    book.EnableAutoRecover = false;
+                    if (book1 != null)
+                        book1.EnableAutoRecover = false;
+                    if (book != null)
+                        book.EnableAutoRecover = false;
                     // Killing the processes, rather than closing the workbooks, also ends
                     // instances that still have open COM references or pending dialogs.
                     ExcelKiller(eobj, eClient);
+                }
+                else if (eobj != null)
+                {
+                    ExcelKiller(eobj, eobj);
                 }
                 if (cell != null)
                 {
@@ -1238,12 +1243,14 @@ namespace FIUReporting.Classes
                 {
                     File.Delete(destinationClientExcelPath);
                 }
-                // The backup copy is replaced so that it holds the traced version. This runs
-                // whether or not backup is enabled, so the setting must contain '~' followed by an
-                // existing folder. Otherwise the index or the copy throws from inside finally.
-                File.Delete(OutFilePath + "\\" + ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
-                string sourcefile = OutFilePath + "\\" + Path.GetFileNameWithoutExtension(OutFilePath + "\\" + XmlFileName) + "_Schema_Errors.html";
-                File.Copy(sourcefile, OutFilePath + "\\" + ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
+                // With backups enabled, the backup copy is replaced so that it holds the traced
+                // version.
+                if (bool.Parse((ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
+                {
+                    File.Delete(OutFilePath + "\\" + ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
+                    string sourcefile = OutFilePath + "\\" + Path.GetFileNameWithoutExtension(OutFilePath + "\\" + XmlFileName) + "_Schema_Errors.html";
+                    File.Copy(sourcefile, OutFilePath + "\\" + ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
+                }
 
 
 
@@ -1454,7 +1461,7 @@ namespace FIUReporting.Classes
                             {
                                 cell.Value2 = "CRFBAT";
                                 cell1.Value2 = "ReasonOfRevision(F)";
-                                cell2.Value2 = "2";
+                                cell2.Value2 = "26";
                             }
                             else if (element.Name.LocalName == "POEmail")
                             {
@@ -1765,12 +1772,19 @@ namespace FIUReporting.Classes
             }
             finally
             {
-                // As in the ARF variant, both processes are killed only when both instances exist.
+                // As in the ARF variant, both processes are killed, or the first alone when the
+                // second did not start.
                 if (eobj != null && eClient != null)
                 {
-                    book1.EnableAutoRecover = false;
-                    book.EnableAutoRecover = false;
+                    if (book1 != null)
+                        book1.EnableAutoRecover = false;
+                    if (book != null)
+                        book.EnableAutoRecover = false;
                     ExcelKiller(eobj, eClient);
+                }
+                else if (eobj != null)
+                {
+                    ExcelKiller(eobj, eobj);
                 }
 
                 if (cell != null)
@@ -1834,11 +1848,13 @@ namespace FIUReporting.Classes
                 {
                     File.Delete(destinationClientExcelPath);
                 }
-                // The backup is replaced whatever the enabled flag says, so the setting must
-                // contain '~' followed by an existing folder.
-                File.Delete(OutFilePath + "\\" + ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
-                string sourcefile = OutFilePath + "\\" + Path.GetFileNameWithoutExtension(OutFilePath + "\\" + XmlFileName) + "_Schema_Errors.html";
-                File.Copy(sourcefile, OutFilePath + "\\" + ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
+                // With backups enabled, the backup is replaced by the traced version.
+                if (bool.Parse((ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
+                {
+                    File.Delete(OutFilePath + "\\" + ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
+                    string sourcefile = OutFilePath + "\\" + Path.GetFileNameWithoutExtension(OutFilePath + "\\" + XmlFileName) + "_Schema_Errors.html";
+                    File.Copy(sourcefile, OutFilePath + "\\" + ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
+                }
 
 
 
@@ -2036,8 +2052,9 @@ namespace FIUReporting.Classes
                     dr["A"] = s1;
 
                     cell1A = (Excel.Range)newsheetA.Cells[i, "B"];
-                    // Every row up to the first blank column A must have values in columns B to E.
-                    // A null Value2 in any of them throws when ToString is called.
+                    // Every row up to the first blank column A must have values in columns B to D.
+                    // A null Value2 in any of them throws when ToString is called. Column E is
+                    // empty on rows that were not traced.
                     string s2 = (cell1A.Value2.ToString());
                     dr["B"] = s2;
 
@@ -2050,7 +2067,7 @@ namespace FIUReporting.Classes
                     dr["D"] = s4;
 
                     cell4A = (Excel.Range)newsheetA.Cells[i, "E"];
-                    string s5 = (cell4A.Value2.ToString());
+                    string s5 = (cell4A.Value2 == null) ? string.Empty : cell4A.Value2.ToString();
                     dr["E"] = s5;
 
                     ErrorFIle.Rows.Add(dr);

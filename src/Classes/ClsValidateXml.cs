@@ -93,9 +93,10 @@ namespace FIUReporting.Classes
             // throws XmlException out of this method.
             settings.ValidationEventHandler += new ValidationEventHandler(settings_ValidationEventHandler);
             settings.ValidationType = ValidationType.Schema;
-            XmlReader xml = XmlReader.Create((OutPath + "\\" + XmlFile), settings);
-            while (xml.Read()) ;
-            xml.Close();
+            using (XmlReader xml = XmlReader.Create((OutPath + "\\" + XmlFile), settings))
+            {
+                while (xml.Read()) ;
+            }
 
             // Removing the old list first means a run without errors leaves no error file from an
             // earlier run.
@@ -179,7 +180,7 @@ namespace FIUReporting.Classes
             {
                 outputFile.WriteLine("<tr><td>" +
                 (err.PropPubBoolIsWarning ? "Warning" : "Error") + "</td><td>" +
-                                            err.PropPubStrDescription + "</td><td>" + err.PropPubIntLineNumber + "</td><td>" + err.PropPubIntLinePosition + "</td></tr>");
+                                            System.Net.WebUtility.HtmlEncode(err.PropPubStrDescription) + "</td><td>" + err.PropPubIntLineNumber + "</td><td>" + err.PropPubIntLinePosition + "</td></tr>");
             }
             outputFile.WriteLine("</table></html>");
             outputFile.Close();
@@ -194,10 +195,8 @@ namespace FIUReporting.Classes
             // follow.
             if (Boolean.Parse(IsErrorBackUp.Split('~')[0]))
             {
-                // The folder created here is always "ErrorFiles", while the copy target below uses
-                // the folder named after '~' in the setting. That folder must already exist unless
-                // it is "ErrorFiles".
-                string IsErrorBackUpPath = OutFilePath + "\\ErrorFiles";
+                // The folder named after '~' in the setting is created here for the copy below.
+                string IsErrorBackUpPath = OutFilePath + "\\" + IsErrorBackUp.Split('~')[1];
 
                 //Check if directory exist
                 if (!System.IO.Directory.Exists(IsErrorBackUpPath))
@@ -407,7 +406,7 @@ namespace FIUReporting.Classes
                                         // sheet. C gets the sheet name, D the field with its
                                         // column letter, and E the row number.
                                         cell1.Value2 = "ARFBAT";
-                                        cell2.Value2 = "F";
+                                        cell2.Value2 = "ReportType(F)";
                                         cell3.Value2 = "2";
 
                                     }
@@ -1154,14 +1153,20 @@ namespace FIUReporting.Classes
             }
             finally
             {
-                // Both instances must exist for either to be shut down. AutoRecover is switched
-                // off on both workbooks before their processes are killed.
+                // AutoRecover is switched off on each workbook that opened before the processes
+                // are killed. When the second instance did not start, the first is killed alone.
                 if (xAppOut != null & xAppClient != null)
                 {
-                    xWorkBook.EnableAutoRecover = false;
+                    if (xWorkBook != null)
+                        xWorkBook.EnableAutoRecover = false;
                     
-                    xTRFBAT.EnableAutoRecover = false;
+                    if (xTRFBAT != null)
+                        xTRFBAT.EnableAutoRecover = false;
                     ExcelKiller(xAppOut, xAppClient);
+                }
+                else if (xAppOut != null)
+                {
+                    ExcelKiller(xAppOut, xAppOut);
                 }
                 if (cell1 != null)
                 {
@@ -1241,13 +1246,14 @@ namespace FIUReporting.Classes
                 {
                     System.IO.File.Delete(inpClientExcel);
                 }
-                // The backup made in write() is replaced by the rewritten HTML: it is deleted,
-                // then copied again under the same name built from timestamp. This runs even when
-                // the flag before '~' is false, so the folder named after '~' must exist.
-                // File.Delete ignores a missing file but throws when the folder is missing.
-                System.IO.File.Delete(OutFilePath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
-                var OriginFile = OutFilePath + "\\" + Path.GetFileNameWithoutExtension(OutFilePath + "\\" + XmlFileName) + "_Schema_Errors.html";
-                System.IO.File.Copy(OriginFile, OutFilePath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
+                // With backups enabled, the backup made in write() is replaced by the rewritten
+                // HTML: it is deleted, then copied again under the same name built from timestamp.
+                if (Boolean.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
+                {
+                    System.IO.File.Delete(OutFilePath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
+                    var OriginFile = OutFilePath + "\\" + Path.GetFileNameWithoutExtension(OutFilePath + "\\" + XmlFileName) + "_Schema_Errors.html";
+                    System.IO.File.Copy(OriginFile, OutFilePath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
+                }
                 // Saving a workbook that came from HTML can write a companion "_files" folder next
                 // to the file. It is removed together with the temporary files.
                 if (System.IO.Directory.Exists(OutFilePath + "\\SchemaErrorExcel" + timeStampErr + "_files"))
@@ -1343,7 +1349,7 @@ namespace FIUReporting.Classes
                                 if (xmlElement1.Name.LocalName == "ReportType")
                                 {
                                     cell1.Value2 = "TRFBAT";
-                                    cell2.Value2 = "F";
+                                    cell2.Value2 = "ReportType(F)";
                                     cell3.Value2 = "2";
 
                                 }
@@ -1853,10 +1859,16 @@ namespace FIUReporting.Classes
             {
                 if (xAppOut != null & xAppClient != null)
                 {
-                    xWorkBook.EnableAutoRecover = false;
+                    if (xWorkBook != null)
+                        xWorkBook.EnableAutoRecover = false;
                     
-                    xTRFBAT1.EnableAutoRecover = false;
+                    if (xTRFBAT1 != null)
+                        xTRFBAT1.EnableAutoRecover = false;
                     ExcelKiller(xAppOut, xAppClient);
+                }
+                else if (xAppOut != null)
+                {
+                    ExcelKiller(xAppOut, xAppOut);
                 }
                 if (cell1 != null)
                 {
@@ -1934,9 +1946,12 @@ namespace FIUReporting.Classes
                     System.IO.File.Delete(inpClientExcel);
                 }
 
-                System.IO.File.Delete(OutFilePath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
-                var OriginFile = OutFilePath + "\\" + Path.GetFileNameWithoutExtension(OutFilePath + "\\" + XmlFileName) + "_Schema_Errors.html";
-                System.IO.File.Copy(OriginFile, OutFilePath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
+                if (Boolean.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
+                {
+                    System.IO.File.Delete(OutFilePath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
+                    var OriginFile = OutFilePath + "\\" + Path.GetFileNameWithoutExtension(OutFilePath + "\\" + XmlFileName) + "_Schema_Errors.html";
+                    System.IO.File.Copy(OriginFile, OutFilePath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
+                }
                 if (System.IO.Directory.Exists(OutFilePath + "\\SchemaErrorExcel" + timeStampErr + "_files"))
                 {
                     System.IO.Directory.Delete(OutFilePath + "\\SchemaErrorExcel" + timeStampErr + "_files", true);
@@ -2118,7 +2133,7 @@ namespace FIUReporting.Classes
                                     cell1.Value2 = "CRFBAT";
                                     cell2.Value2 = "ReasonOfRevision(F)";
                                     // Batch-header cell reference written for ReasonOfRevision.
-                                    cell3.Value2 = "2";
+                                    cell3.Value2 = "26";
                                 }
                                 else if (xmlElement1.Name.LocalName == "POEmail")
                                 {
@@ -2426,10 +2441,16 @@ namespace FIUReporting.Classes
             {
                 if (xAppOut != null & xAppClient != null)
                 {
-                    xWorkBook.EnableAutoRecover = false;
+                    if (xWorkBook != null)
+                        xWorkBook.EnableAutoRecover = false;
                     
-                    xTRFBAT1.EnableAutoRecover = false;
+                    if (xTRFBAT1 != null)
+                        xTRFBAT1.EnableAutoRecover = false;
                     ExcelKiller(xAppOut, xAppClient);
+                }
+                else if (xAppOut != null)
+                {
+                    ExcelKiller(xAppOut, xAppOut);
                 }
                 if (cell1 != null)
                 {
@@ -2486,9 +2507,12 @@ namespace FIUReporting.Classes
                 {
                     System.IO.File.Delete(inpClientExcel);
                 }
-                System.IO.File.Delete(OutFilePath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
-                var OriginFile = OutFilePath + "\\" + Path.GetFileNameWithoutExtension(OutFilePath + "\\" + XmlFileName) + "_Schema_Errors.html";
-                System.IO.File.Copy(OriginFile, OutFilePath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
+                if (Boolean.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
+                {
+                    System.IO.File.Delete(OutFilePath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
+                    var OriginFile = OutFilePath + "\\" + Path.GetFileNameWithoutExtension(OutFilePath + "\\" + XmlFileName) + "_Schema_Errors.html";
+                    System.IO.File.Copy(OriginFile, OutFilePath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] + "\\" + shortname + "_Schema_Errors_" + timestamp + ".html");
+                }
                 if (System.IO.Directory.Exists(OutFilePath + "\\SchemaErrorExcel" + timeStampErr + "_files"))
                 {
                     System.IO.Directory.Delete(OutFilePath + "\\SchemaErrorExcel" + timeStampErr + "_files", true);

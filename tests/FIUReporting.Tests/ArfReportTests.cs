@@ -71,6 +71,23 @@ namespace FIUReporting.Tests
         }
 
         [Fact]
+        public void RefusedValuesWithBackupsOffAreTracedWithoutBackup()
+        {
+            string dir;
+            string old = Setting("IsErrorBackUpEnabled", "false~ErrorFiles");
+            try
+            {
+                dir = Run(b => Set(b, "ARFINP", 6, "J", "Maharashtra"));
+            }
+            finally
+            {
+                Setting("IsErrorBackUpEnabled", old);
+            }
+            Assert.Contains("<td>ARFINP(6)</td><td>StateCode(J)</td>", File.ReadAllText(Path.Combine(dir, XmlName + "_Schema_Errors.html")));
+            Assert.False(Directory.Exists(Path.Combine(dir, "ErrorFiles")));
+        }
+
+        [Fact]
         public void DataQualityErrorsAreTracedToSheetColumnAndRow()
         {
             string dir = Run(b =>
