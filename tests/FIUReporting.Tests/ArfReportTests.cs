@@ -73,16 +73,7 @@ namespace FIUReporting.Tests
         [Fact]
         public void RefusedValuesWithBackupsOffAreTracedWithoutBackup()
         {
-            string dir;
-            string old = Setting("IsErrorBackUpEnabled", "false~ErrorFiles");
-            try
-            {
-                dir = Run(b => Set(b, "ARFINP", 6, "J", "Maharashtra"));
-            }
-            finally
-            {
-                Setting("IsErrorBackUpEnabled", old);
-            }
+            string dir = WithSetting("IsErrorBackUpEnabled", "false~ErrorFiles", () => Run(b => Set(b, "ARFINP", 6, "J", "Maharashtra")));
             Assert.Contains("<td>ARFINP(6)</td><td>StateCode(J)</td>", File.ReadAllText(Path.Combine(dir, XmlName + "_Schema_Errors.html")));
             Assert.False(Directory.Exists(Path.Combine(dir, "ErrorFiles")));
         }

@@ -102,17 +102,24 @@ namespace FIUReporting.Tests
         }
 
         /// <summary>
-        /// Sets an appSettings value in the configuration that Mono has loaded (it builds
-        /// AppSettings anew from it on each read) and returns the value it replaces.
+        /// Runs the action with an appSettings value changed in the configuration that Mono has
+        /// loaded (it builds AppSettings anew from it on each read), then restores the value.
         /// </summary>
-        public static string Setting(string key, string value)
+        public static T WithSetting<T>(string key, string value, Func<T> action)
         {
             object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             Configuration config = (Configuration)system.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(system);
             KeyValueConfigurationElement setting = config.AppSettings.Settings[key];
             string old = setting.Value;
             setting.Value = value;
-            return old;
+            try
+            {
+                return action();
+            }
+            finally
+            {
+                setting.Value = old;
+            }
         }
 
         public static object Call(object obj, string name, params object[] args)

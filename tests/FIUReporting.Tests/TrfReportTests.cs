@@ -75,16 +75,7 @@ namespace FIUReporting.Tests
         [Fact]
         public void DataQualityErrorsWithBackupsOffAreTracedWithoutBackup()
         {
-            string dir;
-            string old = Setting("IsErrorBackUpEnabled", "false~ErrorFiles");
-            try
-            {
-                dir = Run(b => Set(b, "TRFTRN", 7, "C", "2099-01-06"));
-            }
-            finally
-            {
-                Setting("IsErrorBackUpEnabled", old);
-            }
+            string dir = WithSetting("IsErrorBackUpEnabled", "false~ErrorFiles", () => Run(b => Set(b, "TRFTRN", 7, "C", "2099-01-06")));
             Assert.Contains("<td>TRFTRN</td><td>TransactionDate(C)</td><td>7</td>", File.ReadAllText(Path.Combine(dir, XmlName + "_DQR_Errors.html")));
             Assert.False(Directory.Exists(Path.Combine(dir, "ErrorFiles")));
         }
