@@ -149,7 +149,7 @@ namespace FIUReporting
 
             try
             {
-                if (CmbReportTypeText == "")
+                if (CmbReportTypeText == "" || CmbReportTypeText == "0")
                 {
                     MessageBox.Show(ResFrmCreateXml.ValBlankReportType, "Validation Message", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
@@ -183,7 +183,7 @@ namespace FIUReporting
 
                 BGWorker.ReportProgress(5, ResFrmCreateXml.XMLGenStarted);
 
-                if (File.Exists(TxtSourcePath.Text))
+                if (File.Exists(TxtSourcePathText))
                 {
 
                     if (Directory.Exists(TxtOutputPathText))
@@ -373,13 +373,14 @@ namespace FIUReporting
             
            // RunWorkerAsync throws InvalidOperationException if the previous extraction is still
            // running.
-           TestBg.RunWorkerAsync();
+           TestBg.RunWorkerAsync(new string[] { TxtClientExcel.Text, TxtOutputExcelPath.Text });
 
         }
 
         private void TestBg_DoWork(object sender, DoWorkEventArgs e)
         {
-            string outputdir = TxtOutputExcelPath.Text;
+            // The input and output folders come from button1_Click, read on the UI thread.
+            string outputdir = ((string[])e.Argument)[1];
             List<string> filelist = new List<string>();
 
             filelist.Add("ARFBRC.TXT");
@@ -397,7 +398,7 @@ namespace FIUReporting
 
             
 
-            string[] Files = Directory.GetFiles(TxtClientExcel.Text,"*.TXT");
+            string[] Files = Directory.GetFiles(((string[])e.Argument)[0],"*.TXT");
 
             
             // Only *.TXT files are counted. More than five are allowed, and the names of the five
@@ -406,8 +407,7 @@ namespace FIUReporting
             {
                 if (MessageBox.Show("Input folder should contain 5 text files i.e, ARFBRC, ARFACC, ARFTRN, ARFINP, ARFLPE", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error) == DialogResult.OK)
                 {
-                    progressBar1.Value = 0;
-                    progressBar2.Value = 0;
+                    Invoke((MethodInvoker)delegate { progressBar1.Value = 0; progressBar2.Value = 0; });
                 }
             }
             else
@@ -450,8 +450,7 @@ namespace FIUReporting
                 {
                     if (MessageBox.Show("Input folder does not contain " + strSB, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error) == DialogResult.OK)
                     {
-                        progressBar1.Value = 0;
-                        progressBar2.Value = 0;
+                        Invoke((MethodInvoker)delegate { progressBar1.Value = 0; progressBar2.Value = 0; });
                     }
                 }
                 else
@@ -540,11 +539,11 @@ namespace FIUReporting
                         // This keeps Excel prompts, such as overwrite confirmations on SaveAs,
                         // from blocking the hidden instance.
                         excelApp.DisplayAlerts = false;                        
-                        // The hh format is a 12-hour clock, so 14:05:09 becomes 02_05_09. Each
+                        // The HH format is a 24-hour clock, so 14:05:09 stays 14_05_09. Each
                         // DateTime.Now call is made separately, so the workbook, temporary and log
                         // names can differ by a second.
-                        string tt = outputdir + "\\AccountBased Excel_Extracted_" + DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + ".xls";
-                        string TempPath = outputdir + "\\AccountBased Excel_Extracted_" + DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + "_temp.xls";
+                        string tt = outputdir + "\\AccountBased Excel_Extracted_" + DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ".xls";
+                        string TempPath = outputdir + "\\AccountBased Excel_Extracted_" + DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + "_temp.xls";
 
                         // The pasted data is saved to a temporary copy first because the Jet
                         // provider below reads the workbook from disk, not from the running Excel
@@ -688,6 +687,7 @@ namespace FIUReporting
                             oWB.SaveAs(tt, Type.Missing, Type.Missing, Type.Missing, Type.Missing, 
                                 Type.Missing, Excel.XlSaveAsAccessMode.xlNoChange, Type.Missing, false, Type.Missing, Type.Missing, Type.Missing);
 
+                            OLDB_CON.Close();
                             if (File.Exists(TempPath))
                             {
                                 File.Delete(TempPath);
@@ -695,44 +695,51 @@ namespace FIUReporting
                         }
                         catch (Exception ae)
                         {
+                            // The output workbook was not produced correctly, so the run stops
+                            // here; the outer finally still ends Excel.
                             MessageBox.Show(ae.Message);
+                            return;
+                        }
+                        finally
+                        {
+                            OLDB_CON.Close();
                         }
 
 
                         TestBg.ReportProgress(65);
                         
 
-                        string missingfilename = outputdir + "\\MissingFields_Mandetory_" + DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + ".txt";
+                        string missingfilename = outputdir + "\\MissingFields_Mandetory_" + DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ".txt";
                         // The log file name carries its own timestamp. Sections are written in the
                         // order RPT, BRC, ACC, TRN, INP, LPE, and a sheet gets a section only if
                         // something on it is missing.
-                        FileStream fs = new FileStream(missingfilename, FileMode.OpenOrCreate, FileAccess.Write);
-                        StreamWriter m_streamWriter = new StreamWriter(fs);
-                        CheckRpt(WsRpt, m_streamWriter);
+                        FileStream fs = new FileStream(missingfilename, FileMode.Create, FileAccess.Write);
+                        // Closing flushes the writer, also when a check throws. Without it, the
+                        // size test below could find a file that still looks empty.
+                        using (StreamWriter m_streamWriter = new StreamWriter(fs))
+                        {
+                            CheckRpt(WsRpt, m_streamWriter);
 
-                        TestBg.ReportProgress(70);
+                            TestBg.ReportProgress(70);
 
-                        CheckBrc(WsBrc, m_streamWriter);
+                            CheckBrc(WsBrc, m_streamWriter);
 
-                        TestBg.ReportProgress(75);
+                            TestBg.ReportProgress(75);
 
-                        CheckAcc(WsAcc, m_streamWriter);
+                            CheckAcc(WsAcc, m_streamWriter);
 
-                        TestBg.ReportProgress(80);
+                            TestBg.ReportProgress(80);
                         
-                        CheckTrn(WsNRD, m_streamWriter);
+                            CheckTrn(WsNRD, m_streamWriter);
 
-                        TestBg.ReportProgress(85);
+                            TestBg.ReportProgress(85);
 
-                        CheckInp(WsINP, m_streamWriter);
+                            CheckInp(WsINP, m_streamWriter);
 
-                        TestBg.ReportProgress(90);
+                            TestBg.ReportProgress(90);
 
-                        CheckLpe(WsLpe, m_streamWriter);
-
-                        // Closing flushes the writer. Without it, the size test below could find a
-                        // file that still looks empty.
-                        m_streamWriter.Close();
+                            CheckLpe(WsLpe, m_streamWriter);
+                        }
 
                         TestBg.ReportProgress(100);
 
@@ -1128,12 +1135,13 @@ namespace FIUReporting
 
             i = 0;
            
-            // Unlike the loops above, these walk every line, blank ones included, so row i here is
-            // the i-th physical line. Each line must be at least 6 characters long or Substring
-            // throws. Leading zeros are removed from the prefix, e.g. "000012" becomes "12" and
-            // "000000" becomes empty.
+            // Like the loops above, these skip blank lines, so row i here is the i-th data line.
+            // Each other line must be at least 6 characters long or Substring throws. Leading
+            // zeros are removed from the prefix, e.g. "000012" becomes "12" and "000000" becomes
+            // empty.
             foreach (string accline in LinesACC)
             {
+                if (accline.Trim() == "") { continue; }
                 string sp = accline.Substring(0, 6).Trim();
                 if(sp.StartsWith("0"))
                 { sp = sp.TrimStart('0'); }
@@ -1144,6 +1152,7 @@ namespace FIUReporting
             i = 0;
             foreach (string accline in LinesTRN)
             {
+                if (accline.Trim() == "") { continue; }
                 string sp = accline.Substring(0, 6).Trim();
                 if (sp.StartsWith("0")) { sp = sp.TrimStart('0'); }
                 strarrTRN[i, 0] = sp;
@@ -1155,6 +1164,7 @@ namespace FIUReporting
 
             foreach (string accline in LinesINP)
             {
+                if (accline.Trim() == "") { continue; }
                 string sp = accline.Substring(0, 6).Trim();
                 if (sp.StartsWith("0")) { sp = sp.TrimStart('0'); }
                 strarrINP[i, 0] = sp;
@@ -1165,6 +1175,7 @@ namespace FIUReporting
 
             foreach (string accline in LinesLPE)
             {
+                if (accline.Trim() == "") { continue; }
                 string sp = accline.Substring(0, 6).Trim();
                 if (sp.StartsWith("0")) { sp = sp.TrimStart('0'); }
                 strarrLPE[i, 0] = sp;
@@ -1814,7 +1825,7 @@ namespace FIUReporting
                 panel3.Visible = false;
                 panel2.Visible = true;                
                
-                CmbReportType.Text = "-Select-";
+                CmbReportType.Text = "--Select--";
                 // The extracted workbook becomes the source file for report generation, and its
                 // output folder is reused as the report output folder.
                 TxtSourcePath.Text = e.UserState.ToString();

@@ -591,7 +591,7 @@ namespace FIUReporting
         {
             try
             {
-                if (CmbReportTypeText == "")
+                if (CmbReportTypeText == "" || CmbReportTypeText == "0")
                 {
                     MessageBox.Show(FIUReporting.Resources.ResFrmCreateXml.ValBlankReportType, "Validation Message", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     return;
@@ -619,7 +619,7 @@ namespace FIUReporting
                     return;
                 }
 
-                if (File.Exists(this.TxtSourcePath.Text))
+                if (File.Exists(TxtSourcePathText))
                 {
                     if (Directory.Exists(TxtOutputPathText))
                     {
@@ -786,7 +786,7 @@ namespace FIUReporting
             else if (TxtOutputExcelPath.Text == "")
                 MessageBox.Show("Please Select Output Folder", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             else
-                TestBg.RunWorkerAsync();
+                TestBg.RunWorkerAsync(new string[] { TxtClientExcel.Text, TxtOutputExcelPath.Text });
         }
 
         /// <summary>
@@ -795,8 +795,9 @@ namespace FIUReporting
         /// </summary>
         private void TestBg_DoWork(object sender, DoWorkEventArgs e)
         {
-            string excelOutputpath =TxtOutputExcelPath.Text;
-            string[] filePaths = Directory.GetFiles(TxtClientExcel.Text, "*.TXT");
+            // The input and output folders come from button1_Click, read on the UI thread.
+            string excelOutputpath = ((string[])e.Argument)[1];
+            string[] filePaths = Directory.GetFiles(((string[])e.Argument)[0], "*.TXT");
 
             // Only six extract names are mapped below, one per template sheet. The limit counts
             // every .TXT file in the folder, including names that match none of them. More than
@@ -859,34 +860,35 @@ namespace FIUReporting
                     eobj.DisplayAlerts = false;
                     // The name carries a timestamp of one-second resolution. Two runs into the
                     // same folder within the same second produce the same name.
-                    string belFilePath = excelOutputpath + "\\AccountBased Excel_Extracted_" + System.DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + ".xlsm";
+                    string belFilePath = excelOutputpath + "\\AccountBased Excel_Extracted_" + System.DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ".xlsm";
                     wbk.SaveAs(belFilePath, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                    Type.Missing, Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange, Type.Missing, false,
                    Type.Missing, Type.Missing, Type.Missing);
                     TestBg.ReportProgress(65);
 
-                    string savingPath = TxtOutputExcelPath.Text + "\\MissingFields_Mandatory_" + DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + ".txt";
+                    string savingPath = excelOutputpath + "\\MissingFields_Mandatory_" + DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ".txt";
                     // All six checks share this writer, so sections appear in call order: RPT,
                     // BRC, ACC, TRN, INP, LPE. Only a sheet with at least one gap writes a
                     // section.
-                    FileStream fsIn2 = new FileStream(savingPath, FileMode.OpenOrCreate, FileAccess.Write);
-                    StreamWriter writer = new StreamWriter(fsIn2);
-                    CheckRpt(WsRpt, writer);
-                    TestBg.ReportProgress(70);
-                    CheckBrc(WsBrc, writer);
-                    TestBg.ReportProgress(75);
-                    CheckAcc(WsAcc, writer);
-                    TestBg.ReportProgress(80);
-                    CheckTrn(WsNRD, writer);
-                    TestBg.ReportProgress(85);
-                    CheckInp(WsINP, writer);
-                    TestBg.ReportProgress(90);
-                    CheckLpe(WsLpe, writer);
-
-                    // The writer has to be closed before the file is measured. Closing flushes the
-                    // buffered text and releases the handle; otherwise the length could read zero,
-                    // and File.Delete or Notepad could find the file still open.
-                    writer.Close();
+                    // The writer has to be closed before the file is measured, and also when a
+                    // check throws. Closing flushes the buffered text and releases the handle;
+                    // otherwise the length could read zero, and File.Delete or Notepad could find
+                    // the file still open.
+                    FileStream fsIn2 = new FileStream(savingPath, FileMode.Create, FileAccess.Write);
+                    using (StreamWriter writer = new StreamWriter(fsIn2))
+                    {
+                        CheckRpt(WsRpt, writer);
+                        TestBg.ReportProgress(70);
+                        CheckBrc(WsBrc, writer);
+                        TestBg.ReportProgress(75);
+                        CheckAcc(WsAcc, writer);
+                        TestBg.ReportProgress(80);
+                        CheckTrn(WsNRD, writer);
+                        TestBg.ReportProgress(85);
+                        CheckInp(WsINP, writer);
+                        TestBg.ReportProgress(90);
+                        CheckLpe(WsLpe, writer);
+                    }
                     TestBg.ReportProgress(100);
                     DialogResult dialogResult= MessageBox.Show("Excel Generated Successfully.Click Yes to continue to Report Generation", "Success", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                     if (dialogResult == DialogResult.Yes)
@@ -1048,7 +1050,7 @@ namespace FIUReporting
                     clipboardData[i, 7] = line.Substring(384, 10).Trim();
                     clipboardData[i, 8] = line.Substring(394, 2).Trim();
                     clipboardData[i, 9] = line.Substring(396, 90).Trim();
-                    if (line.Substring(450, 70).Trim() != "N/A")
+                    if (line.Substring(486, 50).Trim() != "N/A")
                         clipboardData[i, 12] = line.Substring(486, 50).Trim();
 
                     i++;
@@ -1123,7 +1125,7 @@ namespace FIUReporting
                     {
                         clipboardData[i, 17] = line.Substring(723, 30).Trim();
                     }
-                    if (line.Substring(753, 60).Trim() != "N/A")
+                    if (line.Substring(753, 30).Trim() != "N/A")
                     {
                         clipboardData[i, 18] = line.Substring(753, 30).Trim();
                     }
@@ -1925,7 +1927,7 @@ namespace FIUReporting
             {
                 panel3.Visible = false;
                 panel2.Visible = true;
-                CmbReportType.Text = "-Select-";
+                CmbReportType.Text = "--Select--";
                 TxtSourcePath.Text = e.UserState.ToString();
                 // The extract output folder also becomes the report output folder.
                 TxtOutputPath.Text = TxtOutputExcelPath.Text.ToString();

@@ -40,7 +40,9 @@ namespace FIUReporting.Tests
             Assert.Equal("", Cell(book, "ARFACC", "E7"));
             Assert.Equal("100.50", Cell(book, "ARFTRN", "I6"));
             Assert.Equal("T2", Cell(book, "ARFTRN", "F7"));
+            Assert.Equal("", Cell(book, "ARFBRC", "M6"));
             Assert.Equal("3 Hill Road   ", Cell(book, "ARFINP", "H6"));
+            Assert.Equal("", Cell(book, "ARFINP", "S6"));
             Assert.Equal("IN", Cell(book, "ARFINP", "AD7"));
             Assert.Equal("Company", Cell(book, "ARFLPE", "X7"));
             string missing = File.ReadAllText(Directory.GetFiles(output, "MissingFields_Mandatory_*.txt").Single());
@@ -91,7 +93,8 @@ namespace FIUReporting.Tests
 
         /// <summary>
         /// Six extracts of two records each (report 1: account ACC1 at branch BR1; report 2: ACC2
-        /// at BR2, whose AccountType is left blank).
+        /// at BR2, whose AccountType is left blank). BR1's e-mail and Asha Rao's field at 753 hold
+        /// the not-applicable marker "N/A".
         /// </summary>
         private static void WriteExtracts(string dir)
         {
@@ -99,7 +102,7 @@ namespace FIUReporting.Tests
                 Fixed(102, 0, "000001", 6, "00000001", 22, "Asha Rao"),
                 Fixed(102, 0, "000002", 6, "00000002", 22, "Rao Traders"));
             Write(dir, "ARFBRC.TXT",
-                Fixed(536, 0, "000001", 6, "M", 7, "BR1", 27, "2 Fort Road", 332, "Fort Branch", 382, "MH", 384, "400002", 394, "IN"),
+                Fixed(536, 0, "000001", 6, "M", 7, "BR1", 27, "2 Fort Road", 332, "Fort Branch", 382, "MH", 384, "400002", 394, "IN", 486, "N/A"),
                 Fixed(536, 0, "000002", 6, "M", 7, "BR2", 27, "5 Market Road", 382, "MH", 394, "IN", 396, "0227654321"));
             Write(dir, "ARFACC.TXT",
                 Fixed(231, 0, "000001", 6, "00000001", 14, "BR1", 34, "ACC1", 54, "SB", 56, "Asha Rao", 136, "I", 137, "A", 138, "2020-01-01", 148, "T1", 230, "N"),
@@ -108,7 +111,7 @@ namespace FIUReporting.Tests
                 Fixed(164, 0, "000001", 6, "00000001", 14, "BR1", 34, "ACC1", 54, "2024-03-01", 64, "T1", 84, "C", 85, "C", 86, "00000000000000100.50", 106, "INR"),
                 Fixed(164, 0, "000002", 6, "00000002", 14, "BR2", 34, "ACC2", 54, "2024-03-02", 64, "T2", 84, "C", 85, "D", 86, "70", 106, "INR"));
             Write(dir, "ARFINP.TXT",
-                Fixed(1187, 0, "000001", 6, "00000001", 14, "BR1", 34, "ACC1", 54, "Asha Rao", 144, "A", 145, "3 Hill Road", 370, "Pune", 420, "MH", 432, "IN", 903, "F", 904, "1980-02-03", 914, "A", 975, "IN"),
+                Fixed(1187, 0, "000001", 6, "00000001", 14, "BR1", 34, "ACC1", 54, "Asha Rao", 144, "A", 145, "3 Hill Road", 370, "Pune", 420, "MH", 432, "IN", 903, "F", 904, "1980-02-03", 914, "A", 753, "N/A", 783, "X", 975, "IN"),
                 Fixed(1187, 0, "000002", 6, "00000002", 14, "BR2", 34, "ACC2", 54, "Ravi Iyer", 144, "Z", 145, "6 Beach Road", 420, "MH", 432, "IN", 903, "M", 914, "B", 975, "IN"));
             Write(dir, "ARFLPE.TXT",
                 Fixed(1006, 0, "000001", 6, "00000001", 14, "BR1", 34, "ACC1", 54, "Asha Stores", 144, "A", 145, "4 Market Lane", 420, "MH", 432, "IN", 903, "Company", 954, "IN"),
