@@ -2738,7 +2738,7 @@ namespace FIUReporting.Classes
         /// <summary>
         /// Parent tags come back without duplicates, in the order they first appear.
         /// </summary>
-        private List<string> GetParenttagList(IEnumerable<ClsMapping> lstClsDocument)
+        private List<string> GetParenttagList(IEnumerable<ClsParentMapping> lstClsDocument)
         {
             return lstClsDocument.Select(p => p.PropPubStrParentTag).Distinct().ToList();
         }
