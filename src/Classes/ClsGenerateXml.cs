@@ -597,7 +597,7 @@ namespace FIUReporting.Classes
         /// </summary>
         private void ExcelKiller(Microsoft.Office.Interop.Excel.Application eobj)
         {
-            int id = (int)eobj.Application.Hwnd;
+            int id = eobj.Application.Hwnd;
             uint processID;
             GetWindowThreadProcessId((IntPtr)id, out processID);
 
@@ -770,13 +770,13 @@ namespace FIUReporting.Classes
             try
             {
                 eObj = new Microsoft.Office.Interop.Excel.ApplicationClass();
-                Book = (Microsoft.Office.Interop.Excel.Workbook)eObj.Workbooks.Open(startTemp, 0, false, 5, "", "", true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
+                Book = eObj.Workbooks.Open(startTemp, 0, false, 5, "", "", true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
                 // No AutoRecover copies are written for the temporary workbook.
                 Book.EnableAutoRecover = false;
 
                 #region Opening client excel
                 eClient = new Microsoft.Office.Interop.Excel.ApplicationClass();
-                BookClient = (Microsoft.Office.Interop.Excel.Workbook)eClient.Workbooks.Open(ClientExcelCpy, 0, false, 5, "", "", true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
+                BookClient = eClient.Workbooks.Open(ClientExcelCpy, 0, false, 5, "", "", true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
 
 
                 _excelSheet1 = BookClient.Sheets["TRFBAT"] as Microsoft.Office.Interop.Excel.Worksheet;
@@ -1969,12 +1969,12 @@ namespace FIUReporting.Classes
             try
             {
                 eObj = new Microsoft.Office.Interop.Excel.ApplicationClass();
-                Book = (Microsoft.Office.Interop.Excel.Workbook)eObj.Workbooks.Open(startTemp, 0, false, 5, "", "", true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
+                Book = eObj.Workbooks.Open(startTemp, 0, false, 5, "", "", true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
                 Book.EnableAutoRecover = false;
 
                 #region Opening client excel
                 eClient = new Microsoft.Office.Interop.Excel.ApplicationClass();
-                BookClient = (Microsoft.Office.Interop.Excel.Workbook)eClient.Workbooks.Open(ClientExcelCpy, 0, false, 5, "", "", true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
+                BookClient = eClient.Workbooks.Open(ClientExcelCpy, 0, false, 5, "", "", true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
                 _excelSheet1 = BookClient.Sheets["ARFTRN"] as Microsoft.Office.Interop.Excel.Worksheet;
                 _excelSheet2 = BookClient.Sheets["ARFINP"] as Microsoft.Office.Interop.Excel.Worksheet;
                 _excelSheet3 = BookClient.Sheets["ARFACC"] as Microsoft.Office.Interop.Excel.Worksheet;
@@ -3063,7 +3063,7 @@ namespace FIUReporting.Classes
                 eObj = new Microsoft.Office.Interop.Excel.ApplicationClass();
                 // The hidden instance shows no window while the error list is mapped.
                 eObj.Visible = false;
-                Book = (Microsoft.Office.Interop.Excel.Workbook)eObj.Workbooks.Open(startTemp, 0, false, 5, "", "", true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
+                Book = eObj.Workbooks.Open(startTemp, 0, false, 5, "", "", true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
 
 
 
@@ -3071,7 +3071,7 @@ namespace FIUReporting.Classes
                 #region Opening client excel
                 eClient = new Microsoft.Office.Interop.Excel.ApplicationClass();
                 eClient.Visible = false;
-                BookClient = (Microsoft.Office.Interop.Excel.Workbook)eClient.Workbooks.Open(ClientExcelCpy, 0, false, 5, "", "", true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
+                BookClient = eClient.Workbooks.Open(ClientExcelCpy, 0, false, 5, "", "", true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
 
 
                 _excelSheet1 = BookClient.Sheets["CRFTRN"] as Microsoft.Office.Interop.Excel.Worksheet;
@@ -3653,8 +3653,8 @@ namespace FIUReporting.Classes
         /// </summary>
         private void FunKillExcelObj(Microsoft.Office.Interop.Excel.ApplicationClass eobj, Microsoft.Office.Interop.Excel.ApplicationClass eClient)
         {
-            int id = (int)eobj.Application.Hwnd;
-            int id2 = (int)eClient.Application.Hwnd;
+            int id = eobj.Application.Hwnd;
+            int id2 = eClient.Application.Hwnd;
             uint processID,processId2;
             GetWindowThreadProcessId((IntPtr)id, out processID);
             GetWindowThreadProcessId((IntPtr)id2, out processId2);
