@@ -2406,14 +2406,14 @@ namespace FIUReporting.Classes
         /// and the first match's text is returned. An empty string means no match. The mapping file
         /// is loaded again on every call.
         /// </summary>
-        private string GetcolumnName(string elememt, string sheetName)
+        private string GetcolumnName(string mappingFile, string tagName)
         {
             string ReturnAttribute = "";
-            var findid = XDocument.Load(elememt);
+            var findid = XDocument.Load(mappingFile);
 
             foreach (XElement el in findid.Root.Elements())
             {
-                if (el.Name.LocalName == sheetName)
+                if (el.Name.LocalName == tagName)
                 {
                     ReturnAttribute = el.Value.ToString();
                     break;
@@ -2426,10 +2426,10 @@ namespace FIUReporting.Classes
         /// The element is searched only inside each child of the root named parentAddress. If
         /// several such sections exist, a match in a later section overwrites an earlier one.
         /// </summary>
-        private string getAddressInpLpe(string element, string sheetname, string parentAddress)
+        private string getAddressInpLpe(string mappingFile, string tagName, string parentAddress)
         {
             string RetAttString = "";
-            var findid = XDocument.Load(element);
+            var findid = XDocument.Load(mappingFile);
             foreach (XElement el in findid.Root.Elements())
             {
                 if (el.Name.LocalName == parentAddress)
@@ -2437,7 +2437,7 @@ namespace FIUReporting.Classes
 
                     foreach (XElement sub_el in el.Elements())
                     {
-                        if (sub_el.Name.LocalName == sheetname)
+                        if (sub_el.Name.LocalName == tagName)
                         {
                             RetAttString = sub_el.Value.ToString();
                             break;

@@ -3672,13 +3672,13 @@ namespace FIUReporting.Classes
         /// letter. For example, &lt;AccountNumber&gt;D&lt;/AccountNumber&gt; gives "D". The first
         /// match wins, and "" comes back when the tag is absent.
         /// </summary>
-        private String GetcolumnName(String elememt, String sheetName)
+        private String GetcolumnName(String mappingFile, String tagName)
         {
             String FieldName = "";
-            XDocument columns = XDocument.Load(elememt);
+            XDocument columns = XDocument.Load(mappingFile);
             foreach (XElement xelement in columns.Root.Elements())
             {
-                if (xelement.Name.LocalName == sheetName)
+                if (xelement.Name.LocalName == tagName)
                 {
                     FieldName = xelement.Value.ToString();
                     break;
@@ -3693,17 +3693,17 @@ namespace FIUReporting.Classes
         /// gives "H" for a City under CommunicationAddress. The break leaves only the inner loop,
         /// so if parentAddress appears twice, the later match wins.
         /// </summary>
-        private string getAddressInpLpe(string element, string sheetname, string parentAddress)
+        private string getAddressInpLpe(string mappingFile, string tagName, string parentAddress)
         {
             string FieldName = "";
-            XDocument columns = XDocument.Load(element);
+            XDocument columns = XDocument.Load(mappingFile);
             foreach (XElement xelement in columns.Root.Elements())
             {
                 if (xelement.Name.LocalName == parentAddress)
                 {
                     foreach (XElement xelementchild in xelement.Elements())
                     {
-                        if (xelementchild.Name.LocalName == sheetname)
+                        if (xelementchild.Name.LocalName == tagName)
                         {
                             FieldName = xelementchild.Value.ToString();
                             break;
