@@ -2455,13 +2455,11 @@ namespace FIUReporting.Classes
         /// </summary>
         private string getTagName(string Description, string xeleName)
         {
-            string intoValue2 = xeleName;
-            var Serchingvalue = Description;
-            string[] ffff = Serchingvalue.Split('#');
-            var LastOfstring = ffff.Last();
+            string[] hashParts = Description.Split('#');
+            var LastOfstring = hashParts.Last();
 
-            string[] ggwre = LastOfstring.Split(' ');
-            string first_of_string = ggwre.First();
+            string[] words = LastOfstring.Split(' ');
+            string first_of_string = words.First();
 
             if (first_of_string == "CumulativeCreditTurnover" ||
                  first_of_string == "CumulativeDebitTurnover"
@@ -2473,7 +2471,7 @@ namespace FIUReporting.Classes
             }
             else
             {
-                return intoValue2;
+                return xeleName;
             }
         }
 

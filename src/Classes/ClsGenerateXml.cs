@@ -3723,20 +3723,18 @@ namespace FIUReporting.Classes
         /// </summary>
         private String getTagName(String Description, String xeleName)
         {
-            string xelename = xeleName;
-            string str = Description;
-            string rev = str.Split('#').Last();
-            string xdescription = rev.Split(' ').First();
-            if (xdescription == "CumulativeCreditTurnover" ||
-                xdescription == "CumulativeDebitTurnover" ||
-                xdescription == "CumulativeCashDepositTurnover" ||
-                xdescription == "CumulativeCashWithdrawalTurnover")
+            string lastPart = Description.Split('#').Last();
+            string firstWord = lastPart.Split(' ').First();
+            if (firstWord == "CumulativeCreditTurnover" ||
+                firstWord == "CumulativeDebitTurnover" ||
+                firstWord == "CumulativeCashDepositTurnover" ||
+                firstWord == "CumulativeCashWithdrawalTurnover")
             {
-                return xdescription;
+                return firstWord;
             }
             else
             {
-                return xelename;
+                return xeleName;
             }
         }
         private void RemoveEmptyTags(XmlDocument ClientXML, XmlDocument BaseXML,string ClientXMLPath)
