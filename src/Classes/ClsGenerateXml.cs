@@ -560,12 +560,12 @@ namespace FIUReporting.Classes
                 // ProPubIntNoofReport must be above zero here, or the division throws
                 // DivideByZeroException. The remainder adds one more file for a partly filled last
                 // batch.
-                int iteratationCount = TransReport.Count() / ProPubIntNoofReport;
+                int iterationCount = TransReport.Count() / ProPubIntNoofReport;
                 int remainder = TransReport.Count() % ProPubIntNoofReport;
                 if (remainder > 0)
-                    iteratationCount++;
+                    iterationCount++;
 
-                for (int i = 1; i <= iteratationCount; i++)
+                for (int i = 1; i <= iterationCount; i++)
                 {
                     // Each part starts from a fresh load of the whole file, so removing Reports
                     // from one part does not affect the next.
