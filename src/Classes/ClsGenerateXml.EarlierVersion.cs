@@ -243,8 +243,6 @@ namespace FIUReporting.Classes
 
             foreach (var objParentMapping in lstParent)
             {
-                objDt = new DataTable();
-
                 //To avoid executing multiple time the same query when repeated
                 if (!objqueryresults.ContainsKey(objParentMapping.PropPubIntQueryId))
                 {
@@ -547,8 +545,7 @@ namespace FIUReporting.Classes
         /// </summary>
         private void ErrorFileGenDQR(string TempExcelPath, string OriginalFileNm, Microsoft.Office.Interop.Excel.Workbook book)
         {
-            DataTable dt = new DataTable();
-            dt = ErrorDTAble(book);
+            DataTable dt = ErrorDTAble(book);
             List<string> ls = new List<string>();
             System.IO.StreamWriter sw = new System.IO.StreamWriter(OriginalFileNm);
             sw.WriteLine("<html><table border=" + "\"1\"" + "><tr><th>Sr.No.</th><th>Severity</th><th>Type</th><th>Description</th><th>Sheet Name</th><th>ColumnName</th><th>RowIndex</th></tr>");

@@ -221,7 +221,7 @@ namespace FIUReporting.Classes
                 //iteration for each parent mapping
                 foreach (ClsParentMapping objParentMapping in clsParentMappings)
                 {
-                    DataTable Dt = new DataTable();
+                    DataTable Dt;
 
                     //checks where the qiery is not executed twice and is been copied directly
                     if (!dicExcelResults.ContainsKey(objParentMapping.PropPubIntQueryId))
@@ -407,13 +407,12 @@ namespace FIUReporting.Classes
                     Text = Text.Replace("AlertIndicator3", "AlertIndicator");
                     System.IO.File.WriteAllText(OutputFolderPath + "\\" + XMLFileName + ".xml", Text);
                 }
-                string xsdPath1 = System.AppDomain.CurrentDomain.BaseDirectory.ToString() +"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\" + XSDFile;
 
                 
                 ClsValidateXml clsValidateXml = new ClsValidateXml();
 
 
-                bool IsXsdValid = clsValidateXml.ValidateXml(OutputFolderPath, XMLFileName + ".xml", xsdPath1, "http://www.tempuri.com/test_xsd.xsd", BGWorker, XMLFileNameCopy, InputFilePath, ReportId);
+                bool IsXsdValid = clsValidateXml.ValidateXml(OutputFolderPath, XMLFileName + ".xml", xsdPath, "http://www.tempuri.com/test_xsd.xsd", BGWorker, XMLFileNameCopy, InputFilePath, ReportId);
 
                 //Remove the namespace generated
                 XDocument RemoveNamespace = XDocument.Load(OutputFolderPath + "\\" + XMLFileName + ".xml");
@@ -661,8 +660,7 @@ namespace FIUReporting.Classes
         /// </summary>
         private void ErrorFileGenDQR(string TempExcelPath,string OriginalFileNm, Microsoft.Office.Interop.Excel.Workbook book)
         {
-            DataTable dt = new DataTable();
-            dt = ErrorDTAble(book);
+            DataTable dt = ErrorDTAble(book);
             List<string> hs = new List<string>();
             StreamWriter writer = new StreamWriter(OriginalFileNm);
             //define the width of the columns(tags) in the html
@@ -1914,8 +1912,7 @@ namespace FIUReporting.Classes
                 if (Boolean.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
                 {
                     File.Delete(OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
-                    string strSourceFilePath = OriginalFileNm;
-                    File.Copy(strSourceFilePath, OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                    File.Copy(OriginalFileNm, OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
                 }
 
 
@@ -2988,8 +2985,7 @@ namespace FIUReporting.Classes
                 if (Boolean.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
                 {
                     File.Delete(OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
-                    string strSourceFilePath =OriginalFileNm;
-                    File.Copy(strSourceFilePath, OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                    File.Copy(OriginalFileNm, OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
                 }
                 if (Directory.Exists(OutputFolderPath + "\\" + "DQRErrorExcel" + newEndTemp + "_files"))
                     Directory.Delete(OutputFolderPath + "\\" + "DQRErrorExcel" + newEndTemp + "_files", true);
@@ -3637,8 +3633,7 @@ namespace FIUReporting.Classes
                 if (Boolean.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
                 {
                     File.Delete(OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
-                    string strSourceFilePath =OriginalFileNm;
-                    File.Copy(strSourceFilePath, OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
+                    File.Copy(OriginalFileNm, OutputFolderPath + "\\" + (System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[1] + "\\" + outcpy + "_DQR_Errors_" + timestmp + ".html");
                 }
 
                 if (Directory.Exists(OutputFolderPath + "\\" + "DQRErrorExcel" + newEndTemp + "_files"))
