@@ -695,7 +695,7 @@ namespace FIUReporting.Classes
                 dttt.Columns.Add("Sheet", typeof(string));
                 dttt.Columns.Add("Coloumn", typeof(string));
                 dttt.Columns.Add("Row", typeof(string));
-                int Qq = 0;
+                int cellCount = 0;
                 // HtmlAgilityPack returns null rather than an empty list when nothing matches, so
                 // a DQR file with no table throws here and goes to the catch.
                 foreach (var table in doc.DocumentNode.SelectNodes("//table"))
@@ -713,21 +713,21 @@ namespace FIUReporting.Classes
                             foreach (var item2 in item.SelectNodes("td"))
                             {
 
-                                // Qq counts td cells across every row and every table, and each
+                                // cellCount counts td cells across every row and every table, and each
                                 // fourth cell closes a row: Severity, Type, Description, then the
                                 // position text. This holds only while every data row has exactly
                                 // four cells; one row with a different count shifts all later
                                 // rows. The position text is stored in the Sheet column for now,
                                 // and the mapping below overwrites it with the sheet name.
-                                if (Qq % 4 == 0)
+                                if (cellCount % 4 == 0)
                                 {
                                     TempRow["Severity"] = item2.InnerText.Replace("&nbsp;", " ");
                                 }
-                                else if (Qq % 4 == 1)
+                                else if (cellCount % 4 == 1)
                                 {
                                     TempRow["Type"] = item2.InnerText.Replace("&nbsp;", " ");
                                 }
-                                else if (Qq % 4 == 2)
+                                else if (cellCount % 4 == 2)
                                 {
                                     TempRow["Description"] = item2.InnerText.Replace("&nbsp;", " ");
                                 }
@@ -736,7 +736,7 @@ namespace FIUReporting.Classes
                                     TempRow["Sheet"] = item2.InnerText.Replace("&nbsp;", " ");
                                     dttt.Rows.Add(TempRow);
                                 }
-                                Qq++;
+                                cellCount++;
                             }
                         }
                     }
@@ -750,8 +750,8 @@ namespace FIUReporting.Classes
                     if (errorPosition != null)
                     {
                         var actualErrorLineNumber = errorPosition.ToString();
-                        string[] sfsdf = Regex.Split(actualErrorLineNumber, @"\D+");
-                        var actualLineNumber = sfsdf[1];
+                        string[] numbers = Regex.Split(actualErrorLineNumber, @"\D+");
+                        var actualLineNumber = numbers[1];
                         // The XML is loaded again with line info, and the search keeps the
                         // elements whose start tag sits on the reported line. This only works
                         // while the file on disk is byte-for-byte the one the DQR stylesheet read,
@@ -762,7 +762,7 @@ namespace FIUReporting.Classes
                         var ac = XDocument.Load(xmlFilePath, LoadOptions.SetLineInfo).Descendants()
                   .Select(x => new { x, lineInfo = ((IXmlLineInfo)x) })
                   .Where(a => a.lineInfo.LineNumber == int.Parse(actualLineNumber)).Select(a => a.x);
-                        var Serchingvalue = dr.ItemArray[2].ToString().Trim();
+                        var description = dr.ItemArray[2].ToString().Trim();
                         if (ac.Count() == 1)
                         {
                             XElement ff = ac.First();
@@ -1066,7 +1066,7 @@ namespace FIUReporting.Classes
                                     // For turnover rules the column is reported against the
                                     // turnover element named in the description rather than
                                     // against the element found on the line.
-                                    var XMLfileName = getTagName(Serchingvalue, ff.Name.LocalName.ToString());
+                                    var XMLfileName = getTagName(description, ff.Name.LocalName.ToString());
                                     dttt.Rows[ii][3] = "ARFACC";
                                     var columnName = GetcolumnName(AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + @"\Column Mapping\ARFACC.xml", XMLfileName);
 
@@ -1481,20 +1481,20 @@ namespace FIUReporting.Classes
                         }
                         else
                         {
-                            string[] ggwre = Serchingvalue.Split('#');
-                            string Last_of_IQW = ggwre.Last().Trim();
+                            string[] hashParts = description.Split('#');
+                            string actualErr = hashParts.Last().Trim();
                             // Errors that do not land on a single element are recognised by the
                             // exact rule text after the last '#'. A rule whose wording changes in
                             // the stylesheet falls through to the final else and loses its sheet,
                             // column and row.
-                            if (Last_of_IQW=="For every legal person with Relation flag as 'A' there should be at least one individual person record with Relation flag as 'B'(Authorised signatory)")
+                            if (actualErr=="For every legal person with Relation flag as 'A' there should be at least one individual person record with Relation flag as 'B'(Authorised signatory)")
                             {
                                 // The key is the text before the first '#', trimmed, with its
                                 // first six characters dropped. For example "ABCDEF12 # rule"
                                 // gives "12". If that text is shorter than six characters,
                                 // Substring throws, and the catch below abandons the whole
                                 // mapping.
-                                var Name = Serchingvalue.Split('#').First().Trim().Substring(6);
+                                var Name = description.Split('#').First().Trim().Substring(6);
                                 dttt.Rows[ii][3] = "ARFLPE";
                                 var cellt2 = "";
                                 for (int j = 6; j <= 1000; j++)
@@ -1513,9 +1513,9 @@ namespace FIUReporting.Classes
                                 dttt.Rows[ii][4] = "RelationFlag(G)";
                                 dttt.Rows[ii][5] = cellt2;
                             }
-                            else if (Last_of_IQW == "Account should have at least one account holder")
+                            else if (actualErr == "Account should have at least one account holder")
                             {
-                                var accName = Serchingvalue.Split('#').First().Trim().Substring(6);
+                                var accName = description.Split('#').First().Trim().Substring(6);
                                 var cellaccinp = "";
                                 var cellaccLpe = "";
                                 for (int j = 6; j <= 1000; j++)
@@ -1559,53 +1559,53 @@ namespace FIUReporting.Classes
                                 }
 
                             }
-                            else if (Last_of_IQW == "Transaction amount with DebitCredit flag set as C should be less than or equal to CumulativeCreditTurnover" ||
-                                Last_of_IQW == "Transaction amount with DebitCredit flag set as D should be less than or equal to CumulativeDebitTurnover" ||
-                                Last_of_IQW == "Cash transaction amount with DebitCredit flag set as C should be less than or equal to CumulativeCashDepositTurnover" ||
-                                Last_of_IQW == "Cash transaction amount with DebitCredit flag set as D should be less than or equal to CumulativeCashWithdrawalTurnover" ||
-                                Last_of_IQW == "CumulativeDebitTurnover should be greater than or equal to debit transaction amount" ||
-                                Last_of_IQW == "CumulativeCreditTurnover should be greater than or equal to credit transaction amount" ||
-                                (Last_of_IQW.Contains("CumulativeCashDepositTurnover") && Last_of_IQW.Contains("Value should not be greater than Cumulative Credit Turnover")) ||
-                                (Last_of_IQW.Contains("CumulativeCashWithdrawalTurnover") && Last_of_IQW.Contains("Value should not be greater than Cumulative Debit Turnover"))
+                            else if (actualErr == "Transaction amount with DebitCredit flag set as C should be less than or equal to CumulativeCreditTurnover" ||
+                                actualErr == "Transaction amount with DebitCredit flag set as D should be less than or equal to CumulativeDebitTurnover" ||
+                                actualErr == "Cash transaction amount with DebitCredit flag set as C should be less than or equal to CumulativeCashDepositTurnover" ||
+                                actualErr == "Cash transaction amount with DebitCredit flag set as D should be less than or equal to CumulativeCashWithdrawalTurnover" ||
+                                actualErr == "CumulativeDebitTurnover should be greater than or equal to debit transaction amount" ||
+                                actualErr == "CumulativeCreditTurnover should be greater than or equal to credit transaction amount" ||
+                                (actualErr.Contains("CumulativeCashDepositTurnover") && actualErr.Contains("Value should not be greater than Cumulative Credit Turnover")) ||
+                                (actualErr.Contains("CumulativeCashWithdrawalTurnover") && actualErr.Contains("Value should not be greater than Cumulative Debit Turnover"))
                                 )
                             {
                                 // Each turnover rule maps to a fixed ARFACC column label, K to N.
                                 // The account key is searched in ARFACC column B.
                                 string columnname = "";
-                                if (Last_of_IQW == "Transaction amount with DebitCredit flag set as C should be less than or equal to CumulativeCreditTurnover")
+                                if (actualErr == "Transaction amount with DebitCredit flag set as C should be less than or equal to CumulativeCreditTurnover")
                                 {
                                     columnname = "CumulativeCreditTurnover(K)";
                                 }
-                                else if (Last_of_IQW == "Transaction amount with DebitCredit flag set as D should be less than or equal to CumulativeDebitTurnover")
+                                else if (actualErr == "Transaction amount with DebitCredit flag set as D should be less than or equal to CumulativeDebitTurnover")
                                 {
                                     columnname = "CumulativeDebitTurnover(L)";
                                 }
-                                else if (Last_of_IQW == "Cash transaction amount with DebitCredit flag set as C should be less than or equal to CumulativeCashDepositTurnover")
+                                else if (actualErr == "Cash transaction amount with DebitCredit flag set as C should be less than or equal to CumulativeCashDepositTurnover")
                                 {
                                     columnname = "CumulativeCashDepositTurnover(M)";
                                 }
-                                else if (Last_of_IQW == "Cash transaction amount with DebitCredit flag set as D should be less than or equal to CumulativeCashWithdrawalTurnover")
+                                else if (actualErr == "Cash transaction amount with DebitCredit flag set as D should be less than or equal to CumulativeCashWithdrawalTurnover")
                                 {
                                     columnname = "CumulativeCashWithdrawalTurnover(N)";
                                 }
-                                else if (Last_of_IQW == "CumulativeDebitTurnover should be greater than or equal to debit transaction amount")
+                                else if (actualErr == "CumulativeDebitTurnover should be greater than or equal to debit transaction amount")
                                 {
                                     columnname = "CumulativeDebitTurnover(L)";
                                 }
-                                else if (Last_of_IQW == "CumulativeCreditTurnover should be greater than or equal to credit transaction amount")
+                                else if (actualErr == "CumulativeCreditTurnover should be greater than or equal to credit transaction amount")
                                 {
                                     columnname = "CumulativeCreditTurnover(K)";
                                 }
-                                else if (Last_of_IQW.Contains("CumulativeCashDepositTurnover") && Last_of_IQW.Contains("Value should not be greater than Cumulative Credit Turnover"))
+                                else if (actualErr.Contains("CumulativeCashDepositTurnover") && actualErr.Contains("Value should not be greater than Cumulative Credit Turnover"))
                                 {
                                     columnname = "CumulativeCashDepositTurnover(M)";
                                 }
-                                else if (Last_of_IQW.Contains("CumulativeCashWithdrawalTurnover") && Last_of_IQW.Contains("Value should not be greater than Cumulative Debit Turnover"))
+                                else if (actualErr.Contains("CumulativeCashWithdrawalTurnover") && actualErr.Contains("Value should not be greater than Cumulative Debit Turnover"))
                                 {
                                     columnname = "CumulativeCashWithdrawalTurnover(N)";
                                 }
 
-                                var accName = Serchingvalue.Split('#').First().Trim().Substring(6);
+                                var accName = description.Split('#').First().Trim().Substring(6);
                                 dttt.Rows[ii][3] = "ARFACC";
                                 var cellt2 = "";
                                 for (int j = 6; j <= 1000; j++)
@@ -1794,7 +1794,7 @@ namespace FIUReporting.Classes
                 dttt.Columns.Add("Sheet", typeof(string));
                 dttt.Columns.Add("Coloumn", typeof(string));
                 dttt.Columns.Add("Row", typeof(string));
-                int Qq = 0;
+                int cellCount = 0;
                 foreach (var table in doc.DocumentNode.SelectNodes("//table"))
                 {
 
@@ -1807,15 +1807,15 @@ namespace FIUReporting.Classes
                             foreach (var item2 in item.SelectNodes("td"))
                             {
 
-                                if (Qq % 4 == 0)
+                                if (cellCount % 4 == 0)
                                 {
                                     TempRow["Severity"] = item2.InnerText.Replace("&nbsp;", " ");
                                 }
-                                else if (Qq % 4 == 1)
+                                else if (cellCount % 4 == 1)
                                 {
                                     TempRow["Type"] = item2.InnerText.Replace("&nbsp;", " ");
                                 }
-                                else if (Qq % 4 == 2)
+                                else if (cellCount % 4 == 2)
                                 {
                                     TempRow["Description"] = item2.InnerText.Replace("&nbsp;", " ");
                                 }
@@ -1824,7 +1824,7 @@ namespace FIUReporting.Classes
                                     TempRow["Sheet"] = item2.InnerText.Replace("&nbsp;", " ");
                                     dttt.Rows.Add(TempRow);
                                 }
-                                Qq++;
+                                cellCount++;
                             }
                         }
                     }
@@ -1838,12 +1838,12 @@ namespace FIUReporting.Classes
                     if (errorPosition != null)
                     {
                         var actualErrorLineNumber = errorPosition.ToString();
-                        string[] sfsdf = Regex.Split(actualErrorLineNumber, @"\D+");
-                        var actualLineNumber = sfsdf[1];
+                        string[] numbers = Regex.Split(actualErrorLineNumber, @"\D+");
+                        var actualLineNumber = numbers[1];
                         var ac = XDocument.Load(xmlFilePath, LoadOptions.SetLineInfo).Descendants()
                   .Select(x => new { x, lineInfo = ((IXmlLineInfo)x) })
                   .Where(a => a.lineInfo.LineNumber == int.Parse(actualLineNumber)).Select(a => a.x);
-                        var Serchingvalue = dr.ItemArray[2].ToString().Trim();
+                        var description = dr.ItemArray[2].ToString().Trim();
                         if (ac.Count() == 1)
                         {
                             XElement ff = ac.First();
