@@ -66,26 +66,26 @@ namespace FIUReporting.Classes
 
             // "XX" stays in the file name for each part whose query is not configured. For example
             // name R, format F and no month query give "R_F_XX_XX".
-            string ExcelMonthCopy = "XX", FIUCopy = "XX";
+            string RptMonth = "XX", FIUREIDValue = "XX";
 
             if (objClsReports.PropPubStrRptMonthQuery != null &&
                 objClsReports.PropPubStrRptMonthQuery.Trim() != string.Empty)
             {
-                ExcelMonthCopy = new ClsCommon().FunPubDTQueryOnExcel(InputFilePath, objClsReports.PropPubStrRptMonthQuery).Rows[0][0].ToString();
+                RptMonth = new ClsCommon().FunPubDTQueryOnExcel(InputFilePath, objClsReports.PropPubStrRptMonthQuery).Rows[0][0].ToString();
             }
 
             if (objClsReports.PropPubStrFIUREIDQuery != null &&
                 objClsReports.PropPubStrFIUREIDQuery.Trim() != string.Empty)
             {
-                FIUCopy = new ClsCommon().FunPubDTQueryOnExcel(InputFilePath, objClsReports.PropPubStrFIUREIDQuery).Rows[0][0].ToString();
+                FIUREIDValue = new ClsCommon().FunPubDTQueryOnExcel(InputFilePath, objClsReports.PropPubStrFIUREIDQuery).Rows[0][0].ToString();
             }
 
             // Every output shares this base name, so all files of one workbook land side by side.
             // For example "R_F_123_03" gives R_F_123_03.xml and R_F_123_03_DQR_Errors.html.
-            // TransactionEx leaves out the two variable parts and names the timestamped backups.
+            // XMLFileNameCopy leaves out the two variable parts and names the timestamped backups.
             string XMLfile = objClsReports.PropPubStrReportName + "_" +
-                             objClsReports.PropPubStrReportFormat + "_" + FIUCopy + "_" + ExcelMonthCopy;
-            string TransactionEx = objClsReports.PropPubStrReportName + "_" + objClsReports.PropPubStrReportFormat;
+                             objClsReports.PropPubStrReportFormat + "_" + FIUREIDValue + "_" + RptMonth;
+            string XMLFileNameCopy = objClsReports.PropPubStrReportName + "_" + objClsReports.PropPubStrReportFormat;
 
             // Error reports left by an earlier run are deleted first, so any report present
             // afterwards comes from this run.
@@ -117,7 +117,7 @@ namespace FIUReporting.Classes
 
             //Add Keys
             DataTable dtexcel = new ClsCommon().FunPubDTQueryOnExcel(InputFilePath, "select * from [KEY0$]");
-            List<ClsErrorHandling> Metadata = new List<ClsErrorHandling>();
+            List<ClsErrorHandling> lstError = new List<ClsErrorHandling>();
 
             int j = 0, rowcount = dtexcel.Rows.Count, colcount = dtexcel.Columns.Count;
 
@@ -136,13 +136,13 @@ namespace FIUReporting.Classes
                         objClsErrorHandling.PropPubStrSheet = dtexcel.Rows[1][j].ToString();
                         objClsErrorHandling.PropPubStrErrorDescr = dtexcel.Rows[2][j].ToString();
                         objClsErrorHandling.PropPubStrErrorDetails = dtexcel.Rows[i][j].ToString();
-                        Metadata.Add(objClsErrorHandling);
+                        lstError.Add(objClsErrorHandling);
                     }
                 }
                 j++;
             }
 
-            if (Metadata.Count > 0)
+            if (lstError.Count > 0)
             {
                 var sw1 = new System.IO.StreamWriter(OutputFolderPath + "\\" + XMLfile + "_Key_Errors.html");
 
@@ -151,7 +151,7 @@ namespace FIUReporting.Classes
 
 
 
-                foreach (ClsErrorHandling dr in Metadata)
+                foreach (ClsErrorHandling dr in lstError)
                 {
                     sw1.WriteLine("<tr><td>" + System.Net.WebUtility.HtmlEncode(dr.PropPubStrRule) + "</td><td>" + System.Net.WebUtility.HtmlEncode(dr.PropPubStrSheet) + "</td><td>" + System.Net.WebUtility.HtmlEncode(dr.PropPubStrErrorDescr) + "</td><td>" + System.Net.WebUtility.HtmlEncode(dr.PropPubStrErrorDetails) + "</td></tr>");
                 }
@@ -166,14 +166,14 @@ namespace FIUReporting.Classes
                 // of separate runs sit side by side.
                 if (bool.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
                 {
-                    string ErrorFilesFoler = OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1];
+                    string ErrorFilesFolder = OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1];
 
-                    if (!System.IO.Directory.Exists(ErrorFilesFoler))
-                        System.IO.Directory.CreateDirectory(ErrorFilesFoler);
+                    if (!System.IO.Directory.Exists(ErrorFilesFolder))
+                        System.IO.Directory.CreateDirectory(ErrorFilesFolder);
 
                     System.IO.File.Copy(OutputFolderPath + "\\" + XMLfile + "_Key_Errors.html",
                         OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] +
-                        "\\" + TransactionEx + "_Key_Errors_" + System.DateTime.Now.ToString("dd-MM-yyyy HH.mm.ss") + ".html");
+                        "\\" + XMLFileNameCopy + "_Key_Errors_" + System.DateTime.Now.ToString("dd-MM-yyyy HH.mm.ss") + ".html");
                 }
 
 
@@ -396,7 +396,7 @@ namespace FIUReporting.Classes
             // A false result means schema validation failed, and the method returns without
             // running the DQR stage.
             bool ValidationResult = objValidateXml.ValidateXml(OutputFolderPath, XMLfile + ".xml", XSDFileOfReport,
-                "http://www.tempuri.com/test_xsd.xsd", BGWorker, TransactionEx, InputFilePath, ReportId);
+                "http://www.tempuri.com/test_xsd.xsd", BGWorker, XMLFileNameCopy, InputFilePath, ReportId);
 
             // The namespace is removed before the validation result is checked, so the saved XML
             // carries no namespace on either the failure path or the success path.
@@ -447,14 +447,14 @@ namespace FIUReporting.Classes
                 // file over it, so they are passed the same TimeStamp used here to find it.
                 if (bool.Parse((System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"]).Split('~')[0]))
                 {
-                    string ErrorFilesFoler = OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1];
+                    string ErrorFilesFolder = OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1];
 
-                    if (!System.IO.Directory.Exists(ErrorFilesFoler))
-                        System.IO.Directory.CreateDirectory(ErrorFilesFoler);
+                    if (!System.IO.Directory.Exists(ErrorFilesFolder))
+                        System.IO.Directory.CreateDirectory(ErrorFilesFolder);
 
                     System.IO.File.Copy(OutputFolderPath + "\\" + XMLfile + "_DQR_Errors.html",
                         OutputFolderPath + "\\" + System.Configuration.ConfigurationSettings.AppSettings["IsErrorBackUpEnabled"].Split('~')[1] +
-                        "\\" + TransactionEx + "_DQR_Errors_" + TimeStamp + ".html");
+                        "\\" + XMLFileNameCopy + "_DQR_Errors_" + TimeStamp + ".html");
                 }
 
                 // Report 1001 maps errors to the CRF sheets. Every other report uses the ARF
@@ -463,12 +463,12 @@ namespace FIUReporting.Classes
                 {
 
                     GetCcrDqrExcel(OutputFolderPath + "\\" + XMLfile + ".xml",
-                        OutputFolderPath + "\\" + XMLfile + "_DQR_Errors.html", InputFilePath, OutputFolderPath, TransactionEx, TimeStamp);
+                        OutputFolderPath + "\\" + XMLfile + "_DQR_Errors.html", InputFilePath, OutputFolderPath, XMLFileNameCopy, TimeStamp);
                 }
                 else
                 {
                     GetDqrExcel(OutputFolderPath + "\\" + XMLfile + ".xml",
-                        OutputFolderPath + "\\" + XMLfile + "_DQR_Errors.html", InputFilePath, OutputFolderPath, TransactionEx, TimeStamp);
+                        OutputFolderPath + "\\" + XMLfile + "_DQR_Errors.html", InputFilePath, OutputFolderPath, XMLFileNameCopy, TimeStamp);
                 }
                 BGWorker.ReportProgress(100, FIUReporting.Resources.ResFrmCreateXml.DataQualityValFailStatus);
                 MessageBox.Show(FIUReporting.Resources.ResFrmCreateXml.HashXmlFileCreateSuccess);
@@ -1704,7 +1704,7 @@ namespace FIUReporting.Classes
                 {
                     System.IO.File.Delete(excelCopy);
                 }
-                // The backup path is rebuilt from the caller's TransactionEx and TimeStamp and
+                // The backup path is rebuilt from the caller's XMLFileNameCopy and TimeStamp and
                 // must match the one FunPubGenerateXml produced. With backups on, the raw copy is
                 // then replaced by the mapped file. This runs even when mapping failed, in which
                 // case the file copied is the original text without its XML declaration.
