@@ -430,13 +430,13 @@ namespace FIUReporting.Classes
                 // Helper.xml in the report's folder under the application directory is rewritten
                 // on every run, so that folder must be writable. Its root must contain a Today
                 // element, or SetValue throws NullReferenceException.
-                XDocument xHashPath = XDocument.Load(System.AppDomain.CurrentDomain.BaseDirectory.ToString() +"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\Helper.xml");
-                xHashPath.Root.Element("Today").SetValue(System.DateTime.Now.ToString("yyyy-MM-dd"));
-                xHashPath.Save(System.AppDomain.CurrentDomain.BaseDirectory.ToString() +"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\Helper.xml");
-                string W3CfilePath = OutputFolderPath + "\\" + XMLFileName + ".xml";
+                XDocument xHelper = XDocument.Load(System.AppDomain.CurrentDomain.BaseDirectory.ToString() +"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\Helper.xml");
+                xHelper.Root.Element("Today").SetValue(System.DateTime.Now.ToString("yyyy-MM-dd"));
+                xHelper.Save(System.AppDomain.CurrentDomain.BaseDirectory.ToString() +"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\Helper.xml");
+                string xmlFilePath = OutputFolderPath + "\\" + XMLFileName + ".xml";
 
                 //the xslt file is applied to the generated xml file and validated against the helper excel file
-                FunPriDQRValidation(W3CfilePath, System.AppDomain.CurrentDomain.BaseDirectory.ToString() +"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\" + XSLTFile, OutputFolderPath + "\\" + XMLFileName + "_DQR_Errors.html");
+                FunPriDQRValidation(xmlFilePath, System.AppDomain.CurrentDomain.BaseDirectory.ToString() +"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\" + XSLTFile, OutputFolderPath + "\\" + XMLFileName + "_DQR_Errors.html");
                 // The same stamp names the backup copy below and is passed to the DQR Excel step,
                 // which deletes that backup and copies the rewritten list under the same name.
                 string DqrTimestamp = DateTime.Now.ToString("dd-MM-yyyy HH.mm.ss");
@@ -3840,22 +3840,22 @@ namespace FIUReporting.Classes
 
         private void RemoveEmptyTagsCh(XmlNode NodeName, XmlDocument ClientXML, XmlDocument BaseXML, string ClientXmlPath)
         {
-            foreach (XmlNode CXMLNodee in NodeName.ChildNodes)
+            foreach (XmlNode childNode in NodeName.ChildNodes)
             {
-                if (CXMLNodee.Name == "#text")
+                if (childNode.Name == "#text")
                 {
 
                 }
                 else
                 {
-                    string path = CreatePath(CXMLNodee);
+                    string path = CreatePath(childNode);
 
                     if (ClientXML.SelectNodes(path).Count == 0)
-                        RemoveEmptyTagsCh(CXMLNodee, ClientXML, BaseXML, ClientXmlPath);
+                        RemoveEmptyTagsCh(childNode, ClientXML, BaseXML, ClientXmlPath);
                     else
                     {
 
-                        if (CXMLNodee.FirstChild == null)
+                        if (childNode.FirstChild == null)
                         {
                             int NodeCount = ClientXML.SelectNodes(path).Count;
                             for (int cnt = 0; NodeCount > cnt; cnt++)
@@ -3883,7 +3883,7 @@ namespace FIUReporting.Classes
                         }
                         else
                         {
-                            RemoveEmptyTagsCh(CXMLNodee, ClientXML, BaseXML, ClientXmlPath);
+                            RemoveEmptyTagsCh(childNode, ClientXML, BaseXML, ClientXmlPath);
                             ClientXML.Save(ClientXmlPath);
                         }
                     }
