@@ -1213,10 +1213,10 @@ namespace FIUReporting.Classes
                                 else if (ff.Parent.Name.LocalName == "Transaction")
                                 {
                                     // Transactions are keyed by TransactionID, searched in ARFTRN
-                                    // column F. kk stays 0 when no TransactionID sibling exists,
+                                    // column F. count stays 0 when no TransactionID sibling exists,
                                     // and the row is then set to six spaces instead of a number.
                                     string srno = "";
-                                    int kk = 0;
+                                    int count = 0;
                                     foreach (XElement el in ff.Parent.Elements())
                                     {
                                         g = el;
@@ -1224,7 +1224,7 @@ namespace FIUReporting.Classes
                                         {
 
                                             srno = g.Value.ToString();
-                                            kk++;
+                                            count++;
                                             break;
 
                                         }
@@ -1247,7 +1247,7 @@ namespace FIUReporting.Classes
                                     dttt.Rows[ii][3] = "ARFTRN";
                                     var columnName = GetcolumnName(AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + @"\Column Mapping\ARFTRN.xml", ff.Name.LocalName.ToString());
                                     dttt.Rows[ii][4] = ff.Name.LocalName + "(" + columnName + ")";
-                                    if (kk == 0)
+                                    if (count == 0)
                                     {
                                         dttt.Rows[ii][5] = "      ";
                                     }
@@ -1259,7 +1259,7 @@ namespace FIUReporting.Classes
                                 else if (ff.Parent.Name.LocalName == "ProductTransaction")
                                 {
                                     string srno = "";
-                                    int kk = 0;
+                                    int count = 0;
                                     // Under ProductTransaction the TransactionID is on the
                                     // grandparent Transaction element.
                                     foreach (XElement el in ff.Parent.Parent.Elements())
@@ -1269,7 +1269,7 @@ namespace FIUReporting.Classes
                                         {
 
                                             srno = g.Value.ToString();
-                                            kk++;
+                                            count++;
                                             break;
 
                                         }
@@ -1292,7 +1292,7 @@ namespace FIUReporting.Classes
                                     dttt.Rows[ii][3] = "ARFTRN";
                                     var columnName = GetcolumnName(AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + @"\Column Mapping\ARFTRN.xml", ff.Name.LocalName.ToString());
                                     dttt.Rows[ii][4] = ff.Name.LocalName + "(" + columnName + ")";
-                                    if (kk == 0)
+                                    if (count == 0)
                                     {
                                         dttt.Rows[ii][5] = "      ";
                                     }
@@ -2238,7 +2238,7 @@ namespace FIUReporting.Classes
                                     // the empty key is compared with non-empty cells only, so the
                                     // row stays empty.
                                     string intoValue2 = "";
-                                    int kk = 0;
+                                    int count = 0;
                                     foreach (XElement el in ff.Parent.Elements())
                                     {
                                         g = el;
@@ -2246,7 +2246,7 @@ namespace FIUReporting.Classes
                                         {
 
                                             intoValue2 = g.Value.ToString();
-                                            kk++;
+                                            count++;
                                             break;
 
                                         }
@@ -2406,9 +2406,9 @@ namespace FIUReporting.Classes
         private string GetcolumnName(string mappingFile, string tagName)
         {
             string ReturnAttribute = "";
-            var findid = XDocument.Load(mappingFile);
+            var columns = XDocument.Load(mappingFile);
 
-            foreach (XElement el in findid.Root.Elements())
+            foreach (XElement el in columns.Root.Elements())
             {
                 if (el.Name.LocalName == tagName)
                 {
@@ -2426,8 +2426,8 @@ namespace FIUReporting.Classes
         private string getAddressInpLpe(string mappingFile, string tagName, string parentAddress)
         {
             string RetAttString = "";
-            var findid = XDocument.Load(mappingFile);
-            foreach (XElement el in findid.Root.Elements())
+            var columns = XDocument.Load(mappingFile);
+            foreach (XElement el in columns.Root.Elements())
             {
                 if (el.Name.LocalName == parentAddress)
                 {
@@ -2611,8 +2611,8 @@ namespace FIUReporting.Classes
                             // per initial match. Removing nodes while a selected list is being
                             // walked can skip some of them, and a later pass picks up any that
                             // were missed.
-                            var kk = dc1.SelectNodes(PathOfItem).Cast<XmlNode>();
-                            foreach (var xml in kk)
+                            var nodes = dc1.SelectNodes(PathOfItem).Cast<XmlNode>();
+                            foreach (var xml in nodes)
                             {
                                 if(xml.InnerText.Trim().Equals(""))
                                 {
@@ -2688,8 +2688,8 @@ namespace FIUReporting.Classes
                     mem.Seek(0, SeekOrigin.Begin);
                     txWr = new StreamWriter(mem);
 
-                    var htm = (IXmlLineInfo)xmlrTemp;
-                    var Row = htm.LineNumber;
+                    var lineInfo = (IXmlLineInfo)xmlrTemp;
+                    var Row = lineInfo.LineNumber;
                     // ToArray gives only the bytes of the transform output, not the spare
                     // capacity of the internal buffer.
                     System.IO.File.WriteAllBytes(ParamStrOutputFile, mem.ToArray());
