@@ -188,15 +188,15 @@ namespace FIUReporting.Classes
 
             //Add Parent/Child/Columns to the Dataset
             var lstdr = new List<DataRelation>();
-            foreach (DataRelation dt in DSXSDFile.Relations)
+            foreach (DataRelation relation in DSXSDFile.Relations)
             {
-                lstdr.Add(dt);
+                lstdr.Add(relation);
 
             }
 
             for (int i = DSXSDFile.Relations.Count - 1; i >= 0; i--)
             {
-                DataRelation ds = DSXSDFile.Relations[i];
+                DataRelation relation = DSXSDFile.Relations[i];
                 DSXSDFile.Relations.RemoveAt(i);
             }
 
@@ -302,8 +302,8 @@ namespace FIUReporting.Classes
             // nests the children.
             for (int i = 0; i < lstdr.Count; i++)
             {
-                DataRelation ds = lstdr[i];
-                DSXSDFile.Relations.Add(ds);
+                DataRelation relation = lstdr[i];
+                DSXSDFile.Relations.Add(relation);
 
             }
             DSXSDFile.AcceptChanges();
