@@ -1394,7 +1394,7 @@ namespace FIUReporting.Classes
                                     range3 = _excelSheet1.Cells[20, "F"] as Microsoft.Office.Interop.Excel.Range;
                                     if (actualErr.Contains("BatchDate") && actualErr.Contains("value should not be greater than system date"))
                                     {
-                                        if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
+                                        if (range3.Value2 != null || range3.Value2 != (object)string.Empty)
                                         {
                                             DateTime Date = range3.Value2 is double ? DateTime.FromOADate((double)range3.Value2) : Convert.ToDateTime(range3.Value2);
 
@@ -1409,7 +1409,7 @@ namespace FIUReporting.Classes
                                     }
                                     if (actualErr.Contains("BatchDate") && actualErr.Contains("value should not be earlier than one year from system date"))
                                     {
-                                        if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
+                                        if (range3.Value2 != null || range3.Value2 != (object)string.Empty)
                                         {
                                             DateTime Date = range3.Value2 is double ? DateTime.FromOADate((double)range3.Value2) : Convert.ToDateTime(range3.Value2);
 
@@ -1427,7 +1427,7 @@ namespace FIUReporting.Classes
                                         for (int i = 6; i <= 1000; i++)
                                         {
                                             range3 = _excelSheet2.Cells[i, "F"] as Microsoft.Office.Interop.Excel.Range;
-                                            if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
+                                            if (range3.Value2 != null && range3.Value2 != (object)string.Empty)
                                             {
                                                 if (range3.Value2.ToString().Length < 8)
                                                 {
@@ -1454,7 +1454,7 @@ namespace FIUReporting.Classes
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet7.Cells[i, "D"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 == null || (object)range3.Value2 == (object)string.Empty)
+                                        if (range3.Value2 == null || range3.Value2 == (object)string.Empty)
                                         {
                                             Trow = i.ToString();
                                             break;
@@ -1477,7 +1477,7 @@ namespace FIUReporting.Classes
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet7.Cells[i, "O"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 == null || (object)range3.Value2 == (object)string.Empty)
+                                        if (range3.Value2 == null || range3.Value2 == (object)string.Empty)
                                         {
                                             Trow = i.ToString();
                                             break;
@@ -1499,7 +1499,7 @@ namespace FIUReporting.Classes
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet7.Cells[i, "G"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
+                                        if (range3.Value2 != null && range3.Value2 != (object)string.Empty)
                                         {
                                             if (range3.Value2.ToString().Length < 8)
                                             {
@@ -1529,7 +1529,7 @@ namespace FIUReporting.Classes
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet3.Cells[i, "W"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
+                                        if (range3.Value2 != null || range3.Value2 != (object)string.Empty)
                                         {
                                             DateTime EnteredDate = range3.Value2 is double ? DateTime.FromOADate((double)range3.Value2) : Convert.ToDateTime(range3.Value2);
                                             if (EnteredDate > System.DateTime.Now)
@@ -1557,7 +1557,7 @@ namespace FIUReporting.Classes
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet3.Cells[i, "AD"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 == null || (object)range3.Value2 == (object)string.Empty)
+                                        if (range3.Value2 == null || range3.Value2 == (object)string.Empty)
                                         {
                                             PArow = i.ToString();
                                             break;
@@ -1580,7 +1580,7 @@ namespace FIUReporting.Classes
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet3.Cells[i, "F"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
+                                        if (range3.Value2 != null && range3.Value2 != (object)string.Empty)
                                         {
                                             if (range3.Value2.ToString().Length < 8)
                                             {
@@ -1605,7 +1605,7 @@ namespace FIUReporting.Classes
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet6.Cells[i, "X"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
+                                        if (range3.Value2 != null || range3.Value2 != (object)string.Empty)
                                         {
                                             DateTime EnteredDate = range3.Value2 is double ? DateTime.FromOADate((double)range3.Value2) : Convert.ToDateTime(range3.Value2);
                                             if (EnteredDate > DateTime.Now)
@@ -1630,7 +1630,7 @@ namespace FIUReporting.Classes
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet6.Cells[i, "F"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
+                                        if (range3.Value2 != null && range3.Value2 != (object)string.Empty)
                                         {
                                             if (range3.Value2.ToString().Length < 8)
                                             {
@@ -1657,7 +1657,7 @@ namespace FIUReporting.Classes
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet2.Cells[i, "C"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
+                                        if (range3.Value2 != null || range3.Value2 != (object)string.Empty)
                                         {
                                             DateTime EnteredDate = range3.Value2 is double ? DateTime.FromOADate((double)range3.Value2) : Convert.ToDateTime(range3.Value2);
                                             if (EnteredDate > System.DateTime.Now)
@@ -1678,7 +1678,7 @@ namespace FIUReporting.Classes
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet2.Cells[i, "C"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null || (object)range3.Value2 != (object)string.Empty)
+                                        if (range3.Value2 != null || range3.Value2 != (object)string.Empty)
                                         {
                                             DateTime EnteredDate = range3.Value2 is double ? DateTime.FromOADate((double)range3.Value2) : Convert.ToDateTime(range3.Value2);
                                             if (EnteredDate < System.DateTime.Now.AddYears(-1))
@@ -1704,7 +1704,7 @@ namespace FIUReporting.Classes
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet2.Cells[i, "AC"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
+                                        if (range3.Value2 != null && range3.Value2 != (object)string.Empty)
                                         {
                                             if (range3.Value2.ToString().Length < 5)
                                             {
@@ -1727,7 +1727,7 @@ namespace FIUReporting.Classes
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet2.Cells[i, "AH"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
+                                        if (range3.Value2 != null && range3.Value2 != (object)string.Empty)
                                         {
                                             if (range3.Value2.ToString().Length < 8)
                                             {
@@ -1750,7 +1750,7 @@ namespace FIUReporting.Classes
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet2.Cells[i, "P"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
+                                        if (range3.Value2 != null && range3.Value2 != (object)string.Empty)
                                         {
                                             if (Convert.ToInt32(range3.Value2.ToString()) > 1000000000)
                                             {
@@ -1774,7 +1774,7 @@ namespace FIUReporting.Classes
                                     for (int i = 6; i <= 1000; i++)
                                     {
                                         range3 = _excelSheet2.Cells[i, "Q"] as Microsoft.Office.Interop.Excel.Range;
-                                        if ((object)range3.Value2 != null && (object)range3.Value2 != (object)string.Empty)
+                                        if (range3.Value2 != null && range3.Value2 != (object)string.Empty)
                                         {
                                             if (Convert.ToInt32(range3.Value2.ToString()) > 1000000000)
                                             {
