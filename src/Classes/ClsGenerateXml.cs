@@ -1595,11 +1595,11 @@ namespace FIUReporting.Classes
 
                                 //sheet TRFLPE
                                 range10 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
-                                string aboveErrsence = range10.Value2.ToString().Trim();
+                                string aboveErrLpe = range10.Value2.ToString().Trim();
 
-                                string actualErrsence = aboveErrsence.Split('#').Last().Trim();
+                                string actualErrLpe = aboveErrLpe.Split('#').Last().Trim();
 
-                                if (actualErrsence == "Date Of Incorporation value should not be greater than system date")
+                                if (actualErrLpe == "Date Of Incorporation value should not be greater than system date")
                                 {
                                     string PArow = "";
                                     for (int i = 6; i <= 1000; i++)
@@ -1621,10 +1621,10 @@ namespace FIUReporting.Classes
                                 }
 
                                 range10 = _excelSheet8.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
-                                aboveErrsence = range10.Value2.ToString().Trim();
+                                aboveErrLpe = range10.Value2.ToString().Trim();
 
-                                actualErrsence = aboveErrsence.Split('#').Last().Trim();
-                                if (actualErrsence == "Address length should be minimum 8")
+                                actualErrLpe = aboveErrLpe.Split('#').Last().Trim();
+                                if (actualErrLpe == "Address length should be minimum 8")
                                 {
                                     string PArow = "";
                                     for (int i = 6; i <= 1000; i++)
