@@ -80,7 +80,7 @@ namespace FIUReporting.Classes
             string XMLFileName = clsReport.PropPubStrReportName + "_" + clsReport.PropPubStrReportFormat + "_" + FIUREIDValue + "_" + RptMonth;
             string XMLFileNameCopy = clsReport.PropPubStrReportName + "_" + clsReport.PropPubStrReportFormat;
             //path of xsd file
-            string xsdPath = System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\" + XSDFile;
+            string xsdPath = System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\" + XSDFile;
 
             //add schema to dataset
             DataSet oDataSet = new DataSet();
@@ -430,13 +430,13 @@ namespace FIUReporting.Classes
                 // Helper.xml in the report's folder under the application directory is rewritten
                 // on every run, so that folder must be writable. Its root must contain a Today
                 // element, or SetValue throws NullReferenceException.
-                XDocument xHelper = XDocument.Load(System.AppDomain.CurrentDomain.BaseDirectory.ToString() +"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\Helper.xml");
+                XDocument xHelper = XDocument.Load(System.AppDomain.CurrentDomain.BaseDirectory +"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\Helper.xml");
                 xHelper.Root.Element("Today").SetValue(System.DateTime.Now.ToString("yyyy-MM-dd"));
-                xHelper.Save(System.AppDomain.CurrentDomain.BaseDirectory.ToString() +"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\Helper.xml");
+                xHelper.Save(System.AppDomain.CurrentDomain.BaseDirectory +"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\Helper.xml");
                 string xmlFilePath = OutputFolderPath + "\\" + XMLFileName + ".xml";
 
                 //the xslt file is applied to the generated xml file and validated against the helper excel file
-                FunPriDQRValidation(xmlFilePath, System.AppDomain.CurrentDomain.BaseDirectory.ToString() +"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\" + XSLTFile, OutputFolderPath + "\\" + XMLFileName + "_DQR_Errors.html");
+                FunPriDQRValidation(xmlFilePath, System.AppDomain.CurrentDomain.BaseDirectory +"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\" + XSLTFile, OutputFolderPath + "\\" + XMLFileName + "_DQR_Errors.html");
                 // The same stamp names the backup copy below and is passed to the DQR Excel step,
                 // which deletes that backup and copies the rewritten list under the same name.
                 string DqrTimestamp = DateTime.Now.ToString("dd-MM-yyyy HH.mm.ss");
@@ -820,9 +820,9 @@ namespace FIUReporting.Classes
                         // which skips ErrorFileGenDQR and leaves OriginalFileNm as the four-column
                         // table.
                         splitA = aRow.Split(':');
-                        ErrorKey = splitA[1].ToString();
+                        ErrorKey = splitA[1];
                         splitBC = ErrorKey.Split(' ');
-                        string ActualLineNumber = splitBC[0].ToString();
+                        string ActualLineNumber = splitBC[0];
                         range2 = _excelSheet8.Cells[iRow, "E"] as Microsoft.Office.Interop.Excel.Range;
 
                         // The XML is reloaded with line info for every error row. The line numbers
@@ -1035,7 +1035,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "ReportSerialNum")
                                         {
-                                            Arow = xel.Value.ToString();
+                                            Arow = xel.Value;
                                             break;
                                         }
                                     }
@@ -1058,7 +1058,7 @@ namespace FIUReporting.Classes
                                     // folder sits under the Path setting with no report id, so all
                                     // report ids share these files. A doubled separator from Path
                                     // ending in "\" is accepted in Windows paths.
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFRPT.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFRPT.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
                                     range4.Value2 = PArow;
 
@@ -1077,7 +1077,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "InstitutionRefNum")
                                         {
-                                            PInstitutionID = xel.Value.ToString();
+                                            PInstitutionID = xel.Value;
                                             break;
                                         }
                                     }
@@ -1096,7 +1096,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "TRFBRC";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFBRC.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFBRC.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
                                     range4.Value2 = PArow;
 
@@ -1108,7 +1108,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "InstitutionRefNum")
                                         {
-                                            PInstitutionID = xel.Value.ToString();
+                                            PInstitutionID = xel.Value;
                                             break;
                                         }
                                     }
@@ -1126,7 +1126,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "TRFBRC";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFBRC.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFBRC.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
                                     range4.Value2 = PArow;
                                 }
@@ -1137,7 +1137,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "InstitutionRefNum")
                                         {
-                                            PInstitutionID = xel.Value.ToString();
+                                            PInstitutionID = xel.Value;
                                             break;
                                         }
                                     }
@@ -1155,7 +1155,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "TRFBRC";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFBRC.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFBRC.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
                                     range4.Value2 = PArow;
                                 }
@@ -1177,7 +1177,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "ReportSerialNum")
                                         {
-                                            PTransactionID = xel.Value.ToString();
+                                            PTransactionID = xel.Value;
                                             count++;
                                             break;
                                         }
@@ -1187,12 +1187,12 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "TransactionDate")
                                         {
-                                            PTransactionID += xel.Value.ToString();
+                                            PTransactionID += xel.Value;
                                             count++;
                                         }
                                         if (xel.Name.LocalName == "TransactionRefNum")
                                         {
-                                            PTransactionID += xel.Value.ToString();
+                                            PTransactionID += xel.Value;
                                             count++;
 
                                             break;
@@ -1215,7 +1215,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "TRFTRN";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFTRN.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFTRN.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
                                     // count stays 0 only when none of the three key parts is
                                     // present. F then gets six spaces instead of a row number.
@@ -1235,7 +1235,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "TransactionRefNum")
                                         {
-                                            PTransactionID = xel.Value.ToString();
+                                            PTransactionID = xel.Value;
                                             count++;
                                             break;
                                         }
@@ -1254,7 +1254,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "TRFTRN";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFTRN.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFTRN.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
                                     if (count == 0)
                                         range4.Value2 = "      ";
@@ -1276,7 +1276,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "PersonName")
                                         {
-                                            PPersonname = xel.Value.ToString();
+                                            PPersonname = xel.Value;
                                         }
                                         else if (xel.Name.LocalName == "LegalPerson")
                                         {
@@ -1317,12 +1317,12 @@ namespace FIUReporting.Classes
                                         // because the same tag names occur under both.
                                         if (Destination.Parent.Name.LocalName == "CommunicationAddress" || Destination.Parent.Name.LocalName == "SecondAddress")
                                         {
-                                            colName = getAddressInpLpe(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFINP.xml", Destination.Name.LocalName.ToString(), Destination.Parent.Name.LocalName.ToString());
+                                            colName = getAddressInpLpe(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFINP.xml", Destination.Name.LocalName, Destination.Parent.Name.LocalName);
                                         }
                                         else
                                         {
 
-                                            colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFINP.xml", Destination.Name.LocalName.ToString());
+                                            colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFINP.xml", Destination.Name.LocalName);
                                         }
 
                                         range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
@@ -1354,12 +1354,12 @@ namespace FIUReporting.Classes
                                         // both address kinds.
                                         if (Destination.Parent.Name.LocalName == "CommunicationAddress" || Destination.Parent.Name.LocalName == "SecondAddress")
                                         {
-                                            colName = getAddressInpLpe(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFLPE.xml", Destination.Name.LocalName.ToString(), Destination.Parent.Name.LocalName.ToString());
+                                            colName = getAddressInpLpe(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFLPE.xml", Destination.Name.LocalName, Destination.Parent.Name.LocalName);
                                         }
                                         else
                                         {
 
-                                            colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFLPE.xml", Destination.Name.LocalName.ToString());
+                                            colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFLPE.xml", Destination.Name.LocalName);
                                         }
 
                                         range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
@@ -2002,9 +2002,9 @@ namespace FIUReporting.Classes
                         // line. For "x:42 y" this gives 42. A Position without ':' throws, and the
                         // catch below then skips ErrorFileGenDQR.
                         splitA = aRow.Split(':');
-                        ErrorKey = splitA[1].ToString();
+                        ErrorKey = splitA[1];
                         splitBC = ErrorKey.Split(' ');
-                        string ActualLineNumber = splitBC[0].ToString();
+                        string ActualLineNumber = splitBC[0];
                         range2 = _excelSheet7.Cells[iRow, "E"] as Microsoft.Office.Interop.Excel.Range; //p
 
 
@@ -2206,7 +2206,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "ReportSerialNum")
                                         {
-                                            Arow = xel.Value.ToString();
+                                            Arow = xel.Value;
                                             break;
                                         }
                                     }
@@ -2224,7 +2224,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "ARFRPT";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFRPT.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFRPT.xml", Destination.Name.LocalName);
 
 
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
@@ -2239,7 +2239,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "ReportSerialNum")
                                         {
-                                            Arow = xel.Value.ToString();
+                                            Arow = xel.Value;
                                             break;
                                         }
                                     }
@@ -2257,7 +2257,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "ARFRPT";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFRPT.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFRPT.xml", Destination.Name.LocalName);
 
 
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
@@ -2274,7 +2274,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "AccountNumber")
                                         {
-                                            PAccountNumber = xel.Value.ToString();
+                                            PAccountNumber = xel.Value;
                                             break;
                                         }
                                     }
@@ -2299,9 +2299,9 @@ namespace FIUReporting.Classes
                                     // in ARFACC.xml.
                                     range5 = _excelSheet7.Cells[iRow, "C"] as Microsoft.Office.Interop.Excel.Range;
                                     string AcctErrorStr = range5.Value2.ToString().Trim();
-                                    string tag = getTagName(AcctErrorStr, Destination.Name.LocalName.ToString());
+                                    string tag = getTagName(AcctErrorStr, Destination.Name.LocalName);
                                     range1.Value2 = "ARFACC";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFACC.xml", tag);
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFACC.xml", tag);
                                     range2.Value2 = tag + "(" + colName + ")";
 
                                     range4.Value2 = PArow;
@@ -2320,7 +2320,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "BranchRefNum")
                                         {
-                                            PBranch = xel.Value.ToString();
+                                            PBranch = xel.Value;
                                             break;
                                         }
                                     }
@@ -2339,7 +2339,7 @@ namespace FIUReporting.Classes
                                     }
 
                                     range1.Value2 = "ARFBRC";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFBRC.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFBRC.xml", Destination.Name.LocalName);
 
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
                                     range4.Value2 = PArow;
@@ -2352,7 +2352,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "BranchRefNum")
                                         {
-                                            PBranch = xel.Value.ToString();
+                                            PBranch = xel.Value;
                                             break;
                                         }
                                     }
@@ -2370,7 +2370,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "ARFBRC";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFBRC.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFBRC.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
 
                                     range4.Value2 = PArow;
@@ -2383,7 +2383,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "BranchRefNum")
                                         {
-                                            PBranch = xel.Value.ToString();
+                                            PBranch = xel.Value;
                                             break;
                                         }
                                     }
@@ -2401,7 +2401,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "ARFBRC";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFBRC.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFBRC.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
 
                                     range4.Value2 = PArow;
@@ -2414,7 +2414,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "BranchRefNum")
                                         {
-                                            PBranch = xel.Value.ToString();
+                                            PBranch = xel.Value;
                                             break;
                                         }
                                     }
@@ -2432,7 +2432,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "ARFBRC";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFBRC.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFBRC.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
 
                                     range4.Value2 = PArow;
@@ -2452,7 +2452,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "TransactionID")
                                         {
-                                            PTransactionID = xel.Value.ToString();
+                                            PTransactionID = xel.Value;
                                             count++;
                                             break;
                                         }
@@ -2471,7 +2471,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "ARFTRN";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFTRN.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFTRN.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
                                     if (count == 0)
                                         range4.Value2 = "      ";
@@ -2487,7 +2487,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "TransactionID")
                                         {
-                                            PTransactionID = xel.Value.ToString();
+                                            PTransactionID = xel.Value;
                                             count++;
                                             break;
                                         }
@@ -2506,7 +2506,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "ARFTRN";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFTRN.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFTRN.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
 
                                     if (count == 0)
@@ -2528,7 +2528,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "PersonName")
                                         {
-                                            PPersonname = xel.Value.ToString();
+                                            PPersonname = xel.Value;
                                         }
                                         else if (xel.Name.LocalName == "LegalPerson")
                                         {
@@ -2561,12 +2561,12 @@ namespace FIUReporting.Classes
                                         string colName = "";
                                         if (Destination.Parent.Name.LocalName == "CommunicationAddress" || Destination.Parent.Name.LocalName == "SecondAddress")
                                         {
-                                            colName = getAddressInpLpe(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFINP.xml", Destination.Name.LocalName.ToString(), Destination.Parent.Name.LocalName.ToString());
+                                            colName = getAddressInpLpe(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFINP.xml", Destination.Name.LocalName, Destination.Parent.Name.LocalName);
                                         }
                                         else
                                         {
 
-                                            colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFINP.xml", Destination.Name.LocalName.ToString());
+                                            colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFINP.xml", Destination.Name.LocalName);
                                         }
                                         range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
                                         range4.Value2 = PArow;
@@ -2591,12 +2591,12 @@ namespace FIUReporting.Classes
                                         string colName = "";
                                         if (Destination.Parent.Name.LocalName == "CommunicationAddress" || Destination.Parent.Name.LocalName == "SecondAddress")
                                         {
-                                            colName = getAddressInpLpe(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFLPE.xml", Destination.Name.LocalName.ToString(), Destination.Parent.Name.LocalName.ToString());
+                                            colName = getAddressInpLpe(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFLPE.xml", Destination.Name.LocalName, Destination.Parent.Name.LocalName);
                                         }
                                         else
                                         {
 
-                                            colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFLPE.xml", Destination.Name.LocalName.ToString());
+                                            colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFLPE.xml", Destination.Name.LocalName);
                                         }
                                         range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
                                         range4.Value2 = PArow;
@@ -2620,7 +2620,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "PersonName")
                                         {
-                                            PPersonname = xel.Value.ToString();
+                                            PPersonname = xel.Value;
                                         }
                                         else if (xel.Name.LocalName == "LegalPerson")
                                         {
@@ -2653,12 +2653,12 @@ namespace FIUReporting.Classes
                                         string colName = "";
                                         if (Destination.Parent.Name.LocalName == "CommunicationAddress" || Destination.Parent.Name.LocalName == "SecondAddress")
                                         {
-                                            colName = getAddressInpLpe(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFINP.xml", Destination.Name.LocalName.ToString(), Destination.Parent.Name.LocalName.ToString());
+                                            colName = getAddressInpLpe(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFINP.xml", Destination.Name.LocalName, Destination.Parent.Name.LocalName);
                                         }
                                         else
                                         {
 
-                                            colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFINP.xml", Destination.Name.LocalName.ToString());
+                                            colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFINP.xml", Destination.Name.LocalName);
                                         }
                                         range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
                                         range4.Value2 = PArow;
@@ -2683,12 +2683,12 @@ namespace FIUReporting.Classes
                                         string colName = "";
                                         if (Destination.Parent.Name.LocalName == "CommunicationAddress" || Destination.Parent.Name.LocalName == "SecondAddress")
                                         {
-                                            colName = getAddressInpLpe(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFLPE.xml", Destination.Name.LocalName.ToString(), Destination.Parent.Name.LocalName.ToString());
+                                            colName = getAddressInpLpe(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFLPE.xml", Destination.Name.LocalName, Destination.Parent.Name.LocalName);
                                         }
                                         else
                                         {
 
-                                            colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFLPE.xml", Destination.Name.LocalName.ToString());
+                                            colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFLPE.xml", Destination.Name.LocalName);
                                         }
                                         range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
                                         range4.Value2 = PArow;
@@ -3005,7 +3005,7 @@ namespace FIUReporting.Classes
             {
                 if (p.ProcessName == "EXCEL")
                 {
-                    if (p.MainWindowTitle.ToString().Contains("ErrorExcel"))
+                    if (p.MainWindowTitle.Contains("ErrorExcel"))
                     {
                         p.Kill();
                     }
@@ -3097,9 +3097,9 @@ namespace FIUReporting.Classes
                         // line. For "x:42 y" this gives 42. A Position without ':' throws, and the
                         // catch below then skips ErrorFileGenDQR.
                         splitA = aRow.Split(':');
-                        ErrorKey = splitA[1].ToString();
+                        ErrorKey = splitA[1];
                         splitBC = ErrorKey.Split(' ');
-                        string ActualLineNumber = splitBC[0].ToString();
+                        string ActualLineNumber = splitBC[0];
                         range4 = _excelSheet4.Cells[iRow, "F"] as Microsoft.Office.Interop.Excel.Range; //p
                         range2 = _excelSheet4.Cells[iRow, "E"] as Microsoft.Office.Interop.Excel.Range; //p
 
@@ -3299,7 +3299,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "ReportSerialNum")
                                         {
-                                            Arow = xel.Value.ToString();
+                                            Arow = xel.Value;
                                             break;
                                         }
                                     }
@@ -3317,7 +3317,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "CRFRPT";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFRPT.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFRPT.xml", Destination.Name.LocalName);
 
 
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
@@ -3332,7 +3332,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "ReportSerialNum")
                                         {
-                                            Arow = xel.Value.ToString();
+                                            Arow = xel.Value;
                                             break;
                                         }
                                     }
@@ -3350,7 +3350,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "CRFRPT";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFRPT.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFRPT.xml", Destination.Name.LocalName);
 
 
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
@@ -3368,7 +3368,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "BranchRefNum")
                                         {
-                                            PBranch = xel.Value.ToString();
+                                            PBranch = xel.Value;
                                             break;
                                         }
                                     }
@@ -3386,7 +3386,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "CRFBRC";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFBRC.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFBRC.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
 
                                     range4.Value2 = PArow;
@@ -3399,7 +3399,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "BranchRefNum")
                                         {
-                                            PBranch = xel.Value.ToString();
+                                            PBranch = xel.Value;
                                             break;
                                         }
                                     }
@@ -3417,7 +3417,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "CRFBRC";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFBRC.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFBRC.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
 
                                     range4.Value2 = PArow;
@@ -3430,7 +3430,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "BranchRefNum")
                                         {
-                                            PBranch = xel.Value.ToString();
+                                            PBranch = xel.Value;
                                             break;
                                         }
                                     }
@@ -3448,7 +3448,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "CRFBRC";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFBRC.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFBRC.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
 
                                     range4.Value2 = PArow;
@@ -3461,7 +3461,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "BranchRefNum")
                                         {
-                                            PBranch = xel.Value.ToString();
+                                            PBranch = xel.Value;
                                             break;
                                         }
                                     }
@@ -3479,7 +3479,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "CRFBRC";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFBRC.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFBRC.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
 
                                     range4.Value2 = PArow;
@@ -3498,7 +3498,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (xel.Name.LocalName == "CurrencySerialNum")
                                         {
-                                            CurrencySerialNum = xel.Value.ToString();
+                                            CurrencySerialNum = xel.Value;
                                             count++;
                                             break;
                                         }
@@ -3517,7 +3517,7 @@ namespace FIUReporting.Classes
                                         }
                                     }
                                     range1.Value2 = "CRFTRN";
-                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFTRN.xml", Destination.Name.LocalName.ToString());
+                                    string colName = GetcolumnName(System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFTRN.xml", Destination.Name.LocalName);
                                     range2.Value2 = Destination.Name.LocalName + "(" + colName + ")";
 
                                     range4.Value2 = PTRow;
@@ -3675,7 +3675,7 @@ namespace FIUReporting.Classes
             {
                 if (xelement.Name.LocalName == tagName)
                 {
-                    FieldName = xelement.Value.ToString();
+                    FieldName = xelement.Value;
                     break;
                 }
             }
@@ -3700,7 +3700,7 @@ namespace FIUReporting.Classes
                     {
                         if (xelementchild.Name.LocalName == tagName)
                         {
-                            FieldName = xelementchild.Value.ToString();
+                            FieldName = xelementchild.Value;
                             break;
                         }
                     }
@@ -3750,7 +3750,7 @@ namespace FIUReporting.Classes
 
         private void FindRemoveEmptyTags(string ClientXMLPath, string ReportId)
         {
-            string BaseXMLPath = System.AppDomain.CurrentDomain.BaseDirectory.ToString()+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\NonMandate.xml";
+            string BaseXMLPath = System.AppDomain.CurrentDomain.BaseDirectory+"\\"+System.Configuration.ConfigurationManager.AppSettings["Path"] + ReportId + "\\NonMandate.xml";
             deleteEmptyRows(BaseXMLPath, ClientXMLPath);
         }
 
