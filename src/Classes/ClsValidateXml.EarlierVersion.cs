@@ -1970,19 +1970,19 @@ namespace FIUReporting.Classes
         }
 
         /// <summary>
-        /// Despite the parameter names, elememt is the path of a mapping file and sheetName is an
-        /// XML element name. The method returns the text of the first direct child of the root with
-        /// that local name, or "" if none matches. For example, a child
+        /// mappingFile is the path of a mapping file and tagName is an XML element name. The
+        /// method returns the text of the first direct child of the root with that local name, or
+        /// "" if none matches. For example, a child
         /// &lt;AccountNumber&gt;D&lt;/AccountNumber&gt; yields "D", shown as "AccountNumber(D)".
         /// </summary>
-        string GetcolumnName(string elememt, string sheetName)
+        string GetcolumnName(string mappingFile, string tagName)
         {
             string colNm = "";
-            XDocument xDoc = XDocument.Load(elememt);
+            XDocument xDoc = XDocument.Load(mappingFile);
 
             foreach (XElement ele in xDoc.Root.Elements())
             {
-                if (ele.Name.LocalName == sheetName)
+                if (ele.Name.LocalName == tagName)
                 {
                     colNm = ele.Value.ToString();
                     break;
@@ -1994,14 +1994,14 @@ namespace FIUReporting.Classes
 
         /// <summary>
         /// This is a two-level lookup. It finds the root child named after the address group
-        /// (parentAddress), then the child named after the field (sheetname) inside it. It returns
+        /// (parentAddress), then the child named after the field (tagName) inside it. It returns
         /// "" when either level is missing, and when the group appears more than once, the last
         /// match wins.
         /// </summary>
-        string getAddressInpLpe(string element, string sheetname, string parentAddress)
+        string getAddressInpLpe(string mappingFile, string tagName, string parentAddress)
         {
             string colNm = "";
-            XDocument xDoc = XDocument.Load(element);
+            XDocument xDoc = XDocument.Load(mappingFile);
 
             foreach (XElement ele in xDoc.Root.Elements())
             {
@@ -2009,7 +2009,7 @@ namespace FIUReporting.Classes
                 {
                     foreach (XElement ele2 in ele.Elements())
                     {
-                        if (ele2.Name.LocalName == sheetname)
+                        if (ele2.Name.LocalName == tagName)
                         {
                             colNm = ele2.Value.ToString();
                             break;

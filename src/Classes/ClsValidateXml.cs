@@ -2674,13 +2674,13 @@ namespace FIUReporting.Classes
         /// label. Returns the first child whose local name equals the second argument, or "" when
         /// none does. The file is loaded on every call, and a missing file throws.
         /// </summary>
-        private string GetcolumnName(string elememt, string sheetName)
+        private string GetcolumnName(string mappingFile, string tagName)
         {
             string result = "";
-            var xdoc = XDocument.Load(elememt);
+            var xdoc = XDocument.Load(mappingFile);
             foreach (XElement items in xdoc.Root.Elements())
             {
-                if (items.Name.LocalName == sheetName)
+                if (items.Name.LocalName == tagName)
                 {
                     result = items.Value.ToString();
                     break;
@@ -2694,10 +2694,10 @@ namespace FIUReporting.Classes
         /// child named after the element. Returns "" when either level is missing. Only the inner
         /// loop breaks, so a later section with the same name can replace an earlier result.
         /// </summary>
-        private string getAddressInpLpe(string element, string sheetname, string parentAddress)
+        private string getAddressInpLpe(string mappingFile, string tagName, string parentAddress)
         {
             string result = "";
-            var xdoc = XDocument.Load(element);
+            var xdoc = XDocument.Load(mappingFile);
             foreach (XElement items in xdoc.Root.Elements())
             {
 
@@ -2706,7 +2706,7 @@ namespace FIUReporting.Classes
 
                     foreach (XElement items1 in items.Elements())
                     {
-                        if (items1.Name.LocalName == sheetname)
+                        if (items1.Name.LocalName == tagName)
                         {
                             result = items1.Value.ToString();
                             break;
