@@ -218,8 +218,7 @@ namespace FIUReporting.Classes
 
         string getExt(string ClientExcel)
         {
-            string Ext = "";
-            Ext = Path.GetExtension(ClientExcel).ToString();
+            string Ext = Path.GetExtension(ClientExcel);
             return Ext;
         }
         /// <summary>
@@ -269,7 +268,7 @@ namespace FIUReporting.Classes
         /// </summary>
         void SchemaErrorResolver(string xmlFilePath, string OriginalFileNm, string ClientExcel)
         {
-            string Ext = getExt(ClientExcel).ToString();
+            string Ext = getExt(ClientExcel);
             string Cn3 = "";
             string ConnStr1 = getConnStr1(Ext);
             string ConnStr2 = getConnStr2(Ext);
@@ -1268,7 +1267,7 @@ namespace FIUReporting.Classes
         /// </summary>
         void SchemaErrorResolverCcr(string xmlFilePath, string OriginalFileNm, string ClientExcel)
         {
-            string Ext = getExt(ClientExcel).ToString();
+            string Ext = getExt(ClientExcel);
             string Cn3 = "";
             string ConnStr1 = getConnStr1(Ext);
             string ConnStr2 = getConnStr2(Ext);
@@ -1878,8 +1877,7 @@ namespace FIUReporting.Classes
         void ErrorFileGen(string TempExcelPath, Excel.Workbook book)
         {
 
-            DataTable errorDataTable = new DataTable();
-            errorDataTable = ErrorDTAble(book);
+            DataTable errorDataTable = ErrorDTAble(book);
 
             // To eliminate duplicate error rows
             List<string> valid = new List<string>();
@@ -1961,7 +1959,7 @@ namespace FIUReporting.Classes
             {
                 if (p.ProcessName == "EXCEL")
                 {
-                    if (p.MainWindowTitle.ToString().Contains("ErrorExcel"))
+                    if (p.MainWindowTitle.Contains("ErrorExcel"))
                     {
                         p.Kill();
                     }
@@ -2047,28 +2045,22 @@ namespace FIUReporting.Classes
                     dr = ErrorFIle.NewRow();
 
                     cellA = (Excel.Range)newsheetA.Cells[i, "A"];
-                    string s1 = (cellA.Value2.ToString());
-
-                    dr["A"] = s1;
+                    dr["A"] = cellA.Value2.ToString();
 
                     cell1A = (Excel.Range)newsheetA.Cells[i, "B"];
                     // Every row up to the first blank column A must have values in columns B to D.
                     // A null Value2 in any of them throws when ToString is called. Column E is
                     // empty on rows that were not traced.
-                    string s2 = (cell1A.Value2.ToString());
-                    dr["B"] = s2;
+                    dr["B"] = cell1A.Value2.ToString();
 
                     cell2A = (Excel.Range)newsheetA.Cells[i, "C"];
-                    string s3 = (cell2A.Value2.ToString());
-                    dr["C"] = s3;
+                    dr["C"] = cell2A.Value2.ToString();
 
                     cell3A = (Excel.Range)newsheetA.Cells[i, "D"];
-                    string s4 = (cell3A.Value2.ToString());
-                    dr["D"] = s4;
+                    dr["D"] = cell3A.Value2.ToString();
 
                     cell4A = (Excel.Range)newsheetA.Cells[i, "E"];
-                    string s5 = (cell4A.Value2 == null) ? string.Empty : cell4A.Value2.ToString();
-                    dr["E"] = s5;
+                    dr["E"] = (cell4A.Value2 == null) ? string.Empty : cell4A.Value2.ToString();
 
                     ErrorFIle.Rows.Add(dr);
                 }

@@ -231,8 +231,7 @@ namespace FIUReporting.Classes
 
         private string getExt(string ClientExcel)
         {
-            string str = "";
-            str = Path.GetExtension(ClientExcel).ToString();
+            string str = Path.GetExtension(ClientExcel);
             return str;
         }
 
@@ -274,7 +273,7 @@ namespace FIUReporting.Classes
             //To open input excel file and providing the Col name and value
             //Assign distinct range varibale
 
-            string Ext = getExt(ClientExcel).ToString();
+            string Ext = getExt(ClientExcel);
             string newExt = "";
             string str1 = getConnStr1(Ext);
             string str2 = getConnStr2(Ext);
@@ -1273,7 +1272,7 @@ namespace FIUReporting.Classes
             //To open input excel file and providing the Col name and value
             //Assign distinct range varibale
 
-            string Ext = getExt(ClientExcel).ToString();
+            string Ext = getExt(ClientExcel);
             string newExt = "";
             string str1 = getConnStr1(Ext);
             string str2 = getConnStr2(Ext);
@@ -1969,7 +1968,7 @@ namespace FIUReporting.Classes
             //To open input excel file and providing the Col name and value
             //Assign distinct range varibale
 
-            string Ext = getExt(ClientExcel).ToString();
+            string Ext = getExt(ClientExcel);
             string newExt = "";
             string str1 = getConnStr1(Ext);
             string str2 = getConnStr2(Ext);
@@ -2526,8 +2525,7 @@ namespace FIUReporting.Classes
 
         private void ErrorFileGen(string TempExcelPath, Excel.Workbook book)
         {
-            DataTable ErrRow = new DataTable();
-            ErrRow = ErrorDTAble(book);
+            DataTable ErrRow = ErrorDTAble(book);
             List<string> ErrList = new List<string>();
 
             // Overwrites the file that write() produced, under the same name, so the user sees the
@@ -2582,8 +2580,7 @@ namespace FIUReporting.Classes
         /// </summary>
         private void ErrorFileGenEft(string TempExcelPath, Excel.Workbook book)
         {
-            DataTable ErrRow = new DataTable();
-            ErrRow = ErrorDTAble(book);
+            DataTable ErrRow = ErrorDTAble(book);
             List<string> ErrList = new List<string>();
 
             System.IO.StreamWriter outputFile = new StreamWriter(OutFilePath + "\\" + Path.GetFileNameWithoutExtension(OutFilePath + "\\" + XmlFileName) + "_Schema_Errors.html");
@@ -2661,7 +2658,7 @@ namespace FIUReporting.Classes
             {
                 if (p.ProcessName == "EXCEL")
                 {
-                    if (p.MainWindowTitle.ToString().Contains("ErrorExcel"))
+                    if (p.MainWindowTitle.Contains("ErrorExcel"))
                     {
                         p.Kill();
                     }
