@@ -2630,14 +2630,14 @@ namespace FIUReporting.Classes
             int xhwnd = eobj.Application.Hwnd;
             // The handles come back as int and are cast to IntPtr for the native call.
             int chwnd = eClient.Application.Hwnd;
-            uint xidTor;
-            GetWindowThreadProcessId((IntPtr)xhwnd, out xidTor);
-            uint cidTor;
-            GetWindowThreadProcessId((IntPtr)chwnd, out cidTor);
+            uint xProcessId;
+            GetWindowThreadProcessId((IntPtr)xhwnd, out xProcessId);
+            uint cProcessId;
+            GetWindowThreadProcessId((IntPtr)chwnd, out cProcessId);
             Process[] processes = Process.GetProcessesByName("Excel");
             foreach (Process p in processes)
             {
-                if ((p.Id == xidTor) || (p.Id == cidTor))
+                if ((p.Id == xProcessId) || (p.Id == cProcessId))
                 {
                     p.CloseMainWindow();
                     p.Kill();
