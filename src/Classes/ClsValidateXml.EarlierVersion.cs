@@ -288,7 +288,7 @@ namespace FIUReporting.Classes
 
 
             // The resolved workbook is saved under this name after each row. The name contains
-            // "ErrorExcel", which Fn uses to find stray Excel windows.
+            // "ErrorExcel", which KillErrorExcelProcesses uses to find stray Excel windows.
             string tmpeName = OutFilePath + "\\SchemaErrorExcel" + Date1 + ".xls";
 
             // This name must keep its fixed prefix. Excel names the single sheet of an opened HTML
@@ -1952,7 +1952,7 @@ namespace FIUReporting.Classes
         /// instances showing the temporary SchemaErrorExcel files, and any other Excel window with
         /// that text in its title. The process name comparison is case sensitive.
         /// </summary>
-        public void Fn()
+        public void KillErrorExcelProcesses()
         {
             int count = Process.GetProcesses().Count();
             foreach (Process p in Process.GetProcesses())

@@ -2649,7 +2649,7 @@ namespace FIUReporting.Classes
         /// Kills every process named exactly "EXCEL" whose main window title contains "ErrorExcel".
         /// Names such as "SchemaErrorExcel…" match this, whoever started the process.
         /// </summary>
-        public void Fn()
+        public void KillErrorExcelProcesses()
         {
             int processRunning = Process.GetProcesses().Count();
 
