@@ -304,7 +304,7 @@ namespace FIUReporting.Classes
             Excel.ApplicationClass xAppOut = null;
             Excel.ApplicationClass xAppClient = null;
             Excel.Workbook xWorkBook = null;
-            Excel.Workbook xTRFBAT = null;
+            Excel.Workbook xClientBook = null;
             Excel._Worksheet xClientTRFTRN = null;
             Excel._Worksheet xClientTRFINP = null;
             Excel._Worksheet xClientTRFACC = null;
@@ -327,16 +327,16 @@ namespace FIUReporting.Classes
                     // A second Excel instance holds the client copy. ExcelKiller later ends both
                     // instances by process id.
                     xAppClient = new Excel.ApplicationClass();
-                    xTRFBAT = xAppClient.Workbooks.Open(inpClientExcel, 0, false, 5, "", "", true, Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
+                    xClientBook = xAppClient.Workbooks.Open(inpClientExcel, 0, false, 5, "", "", true, Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
 
                     // The client workbook must contain every sheet named here. A missing name
                     // fails the lookup before any row is resolved.
-                    xClientTRFTRN = xTRFBAT.Sheets["ARFTRN"] as Excel.Worksheet;
-                    xClientTRFINP = xTRFBAT.Sheets["ARFINP"] as Excel.Worksheet;
-                    xClientTRFACC = xTRFBAT.Sheets["ARFACC"] as Excel.Worksheet;
-                    xClientTRFBRC = xTRFBAT.Sheets["ARFBRC"] as Excel.Worksheet;
-                    xClientTRFLPE = xTRFBAT.Sheets["ARFLPE"] as Excel.Worksheet;
-                    xClientTRFRPT = xTRFBAT.Sheets["ARFRPT"] as Excel.Worksheet;
+                    xClientTRFTRN = xClientBook.Sheets["ARFTRN"] as Excel.Worksheet;
+                    xClientTRFINP = xClientBook.Sheets["ARFINP"] as Excel.Worksheet;
+                    xClientTRFACC = xClientBook.Sheets["ARFACC"] as Excel.Worksheet;
+                    xClientTRFBRC = xClientBook.Sheets["ARFBRC"] as Excel.Worksheet;
+                    xClientTRFLPE = xClientBook.Sheets["ARFLPE"] as Excel.Worksheet;
+                    xClientTRFRPT = xClientBook.Sheets["ARFRPT"] as Excel.Worksheet;
                     xSheet = xWorkBook.Sheets["New Microsoft Office Excel 97-2"] as Excel._Worksheet;
                     int xlineNm = 0;
                     try
@@ -1159,8 +1159,8 @@ namespace FIUReporting.Classes
                     if (xWorkBook != null)
                         xWorkBook.EnableAutoRecover = false;
                     
-                    if (xTRFBAT != null)
-                        xTRFBAT.EnableAutoRecover = false;
+                    if (xClientBook != null)
+                        xClientBook.EnableAutoRecover = false;
                     ExcelKiller(xAppOut, xAppClient);
                 }
                 else if (xAppOut != null)
@@ -1297,7 +1297,7 @@ namespace FIUReporting.Classes
             Excel.ApplicationClass xAppOut = null;
             Excel.ApplicationClass xAppClient = null;
             Excel.Workbook xWorkBook = null;
-            Excel.Workbook xTRFBAT1 = null;
+            Excel.Workbook xClientBook = null;
             Excel._Worksheet xClientTRFTRN1 = null;
             Excel._Worksheet xClientTRFINP1 = null;
             Excel._Worksheet xClientTRFPIN1 = null;
@@ -1318,14 +1318,14 @@ namespace FIUReporting.Classes
                     xAppOut = new Excel.ApplicationClass();
                     xWorkBook = xAppOut.Workbooks.Open(workingExcel, 0, false, 5, "", "", true, Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
                     xAppClient = new Excel.ApplicationClass();
-                    xTRFBAT1 = xAppClient.Workbooks.Open(inpClientExcel, 0, false, 5, "", "", true, Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
+                    xClientBook = xAppClient.Workbooks.Open(inpClientExcel, 0, false, 5, "", "", true, Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
 
-                    xClientTRFTRN1 = xTRFBAT1.Sheets["TRFTRN"] as Excel.Worksheet;
-                    xClientTRFINP1 = xTRFBAT1.Sheets["TRFINP"] as Excel.Worksheet;
-                    xClientTRFPIN1 = xTRFBAT1.Sheets["TRFPIN"] as Excel.Worksheet;
-                    xClientTRFBRC1 = xTRFBAT1.Sheets["TRFBRC"] as Excel.Worksheet;
-                    xClientTRFLPE1 = xTRFBAT1.Sheets["TRFLPE"] as Excel.Worksheet;
-                    xClientTRFRPT1 = xTRFBAT1.Sheets["TRFRPT"] as Excel.Worksheet;
+                    xClientTRFTRN1 = xClientBook.Sheets["TRFTRN"] as Excel.Worksheet;
+                    xClientTRFINP1 = xClientBook.Sheets["TRFINP"] as Excel.Worksheet;
+                    xClientTRFPIN1 = xClientBook.Sheets["TRFPIN"] as Excel.Worksheet;
+                    xClientTRFBRC1 = xClientBook.Sheets["TRFBRC"] as Excel.Worksheet;
+                    xClientTRFLPE1 = xClientBook.Sheets["TRFLPE"] as Excel.Worksheet;
+                    xClientTRFRPT1 = xClientBook.Sheets["TRFRPT"] as Excel.Worksheet;
                     xSheet = xWorkBook.Sheets["New Microsoft Office Excel 97-2"] as Excel._Worksheet;
                     int xlineNm = 0;
                     for (int i = 2; i <= 1000; i++)
@@ -1861,8 +1861,8 @@ namespace FIUReporting.Classes
                     if (xWorkBook != null)
                         xWorkBook.EnableAutoRecover = false;
                     
-                    if (xTRFBAT1 != null)
-                        xTRFBAT1.EnableAutoRecover = false;
+                    if (xClientBook != null)
+                        xClientBook.EnableAutoRecover = false;
                     ExcelKiller(xAppOut, xAppClient);
                 }
                 else if (xAppOut != null)
@@ -1985,7 +1985,7 @@ namespace FIUReporting.Classes
             Excel.ApplicationClass xAppOut = null;
             Excel.ApplicationClass xAppClient = null;
             Excel.Workbook xWorkBook = null;
-            Excel.Workbook xTRFBAT1 = null;
+            Excel.Workbook xClientBook = null;
             Excel._Worksheet xClientTRFTRN1 = null;
             Excel._Worksheet xClientTRFBRC1 = null;
             Excel._Worksheet xClientTRFRPT1 = null;
@@ -2002,11 +2002,11 @@ namespace FIUReporting.Classes
                     xAppOut = new Excel.ApplicationClass();
                     xWorkBook = xAppOut.Workbooks.Open(workingExcel, 0, false, 5, "", "", true, Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
                     xAppClient = new Excel.ApplicationClass();
-                    xTRFBAT1 = xAppClient.Workbooks.Open(inpClientExcel, 0, false, 5, "", "", true, Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
+                    xClientBook = xAppClient.Workbooks.Open(inpClientExcel, 0, false, 5, "", "", true, Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
 
-                    xClientTRFTRN1 = xTRFBAT1.Sheets["CRFTRN"] as Excel.Worksheet;
-                    xClientTRFBRC1 = xTRFBAT1.Sheets["CRFBRC"] as Excel.Worksheet;
-                    xClientTRFRPT1 = xTRFBAT1.Sheets["CRFRPT"] as Excel.Worksheet;
+                    xClientTRFTRN1 = xClientBook.Sheets["CRFTRN"] as Excel.Worksheet;
+                    xClientTRFBRC1 = xClientBook.Sheets["CRFBRC"] as Excel.Worksheet;
+                    xClientTRFRPT1 = xClientBook.Sheets["CRFRPT"] as Excel.Worksheet;
                     xSheet = xWorkBook.Sheets["New Microsoft Office Excel 97-2"] as Excel._Worksheet;
                     for (int i = 2; i <= 1000; i++)
                     {
@@ -2443,8 +2443,8 @@ namespace FIUReporting.Classes
                     if (xWorkBook != null)
                         xWorkBook.EnableAutoRecover = false;
                     
-                    if (xTRFBAT1 != null)
-                        xTRFBAT1.EnableAutoRecover = false;
+                    if (xClientBook != null)
+                        xClientBook.EnableAutoRecover = false;
                     ExcelKiller(xAppOut, xAppClient);
                 }
                 else if (xAppOut != null)
