@@ -305,19 +305,19 @@ namespace FIUReporting.Classes
             Excel.ApplicationClass xAppClient = null;
             Excel.Workbook xWorkBook = null;
             Excel.Workbook xClientBook = null;
-            Excel._Worksheet xClientTRFTRN = null;
-            Excel._Worksheet xClientTRFINP = null;
-            Excel._Worksheet xClientTRFACC = null;
-            Excel._Worksheet xClientTRFBRC = null;
-            Excel._Worksheet xClientTRFLPE = null;
-            Excel._Worksheet xClientTRFRPT = null;
+            Excel._Worksheet xClientARFTRN = null;
+            Excel._Worksheet xClientARFINP = null;
+            Excel._Worksheet xClientARFACC = null;
+            Excel._Worksheet xClientARFBRC = null;
+            Excel._Worksheet xClientARFLPE = null;
+            Excel._Worksheet xClientARFRPT = null;
             Excel._Worksheet xSheet = null;
             Excel.Range cell1 = null;
             Excel.Range cell2 = null;
             Excel.Range cell3 = null;
             Excel.Range clnRPT1 = null;
             Excel.Range clnACC1 = null;
-            Excel.Range clnTRFTRN1 = null;
+            Excel.Range clnARFTRN1 = null;
             try
             {
                 try
@@ -331,12 +331,12 @@ namespace FIUReporting.Classes
 
                     // The client workbook must contain every sheet named here. A missing name
                     // fails the lookup before any row is resolved.
-                    xClientTRFTRN = xClientBook.Sheets["ARFTRN"] as Excel.Worksheet;
-                    xClientTRFINP = xClientBook.Sheets["ARFINP"] as Excel.Worksheet;
-                    xClientTRFACC = xClientBook.Sheets["ARFACC"] as Excel.Worksheet;
-                    xClientTRFBRC = xClientBook.Sheets["ARFBRC"] as Excel.Worksheet;
-                    xClientTRFLPE = xClientBook.Sheets["ARFLPE"] as Excel.Worksheet;
-                    xClientTRFRPT = xClientBook.Sheets["ARFRPT"] as Excel.Worksheet;
+                    xClientARFTRN = xClientBook.Sheets["ARFTRN"] as Excel.Worksheet;
+                    xClientARFINP = xClientBook.Sheets["ARFINP"] as Excel.Worksheet;
+                    xClientARFACC = xClientBook.Sheets["ARFACC"] as Excel.Worksheet;
+                    xClientARFBRC = xClientBook.Sheets["ARFBRC"] as Excel.Worksheet;
+                    xClientARFLPE = xClientBook.Sheets["ARFLPE"] as Excel.Worksheet;
+                    xClientARFRPT = xClientBook.Sheets["ARFRPT"] as Excel.Worksheet;
                     xSheet = xWorkBook.Sheets["New Microsoft Office Excel 97-2"] as Excel._Worksheet;
                     int xlineNm = 0;
                     try
@@ -591,7 +591,7 @@ namespace FIUReporting.Classes
                                         // ErrorDTAble reads as an empty string.
                                         for (int er = 6; er <= 1000; er++)
                                         {
-                                            clnRPT1 = xClientTRFRPT.Cells[er, "B"] as Excel.Range;
+                                            clnRPT1 = xClientARFRPT.Cells[er, "B"] as Excel.Range;
                                             if (clnRPT1.Value2 != null)
                                             {
                                                 // Only the sheet value is trimmed. The XML text is
@@ -640,8 +640,8 @@ namespace FIUReporting.Classes
                                         string xmlRow = "";
                                         for (int er = 6; er <= 1000; er++)
                                         {
-                                            clnACC1 = xClientTRFACC.Cells[er, "D"] as Excel.Range;
-                                            var clnACC2 = xClientTRFACC.Cells[er, "C"] as Excel.Range;
+                                            clnACC1 = xClientARFACC.Cells[er, "D"] as Excel.Range;
+                                            var clnACC2 = xClientARFACC.Cells[er, "C"] as Excel.Range;
                                             if ((clnACC1.Value2 != null) && (clnACC2.Value2 != null))
                                             {
                                                 if (((xmlAccNo == clnACC1.Value2.ToString().Trim()) && (BranchRef == clnACC2.Value2.ToString())))
@@ -681,7 +681,7 @@ namespace FIUReporting.Classes
                                         string xmlRow = "";
                                         for (int er = 6; er <= 1000; er++)
                                         {
-                                            clnRPT1 = xClientTRFRPT.Cells[er, "B"] as Excel.Range;
+                                            clnRPT1 = xClientARFRPT.Cells[er, "B"] as Excel.Range;
                                             if (clnRPT1.Value2 != null)
                                             {
                                                 if (xmlParent == clnRPT1.Value2.ToString().Trim())
@@ -713,7 +713,7 @@ namespace FIUReporting.Classes
                                         string xmlRow = "";
                                         for (int er = 6; er <= 1000; er++)
                                         {
-                                            clnACC1 = xClientTRFACC.Cells[er, "D"] as Excel.Range;
+                                            clnACC1 = xClientARFACC.Cells[er, "D"] as Excel.Range;
                                             if (clnACC1.Value2 != null)
                                             {
                                                 if (xmlAccNo == clnACC1.Value2.ToString().Trim())
@@ -746,7 +746,7 @@ namespace FIUReporting.Classes
                                         string xmlRow = "";
                                         for (int er = 6; er <= 1000; er++)
                                         {
-                                            clnRPT1 = xClientTRFBRC.Cells[er, "C"] as Excel.Range;
+                                            clnRPT1 = xClientARFBRC.Cells[er, "C"] as Excel.Range;
                                             if (clnRPT1.Value2 != null)
                                             {
                                                 if (xmlInstRefVal == clnRPT1.Value2.ToString())
@@ -779,7 +779,7 @@ namespace FIUReporting.Classes
                                         string xmlRow = "";
                                         for (int er = 6; er <= 1000; er++)
                                         {
-                                            clnRPT1 = xClientTRFBRC.Cells[er, "C"] as Excel.Range;
+                                            clnRPT1 = xClientARFBRC.Cells[er, "C"] as Excel.Range;
                                             if (clnRPT1.Value2 != null)
                                             {
                                                 if (xmlInstRefVal == clnRPT1.Value2.ToString())
@@ -812,7 +812,7 @@ namespace FIUReporting.Classes
                                         string xmlRow = "";
                                         for (int er = 6; er <= 1000; er++)
                                         {
-                                            clnRPT1 = xClientTRFBRC.Cells[er, "C"] as Excel.Range;
+                                            clnRPT1 = xClientARFBRC.Cells[er, "C"] as Excel.Range;
                                             if (clnRPT1.Value2 != null)
                                             {
                                                 if (xmlInstRefVal == clnRPT1.Value2.ToString())
@@ -845,7 +845,7 @@ namespace FIUReporting.Classes
                                         string xmlRow = "";
                                         for (int er = 6; er <= 1000; er++)
                                         {
-                                            clnRPT1 = xClientTRFBRC.Cells[er, "C"] as Excel.Range;
+                                            clnRPT1 = xClientARFBRC.Cells[er, "C"] as Excel.Range;
                                             if (clnRPT1.Value2 != null)
                                             {
                                                 if (xmlInstRefVal == clnRPT1.Value2.ToString())
@@ -881,10 +881,10 @@ namespace FIUReporting.Classes
                                         {
                                             // TransactionID is matched against column F of ARFTRN
                                             // without trimming.
-                                            clnTRFTRN1 = xClientTRFTRN.Cells[er, "F"] as Excel.Range;
-                                            if (clnTRFTRN1.Value2 != null)
+                                            clnARFTRN1 = xClientARFTRN.Cells[er, "F"] as Excel.Range;
+                                            if (clnARFTRN1.Value2 != null)
                                             {
-                                                if (xmlTransactionNo == clnTRFTRN1.Value2.ToString())
+                                                if (xmlTransactionNo == clnARFTRN1.Value2.ToString())
                                                 {
                                                     xmlRow = er.ToString();
                                                     break;
@@ -927,10 +927,10 @@ namespace FIUReporting.Classes
                                         string xmlRow = "";
                                         for (int er = 6; er <= 1000; er++)
                                         {
-                                            clnTRFTRN1 = xClientTRFTRN.Cells[er, "F"] as Excel.Range;
-                                            if (clnTRFTRN1.Value2 != null)
+                                            clnARFTRN1 = xClientARFTRN.Cells[er, "F"] as Excel.Range;
+                                            if (clnARFTRN1.Value2 != null)
                                             {
-                                                if (xmlTransactionNo1 == clnTRFTRN1.Value2.ToString())
+                                                if (xmlTransactionNo1 == clnARFTRN1.Value2.ToString())
                                                 {
                                                     xmlRow = er.ToString();
                                                     break;
@@ -983,7 +983,7 @@ namespace FIUReporting.Classes
                                             {
                                                 // The person's name is matched against column E
                                                 // without trimming.
-                                                clnACC1 = xClientTRFINP.Cells[er, "E"] as Excel.Range;
+                                                clnACC1 = xClientARFINP.Cells[er, "E"] as Excel.Range;
                                                 if (clnACC1.Value2 != null)
                                                 {
                                                     if (xmlAccNo1 == clnACC1.Value2.ToString())
@@ -1012,7 +1012,7 @@ namespace FIUReporting.Classes
                                             string xmlRow = "";
                                             for (int er = 6; er <= 1000; er++)
                                             {
-                                                clnACC1 = xClientTRFLPE.Cells[er, "E"] as Excel.Range;
+                                                clnACC1 = xClientARFLPE.Cells[er, "E"] as Excel.Range;
                                                 if (clnACC1.Value2 != null)
                                                 {
                                                     if (xmlAccNo1 == clnACC1.Value2.ToString())
@@ -1067,7 +1067,7 @@ namespace FIUReporting.Classes
                                             string xmlRow = "";
                                             for (int er = 6; er <= 1000; er++)
                                             {
-                                                clnACC1 = xClientTRFINP.Cells[er, "E"] as Excel.Range;
+                                                clnACC1 = xClientARFINP.Cells[er, "E"] as Excel.Range;
                                                 if (clnACC1.Value2 != null)
                                                 {
                                                     if (xmlAccNo1 == clnACC1.Value2.ToString())
@@ -1100,7 +1100,7 @@ namespace FIUReporting.Classes
                                             string xmlRow = "";
                                             for (int er = 6; er <= 1000; er++)
                                             {
-                                                clnACC1 = xClientTRFLPE.Cells[er, "E"] as Excel.Range;
+                                                clnACC1 = xClientARFLPE.Cells[er, "E"] as Excel.Range;
                                                 if (clnACC1.Value2 != null)
                                                 {
                                                     if (xmlAccNo1 == clnACC1.Value2.ToString())
@@ -1191,33 +1191,33 @@ namespace FIUReporting.Classes
                 {
                     Marshal.ReleaseComObject(clnACC1);
                 }
-                if (clnTRFTRN1 != null)
+                if (clnARFTRN1 != null)
                 {
-                    Marshal.ReleaseComObject(clnTRFTRN1);
+                    Marshal.ReleaseComObject(clnARFTRN1);
                 }
-                if (xClientTRFTRN != null)
+                if (xClientARFTRN != null)
                 {
-                    Marshal.ReleaseComObject(xClientTRFTRN);
+                    Marshal.ReleaseComObject(xClientARFTRN);
                 }
-                if (xClientTRFINP != null)
+                if (xClientARFINP != null)
                 {
-                    Marshal.ReleaseComObject(xClientTRFINP);
+                    Marshal.ReleaseComObject(xClientARFINP);
                 }
-                if (xClientTRFACC != null)
+                if (xClientARFACC != null)
                 {
-                    Marshal.ReleaseComObject(xClientTRFACC);
+                    Marshal.ReleaseComObject(xClientARFACC);
                 }
-                if (xClientTRFBRC != null)
+                if (xClientARFBRC != null)
                 {
-                    Marshal.ReleaseComObject(xClientTRFBRC);
+                    Marshal.ReleaseComObject(xClientARFBRC);
                 }
-                if (xClientTRFLPE != null)
+                if (xClientARFLPE != null)
                 {
-                    Marshal.ReleaseComObject(xClientTRFLPE);
+                    Marshal.ReleaseComObject(xClientARFLPE);
                 }
-                if (xClientTRFRPT != null)
+                if (xClientARFRPT != null)
                 {
-                    Marshal.ReleaseComObject(xClientTRFRPT);
+                    Marshal.ReleaseComObject(xClientARFRPT);
                 }
 
                 // Every Cells[] call above returns a new COM wrapper, and only the last one held
