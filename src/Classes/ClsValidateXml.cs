@@ -1986,15 +1986,15 @@ namespace FIUReporting.Classes
             Excel.ApplicationClass xAppClient = null;
             Excel.Workbook xWorkBook = null;
             Excel.Workbook xClientBook = null;
-            Excel._Worksheet xClientTRFTRN1 = null;
-            Excel._Worksheet xClientTRFBRC1 = null;
-            Excel._Worksheet xClientTRFRPT1 = null;
+            Excel._Worksheet xClientCRFTRN = null;
+            Excel._Worksheet xClientCRFBRC = null;
+            Excel._Worksheet xClientCRFRPT = null;
             Excel._Worksheet xSheet = null;
             Excel.Range cell1 = null;
             Excel.Range cell2 = null;
             Excel.Range cell3 = null;
             Excel.Range clnRPT1 = null;
-            Excel.Range clnTRFTRN1 = null;
+            Excel.Range clnCRFTRN1 = null;
             try
             {
                 try
@@ -2004,9 +2004,9 @@ namespace FIUReporting.Classes
                     xAppClient = new Excel.ApplicationClass();
                     xClientBook = xAppClient.Workbooks.Open(inpClientExcel, 0, false, 5, "", "", true, Excel.XlPlatform.xlWindows, "\t", false, false, 0, true, null, null);
 
-                    xClientTRFTRN1 = xClientBook.Sheets["CRFTRN"] as Excel.Worksheet;
-                    xClientTRFBRC1 = xClientBook.Sheets["CRFBRC"] as Excel.Worksheet;
-                    xClientTRFRPT1 = xClientBook.Sheets["CRFRPT"] as Excel.Worksheet;
+                    xClientCRFTRN = xClientBook.Sheets["CRFTRN"] as Excel.Worksheet;
+                    xClientCRFBRC = xClientBook.Sheets["CRFBRC"] as Excel.Worksheet;
+                    xClientCRFRPT = xClientBook.Sheets["CRFRPT"] as Excel.Worksheet;
                     xSheet = xWorkBook.Sheets["New Microsoft Office Excel 97-2"] as Excel._Worksheet;
                     for (int i = 2; i <= 1000; i++)
                     {
@@ -2209,7 +2209,7 @@ namespace FIUReporting.Classes
                                     string xmlRow = "";
                                     for (int er = 6; er <= 1000; er++)
                                     {
-                                        clnRPT1 = xClientTRFRPT1.Cells[er, "B"] as Excel.Range;
+                                        clnRPT1 = xClientCRFRPT.Cells[er, "B"] as Excel.Range;
                                         if (clnRPT1.Value2 != null)
                                         {
                                             if (xmlParent == clnRPT1.Value2.ToString().Trim())
@@ -2240,7 +2240,7 @@ namespace FIUReporting.Classes
                                     string xmlRow = "";
                                     for (int er = 6; er <= 1000; er++)
                                     {
-                                        clnRPT1 = xClientTRFRPT1.Cells[er, "B"] as Excel.Range;
+                                        clnRPT1 = xClientCRFRPT.Cells[er, "B"] as Excel.Range;
                                         if (clnRPT1.Value2 != null)
                                         {
                                             if (xmlParent == clnRPT1.Value2.ToString().Trim())
@@ -2269,7 +2269,7 @@ namespace FIUReporting.Classes
                                     string xmlRow = "";
                                     for (int er = 6; er <= 1000; er++)
                                     {
-                                        clnRPT1 = xClientTRFBRC1.Cells[er, "C"] as Excel.Range;
+                                        clnRPT1 = xClientCRFBRC.Cells[er, "C"] as Excel.Range;
                                         if (clnRPT1.Value2 != null)
                                         {
                                             if (xmlInstRefVal == clnRPT1.Value2.ToString())
@@ -2300,7 +2300,7 @@ namespace FIUReporting.Classes
                                     string xmlRow = "";
                                     for (int er = 6; er <= 1000; er++)
                                     {
-                                        clnRPT1 = xClientTRFBRC1.Cells[er, "C"] as Excel.Range;
+                                        clnRPT1 = xClientCRFBRC.Cells[er, "C"] as Excel.Range;
                                         if (clnRPT1.Value2 != null)
                                         {
                                             if (xmlInstRefVal == clnRPT1.Value2.ToString())
@@ -2331,7 +2331,7 @@ namespace FIUReporting.Classes
                                     string xmlRow = "";
                                     for (int er = 6; er <= 1000; er++)
                                     {
-                                        clnRPT1 = xClientTRFBRC1.Cells[er, "C"] as Excel.Range;
+                                        clnRPT1 = xClientCRFBRC.Cells[er, "C"] as Excel.Range;
                                         if (clnRPT1.Value2 != null)
                                         {
                                             if (xmlInstRefVal == clnRPT1.Value2.ToString())
@@ -2362,7 +2362,7 @@ namespace FIUReporting.Classes
                                     string xmlRow = "";
                                     for (int er = 6; er <= 1000; er++)
                                     {
-                                        clnRPT1 = xClientTRFBRC1.Cells[er, "C"] as Excel.Range;
+                                        clnRPT1 = xClientCRFBRC.Cells[er, "C"] as Excel.Range;
                                         if (clnRPT1.Value2 != null)
                                         {
                                             if (xmlInstRefVal == clnRPT1.Value2.ToString())
@@ -2398,10 +2398,10 @@ namespace FIUReporting.Classes
                                     string xmlRow = "";
                                     for (int er = 6; er <= 1000; er++)
                                     {
-                                        clnTRFTRN1 = xClientTRFTRN1.Cells[er, "D"] as Excel.Range;
-                                        if (clnTRFTRN1.Value2 != null)
+                                        clnCRFTRN1 = xClientCRFTRN.Cells[er, "D"] as Excel.Range;
+                                        if (clnCRFTRN1.Value2 != null)
                                         {
-                                            if (xmlTransactionNo1 == clnTRFTRN1.Value2.ToString())
+                                            if (xmlTransactionNo1 == clnCRFTRN1.Value2.ToString())
                                             {
                                                 xmlRow = er.ToString();
                                                 break;
@@ -2471,21 +2471,21 @@ namespace FIUReporting.Classes
                 {
                     Marshal.ReleaseComObject(clnRPT1);
                 }
-                if (clnTRFTRN1 != null)
+                if (clnCRFTRN1 != null)
                 {
-                    Marshal.ReleaseComObject(clnTRFTRN1);
+                    Marshal.ReleaseComObject(clnCRFTRN1);
                 }
-                if (xClientTRFTRN1 != null)
+                if (xClientCRFTRN != null)
                 {
-                    Marshal.ReleaseComObject(xClientTRFTRN1);
+                    Marshal.ReleaseComObject(xClientCRFTRN);
                 }
-                if (xClientTRFBRC1 != null)
+                if (xClientCRFBRC != null)
                 {
-                    Marshal.ReleaseComObject(xClientTRFBRC1);
+                    Marshal.ReleaseComObject(xClientCRFBRC);
                 }
-                if (xClientTRFRPT1 != null)
+                if (xClientCRFRPT != null)
                 {
-                    Marshal.ReleaseComObject(xClientTRFRPT1);
+                    Marshal.ReleaseComObject(xClientCRFRPT);
                 }
                 GC.Collect();
                 for (int i = 0; i <= 30; i++)
