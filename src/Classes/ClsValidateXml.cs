@@ -952,11 +952,11 @@ namespace FIUReporting.Classes
                                     }
                                     else if (xmlElement1.Parent.Name.LocalName == "PersonDetails")
                                     {
-                                        string xmlAccNo1 = "";
+                                        string xmlPersonName = "";
                                         int LegalCount = 0;
                                         int IndividualCount = 0;
-                                        // PersonName, held in xmlAccNo1, is the lookup key. There
-                                        // is no break, so the last PersonName child wins. An
+                                        // PersonName, held in xmlPersonName, is the lookup key.
+                                        // There is no break, so the last PersonName child wins. An
                                         // Individual child sends the lookup to ARFINP, and
                                         // otherwise a LegalPerson child sends it to ARFLPE. With
                                         // neither, the row is left unchanged.
@@ -965,7 +965,7 @@ namespace FIUReporting.Classes
 
                                             if (item.Name.LocalName == "PersonName")
                                             {
-                                                xmlAccNo1 = item.Value.ToString();
+                                                xmlPersonName = item.Value.ToString();
                                             }
                                             else if (item.Name.LocalName == "LegalPerson")
                                             {
@@ -986,7 +986,7 @@ namespace FIUReporting.Classes
                                                 clnACC1 = xClientARFINP.Cells[er, "E"] as Excel.Range;
                                                 if (clnACC1.Value2 != null)
                                                 {
-                                                    if (xmlAccNo1 == clnACC1.Value2.ToString())
+                                                    if (xmlPersonName == clnACC1.Value2.ToString())
                                                     {
                                                         xmlRow = er.ToString();
                                                         break;
@@ -1015,7 +1015,7 @@ namespace FIUReporting.Classes
                                                 clnACC1 = xClientARFLPE.Cells[er, "E"] as Excel.Range;
                                                 if (clnACC1.Value2 != null)
                                                 {
-                                                    if (xmlAccNo1 == clnACC1.Value2.ToString())
+                                                    if (xmlPersonName == clnACC1.Value2.ToString())
                                                     {
                                                         xmlRow = er.ToString();
                                                         break;
@@ -1039,7 +1039,7 @@ namespace FIUReporting.Classes
                                     }
                                     else if (xmlElement1.Parent.Parent.Name.LocalName == "PersonDetails")
                                     {
-                                        string xmlAccNo1 = "";
+                                        string xmlPersonName = "";
                                         int LegalCount = 0;
                                         int IndividualCount = 0;
                                         // This covers elements one level deeper, for example
@@ -1051,7 +1051,7 @@ namespace FIUReporting.Classes
 
                                             if (item.Name.LocalName == "PersonName")
                                             {
-                                                xmlAccNo1 = item.Value.ToString();
+                                                xmlPersonName = item.Value.ToString();
                                             }
                                             else if (item.Name.LocalName == "LegalPerson")
                                             {
@@ -1070,7 +1070,7 @@ namespace FIUReporting.Classes
                                                 clnACC1 = xClientARFINP.Cells[er, "E"] as Excel.Range;
                                                 if (clnACC1.Value2 != null)
                                                 {
-                                                    if (xmlAccNo1 == clnACC1.Value2.ToString())
+                                                    if (xmlPersonName == clnACC1.Value2.ToString())
                                                     {
                                                         xmlRow = er.ToString();
                                                         break;
@@ -1103,7 +1103,7 @@ namespace FIUReporting.Classes
                                                 clnACC1 = xClientARFLPE.Cells[er, "E"] as Excel.Range;
                                                 if (clnACC1.Value2 != null)
                                                 {
-                                                    if (xmlAccNo1 == clnACC1.Value2.ToString())
+                                                    if (xmlPersonName == clnACC1.Value2.ToString())
                                                     {
                                                         xmlRow = er.ToString();
                                                         break;
@@ -1754,7 +1754,7 @@ namespace FIUReporting.Classes
                                 }
                                 else if (xmlElement1.Parent.Name.LocalName == "RelatedPersons")
                                 {
-                                    string xmlAccNo1 = "";
+                                    string xmlPersonName = "";
                                     int LegalCount = 0;
                                     int IndividualCount = 0;
                                     // PersonName is the key, and the last one found wins.
@@ -1766,7 +1766,7 @@ namespace FIUReporting.Classes
 
                                         if (item.Name.LocalName == "PersonName")
                                         {
-                                            xmlAccNo1 = item.Value.ToString();
+                                            xmlPersonName = item.Value.ToString();
                                         }
                                         else if (item.Name.LocalName == "LegalPerson")
                                         {
@@ -1785,7 +1785,7 @@ namespace FIUReporting.Classes
                                             clnACC1 = xClientTRFINP1.Cells[er, "C"] as Excel.Range;
                                             if (clnACC1.Value2 != null)
                                             {
-                                                if (xmlAccNo1 == clnACC1.Value2.ToString())
+                                                if (xmlPersonName == clnACC1.Value2.ToString())
                                                 {
                                                     xmlRow = er.ToString();
                                                     break;
@@ -1814,7 +1814,7 @@ namespace FIUReporting.Classes
                                             clnACC1 = xClientTRFLPE1.Cells[er, "C"] as Excel.Range;
                                             if (clnACC1.Value2 != null)
                                             {
-                                                if (xmlAccNo1 == clnACC1.Value2.ToString())
+                                                if (xmlPersonName == clnACC1.Value2.ToString())
                                                 {
                                                     xmlRow = er.ToString();
                                                     break;
