@@ -1644,8 +1644,8 @@ namespace FIUReporting.Classes
                                 }
                                 else if (xmlElement1.Parent.Name.LocalName == "Transaction")
                                 {
-                                    string xmlTransactionNo1 = "";
-                                    string xmlTransactionDt = "";
+                                    string xmlReportSerialNum = "";
+                                    string xmlTransactionKey = "";
                                     int count = 0;
                                     // ReportSerialNum sits on the grandparent of the failing
                                     // element. It also counts toward count, so E is filled unless
@@ -1654,7 +1654,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (item.Name.LocalName == "ReportSerialNum")
                                         {
-                                            xmlTransactionNo1 = item.Value.ToString();
+                                            xmlReportSerialNum = item.Value.ToString();
                                             count = count + 1;
                                             break;
                                         }
@@ -1666,17 +1666,17 @@ namespace FIUReporting.Classes
                                     // give "S1D1R1", and the row must read exactly that across B,
                                     // C and E. The loop stops at TransactionRefNum, so a
                                     // TransactionDate placed after it is left out of the key.
-                                    xmlTransactionDt = xmlTransactionNo1;
+                                    xmlTransactionKey = xmlReportSerialNum;
                                     foreach (var item1 in xmlElement1.Parent.Elements())
                                     {
                                         if (item1.Name.LocalName == "TransactionDate")
                                         {
-                                            xmlTransactionDt = xmlTransactionDt + item1.Value.ToString();
+                                            xmlTransactionKey = xmlTransactionKey + item1.Value.ToString();
                                             count = count + 1;
                                         }
                                         if (item1.Name.LocalName == "TransactionRefNum")
                                         {
-                                            xmlTransactionDt = xmlTransactionDt + item1.Value.ToString();
+                                            xmlTransactionKey = xmlTransactionKey + item1.Value.ToString();
                                             count = count + 1;
                                             break;
 
@@ -1691,7 +1691,7 @@ namespace FIUReporting.Classes
                                         string trftrnCat = Convert.ToString(clnTRFTRN11.Value2) + Convert.ToString(clnTRFTRN12.Value2) + Convert.ToString(clnTRFTRN13.Value2); //match all three cols
                                         if (trftrnCat != null)
                                         {
-                                            if (xmlTransactionDt == trftrnCat)
+                                            if (xmlTransactionKey == trftrnCat)
                                             {
                                                 xmlRow = er.ToString();
                                                 break;
@@ -1713,7 +1713,7 @@ namespace FIUReporting.Classes
                                 }
                                 else if (xmlElement1.Parent.Name.LocalName == "CustomerDetails")
                                 {
-                                    string xmlTransactionNo1 = "";
+                                    string xmlReportSerialNum = "";
                                     int count = 0;
                                     // ReportSerialNum from the grandparent is matched in column B
                                     // of TRFTRN. The first transaction row of that report wins.
@@ -1721,7 +1721,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (item.Name.LocalName == "ReportSerialNum")
                                         {
-                                            xmlTransactionNo1 = item.Value.ToString();
+                                            xmlReportSerialNum = item.Value.ToString();
                                             count = count + 1;
                                             break;
                                         }
@@ -1732,7 +1732,7 @@ namespace FIUReporting.Classes
                                         clnTRFTRN1 = xClientTRFTRN1.Cells[er, "B"] as Excel.Range;
                                         if (clnTRFTRN1.Value2 != null)
                                         {
-                                            if (xmlTransactionNo1 == clnTRFTRN1.Value2.ToString())
+                                            if (xmlReportSerialNum == clnTRFTRN1.Value2.ToString())
                                             {
                                                 xmlRow = er.ToString();
                                                 break;
@@ -2382,7 +2382,7 @@ namespace FIUReporting.Classes
                                 else if (xmlElement1.Parent.Name.LocalName == "TransactionDetails")
                                 {
 
-                                    string xmlTransactionNo1 = "";
+                                    string xmlCurrencySerialNum = "";
                                     int count = 0;
                                     // CurrencySerialNum is matched without trimming in column D of
                                     // CRFTRN.
@@ -2390,7 +2390,7 @@ namespace FIUReporting.Classes
                                     {
                                         if (item.Name.LocalName == "CurrencySerialNum")
                                         {
-                                            xmlTransactionNo1 = item.Value.ToString();
+                                            xmlCurrencySerialNum = item.Value.ToString();
                                             count = count + 1;
                                             break;
                                         }
@@ -2401,7 +2401,7 @@ namespace FIUReporting.Classes
                                         clnCRFTRN1 = xClientCRFTRN.Cells[er, "D"] as Excel.Range;
                                         if (clnCRFTRN1.Value2 != null)
                                         {
-                                            if (xmlTransactionNo1 == clnCRFTRN1.Value2.ToString())
+                                            if (xmlCurrencySerialNum == clnCRFTRN1.Value2.ToString())
                                             {
                                                 xmlRow = er.ToString();
                                                 break;
