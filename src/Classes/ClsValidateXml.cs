@@ -608,7 +608,7 @@ namespace FIUReporting.Classes
                                         // under the configured Path folder. A missing entry yields
                                         // "" and the cell reads like "Name()".
                                         string columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFRPT.xml"), xmlElement1.Name.LocalName.ToString());
-                                        cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                        cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                         cell3.Value2 = xmlRow;
                                     }
                                     else if (xmlElement1.Parent.Name.LocalName == "Account")
@@ -660,7 +660,7 @@ namespace FIUReporting.Classes
                                         // matching row. With no AccountNumber under
                                         // AccountDetails, acctNoTag stays null, the mapping
                                         // returns "" and the cell reads "()".
-                                        cell2.Value2 = acctNoTag + "(" + columnName + ")"; ;
+                                        cell2.Value2 = acctNoTag + "(" + columnName + ")";
                                         cell3.Value2 = xmlRow;
 
                                     }
@@ -693,7 +693,7 @@ namespace FIUReporting.Classes
                                         }
                                         cell1.Value2 = "ARFRPT";
                                         string columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFRPT.xml"), xmlElement1.Name.LocalName.ToString());
-                                        cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                        cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                         cell3.Value2 = xmlRow;
                                     }
                                     else if (xmlElement1.Parent.Name.LocalName == "AccountDetails")
@@ -760,7 +760,7 @@ namespace FIUReporting.Classes
                                         cell1.Value2 = "ARFBRC";
                                         string columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFBRC.xml"), xmlElement1.Name.LocalName.ToString());
 
-                                        cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                        cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                         cell3.Value2 = xmlRow;
                                     }
                                     else if (xmlElement1.Parent.Name.LocalName == "BranchDetails")
@@ -894,7 +894,7 @@ namespace FIUReporting.Classes
                                         cell1.Value2 = "ARFTRN";
                                         string columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFTRN.xml"), xmlElement1.Name.LocalName.ToString());
 
-                                        cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                        cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                         // count stays 0 only when the Transaction has no
                                         // TransactionID child. Then E gets six spaces instead of a
                                         // row number, which ErrorFileGen writes as "ARFTRN(
@@ -940,7 +940,7 @@ namespace FIUReporting.Classes
                                         cell1.Value2 = "ARFTRN";
                                         string columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFTRN.xml"), xmlElement1.Name.LocalName.ToString());
 
-                                        cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                        cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                         if (count == 0)
                                         {
                                             cell3.Value2 = "      ";
@@ -1033,7 +1033,7 @@ namespace FIUReporting.Classes
                                                 columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFLPE.xml"), xmlElement1.Name.LocalName.ToString());
 
                                             }
-                                            cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                            cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                             cell3.Value2 = xmlRow;
                                         }
                                     }
@@ -1121,7 +1121,7 @@ namespace FIUReporting.Classes
                                                 columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFLPE.xml"), xmlElement1.Name.LocalName.ToString());
 
                                             }
-                                            cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                            cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                             cell3.Value2 = xmlRow;
                                         }
                                     }
@@ -1540,7 +1540,7 @@ namespace FIUReporting.Classes
                                     }
                                     cell1.Value2 = "TRFRPT";
                                     string columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFRPT.xml"), xmlElement1.Name.LocalName.ToString());
-                                    cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                    cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                     cell3.Value2 = xmlRow;
                                 }
 
@@ -1574,7 +1574,7 @@ namespace FIUReporting.Classes
                                     cell1.Value2 = "TRFBRC";
                                     string columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFBRC.xml"), xmlElement1.Name.LocalName.ToString());
 
-                                    cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                    cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                     cell3.Value2 = xmlRow;
                                 }
      
@@ -1701,7 +1701,7 @@ namespace FIUReporting.Classes
                                     cell1.Value2 = "TRFTRN";
                                     string columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFTRN.xml"), xmlElement1.Name.LocalName.ToString());
 
-                                    cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                    cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                     if (count == 0)
                                     {
                                         cell3.Value2 = "      ";
@@ -1742,7 +1742,7 @@ namespace FIUReporting.Classes
                                     cell1.Value2 = "TRFTRN";
                                     string columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFTRN.xml"), xmlElement1.Name.LocalName.ToString());
 
-                                    cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                    cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                     if (count == 0)
                                     {
                                         cell3.Value2 = "      ";
@@ -1803,7 +1803,7 @@ namespace FIUReporting.Classes
                                             columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFINP.xml"), xmlElement1.Name.LocalName.ToString());
 
                                         }
-                                        cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                        cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                         cell3.Value2 = xmlRow;
                                     }
                                     else if (LegalCount > 0)
@@ -1832,7 +1832,7 @@ namespace FIUReporting.Classes
                                             columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\TRFLPE.xml"), xmlElement1.Name.LocalName.ToString());
 
                                         }
-                                        cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                        cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                         cell3.Value2 = xmlRow;
                                     }
                                 }
@@ -2221,7 +2221,7 @@ namespace FIUReporting.Classes
                                     }
                                     cell1.Value2 = "CRFRPT";
                                     string columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFRPT.xml"), xmlElement1.Name.LocalName.ToString());
-                                    cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                    cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                     cell3.Value2 = xmlRow;
                                 }
                                 else if (xmlElement1.Parent.Name.LocalName == "ReportSummary")
@@ -2252,7 +2252,7 @@ namespace FIUReporting.Classes
                                     }
                                     cell1.Value2 = "CRFRPT";
                                     string columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFRPT.xml"), xmlElement1.Name.LocalName.ToString());
-                                    cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                    cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                     cell3.Value2 = xmlRow;
                                 }
                                 else if (xmlElement1.Parent.Name.LocalName == "Branch")
@@ -2283,7 +2283,7 @@ namespace FIUReporting.Classes
                                     cell1.Value2 = "CRFBRC";
                                     string columnName = GetcolumnName((AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\CRFBRC.xml"), xmlElement1.Name.LocalName.ToString());
 
-                                    cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")"; ;
+                                    cell2.Value2 = xmlElement1.Name.LocalName + "(" + columnName + ")";
                                     cell3.Value2 = xmlRow;
                                 }
                                 else if (xmlElement1.Parent.Name.LocalName == "BranchDetails")
