@@ -2525,7 +2525,7 @@ namespace FIUReporting.Classes
 
         private void ErrorFileGen(string TempExcelPath, Excel.Workbook book)
         {
-            DataTable ErrRow = ErrorDTAble(book);
+            DataTable ErrTable = ErrorDTAble(book);
             List<string> ErrList = new List<string>();
 
             // Overwrites the file that write() produced, under the same name, so the user sees the
@@ -2536,14 +2536,14 @@ namespace FIUReporting.Classes
             int sno = 1;
             // The key joins all five columns, including the Warning/Error label in A, even though
             // A is not written out.
-            foreach (DataRow Eachrow in ErrRow.Rows)
+            foreach (DataRow Eachrow in ErrTable.Rows)
             {
                 string ErrStr = null;
-                for (int j = 0; j < ErrRow.Columns.Count; j++)
+                for (int j = 0; j < ErrTable.Columns.Count; j++)
                 {
-                    if (ErrRow.Columns[j].ColumnName == "C")
+                    if (ErrTable.Columns[j].ColumnName == "C")
                     {
-                        string getStr = Eachrow[ErrRow.Columns[j]].ToString();
+                        string getStr = Eachrow[ErrTable.Columns[j]].ToString();
                         // Only the text after the last '#' in column C counts toward the key. Text
                         // without '#' is used whole.
                         if (getStr.Contains("#"))
@@ -2554,7 +2554,7 @@ namespace FIUReporting.Classes
                     }
                     else
                     {
-                        ErrStr = ErrStr + Eachrow[ErrRow.Columns[j]].ToString();
+                        ErrStr = ErrStr + Eachrow[ErrTable.Columns[j]].ToString();
                     }
                 }
                 
@@ -2562,10 +2562,10 @@ namespace FIUReporting.Classes
                 // element that resolve to the same sheet, field and row collapse into one numbered
                 // line. Unresolved rows still differ by their line position, so they are kept.
                 // Numbering counts only the rows actually written.
-                if ((ErrStr != null) && (!(ErrList.Contains(ErrStr))) && ((Eachrow[ErrRow.Columns[4]].ToString() != null) || (Eachrow[ErrRow.Columns[4]].ToString() != string.Empty)))
+                if ((ErrStr != null) && (!(ErrList.Contains(ErrStr))) && ((Eachrow[ErrTable.Columns[4]].ToString() != null) || (Eachrow[ErrTable.Columns[4]].ToString() != string.Empty)))
                 {
                     outputFile.WriteLine("<tr><td>" + sno + "</td><td>" +
-                    Convert.ToString(Eachrow[ErrRow.Columns[1]]) + "</td><td>" + Convert.ToString(Eachrow[ErrRow.Columns[2]] + "(" + Convert.ToString(Eachrow[ErrRow.Columns[4]]) + ")") + "</td><td>" + Convert.ToString(Eachrow[ErrRow.Columns[3]]) + "</td></tr>");
+                    Convert.ToString(Eachrow[ErrTable.Columns[1]]) + "</td><td>" + Convert.ToString(Eachrow[ErrTable.Columns[2]] + "(" + Convert.ToString(Eachrow[ErrTable.Columns[4]]) + ")") + "</td><td>" + Convert.ToString(Eachrow[ErrTable.Columns[3]]) + "</td></tr>");
                     sno = sno + 1;
                     ErrList.Add(ErrStr);
                 }
@@ -2580,21 +2580,21 @@ namespace FIUReporting.Classes
         /// </summary>
         private void ErrorFileGenEft(string TempExcelPath, Excel.Workbook book)
         {
-            DataTable ErrRow = ErrorDTAble(book);
+            DataTable ErrTable = ErrorDTAble(book);
             List<string> ErrList = new List<string>();
 
             System.IO.StreamWriter outputFile = new StreamWriter(OutFilePath + "\\" + Path.GetFileNameWithoutExtension(OutFilePath + "\\" + XmlFileName) + "_Schema_Errors.html");
             outputFile.WriteLine("<html><table border=\"1\"><tr><th>No</th><th>Description</th><th>Line number</th><th>Line position</th></tr>");
 
             int sno = 1;
-            foreach (DataRow Eachrow in ErrRow.Rows)
+            foreach (DataRow Eachrow in ErrTable.Rows)
             {
                 string ErrStr = null;
-                for (int j = 0; j < ErrRow.Columns.Count; j++)
+                for (int j = 0; j < ErrTable.Columns.Count; j++)
                 {
-                    if (ErrRow.Columns[j].ColumnName == "C")
+                    if (ErrTable.Columns[j].ColumnName == "C")
                     {
-                        string getStr = Eachrow[ErrRow.Columns[j]].ToString();
+                        string getStr = Eachrow[ErrTable.Columns[j]].ToString();
                         if (getStr.Contains("#"))
                         {
                             getStr = getStr.Split('#').Last<string>().Trim();
@@ -2603,13 +2603,13 @@ namespace FIUReporting.Classes
                     }
                     else
                     {
-                        ErrStr = ErrStr + Eachrow[ErrRow.Columns[j]].ToString();
+                        ErrStr = ErrStr + Eachrow[ErrTable.Columns[j]].ToString();
                     }
                 }
                 
-                if ((ErrStr != null) && (!(ErrList.Contains(ErrStr))) && ((Eachrow[ErrRow.Columns[4]].ToString() != null) || (Eachrow[ErrRow.Columns[4]].ToString() != string.Empty)))
+                if ((ErrStr != null) && (!(ErrList.Contains(ErrStr))) && ((Eachrow[ErrTable.Columns[4]].ToString() != null) || (Eachrow[ErrTable.Columns[4]].ToString() != string.Empty)))
                 {
-                    outputFile.WriteLine("<tr><td>" + sno + "</td><td>" + Eachrow[ErrRow.Columns[1]].ToString() + "</td><td>" + Eachrow[ErrRow.Columns[2]].ToString() + "(" + Eachrow[ErrRow.Columns[4]].ToString() + ")</td><td>" + Eachrow[ErrRow.Columns[3]].ToString() + "</td></tr>");
+                    outputFile.WriteLine("<tr><td>" + sno + "</td><td>" + Eachrow[ErrTable.Columns[1]].ToString() + "</td><td>" + Eachrow[ErrTable.Columns[2]].ToString() + "(" + Eachrow[ErrTable.Columns[4]].ToString() + ")</td><td>" + Eachrow[ErrTable.Columns[3]].ToString() + "</td></tr>");
                     sno = sno + 1;
                     ErrList.Add(ErrStr);
                 }
