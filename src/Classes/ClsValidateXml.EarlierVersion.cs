@@ -269,7 +269,7 @@ namespace FIUReporting.Classes
         void SchemaErrorResolver(string xmlFilePath, string OriginalFileNm, string ClientExcel)
         {
             string Ext = getExt(ClientExcel);
-            string Cn3 = "";
+            string newExt = "";
             string ConnStr1 = getConnStr1(Ext);
             string ConnStr2 = getConnStr2(Ext);
 
@@ -277,11 +277,11 @@ namespace FIUReporting.Classes
 
             if (Ext == ".xlsm")
             {
-                Cn3 = ".xlsx";
+                newExt = ".xlsx";
             }
             else
             {
-                Cn3 = ".xls";
+                newExt = ".xls";
             }
 
             string Date1 = DateTime.Now.ToString("dd_MM-yy_hh_mm_ss");
@@ -364,7 +364,7 @@ namespace FIUReporting.Classes
                         cell2 = (Excel.Range)sheet.Cells[i1, "E"];
 
                         XDocument doc = XDocument.Load(xmlFilePath, LoadOptions.SetLineInfo);
-                        var lines1 = from item in doc.Descendants()
+                        var elements = from item in doc.Descendants()
                                      let info = (IXmlLineInfo)item//An XElement in essence is also an IXmlLineInfo
                                      where info.LineNumber == x//where is the linnumber equal to x
                                      select item;
@@ -372,9 +372,9 @@ namespace FIUReporting.Classes
                         // A row is resolved only when exactly one element starts on the reported
                         // line. If no element starts there, or several share the line, the row
                         // keeps its original line number and position.
-                        if (lines1.Count() == 1)
+                        if (elements.Count() == 1)
                         {
-                            element = lines1.First();
+                            element = elements.First();
                             // Element names are tested before parent names, so the batch header
                             // fields below map to ARFBAT wherever they occur. ReportFormatType,
                             // GenerationUtilityVersion and DataSource are recognised but left
@@ -599,7 +599,7 @@ namespace FIUReporting.Classes
                                 foreach (XElement ele1 in element.Parent.Elements())
                                 {
                                     element1 = ele1;
-                                    bool flagWhile = false;
+                                    bool accNumFound = false;
                                     if (element1.Name.LocalName == "AccountDetails")
                                     {
                                         foreach (XElement ele2 in element1.Elements())
@@ -609,13 +609,13 @@ namespace FIUReporting.Classes
                                             if (element2.Name.LocalName == "AccountNumber")
                                             {
                                                 accnum = element2.Value.ToString();
-                                                flagWhile = true;
+                                                accNumFound = true;
                                                 actnm = element2.Name.LocalName.ToString();
                                                 break;
                                             }
 
                                         }
-                                        if (flagWhile == true) { break; }
+                                        if (accNumFound == true) { break; }
 
                                     }
                                 }
@@ -1268,7 +1268,7 @@ namespace FIUReporting.Classes
         void SchemaErrorResolverCcr(string xmlFilePath, string OriginalFileNm, string ClientExcel)
         {
             string Ext = getExt(ClientExcel);
-            string Cn3 = "";
+            string newExt = "";
             string ConnStr1 = getConnStr1(Ext);
             string ConnStr2 = getConnStr2(Ext);
 
@@ -1346,14 +1346,14 @@ namespace FIUReporting.Classes
                         // SetLineInfo is needed so that element line numbers can be compared with
                         // the reported line.
                         XDocument doc = XDocument.Load(xmlFilePath, LoadOptions.SetLineInfo);
-                        var lines1 = from item in doc.Descendants()
+                        var elements = from item in doc.Descendants()
                                      let info = (IXmlLineInfo)item//An XElement in essence is also an IXmlLineInfo
                                      where info.LineNumber == x//where is the linnumber equal to x
                                      select item;
 
-                        if (lines1.Count() == 1)
+                        if (elements.Count() == 1)
                         {
-                            element = lines1.First();
+                            element = elements.First();
                             // As in the ARF variant, batch header names are tested first and get
                             // fixed CRFBAT positions in column F.
                             if (element.Name.LocalName == "ReportType")
@@ -2025,12 +2025,12 @@ namespace FIUReporting.Classes
         /// </summary>
         DataTable ErrorDTAble(Excel.Workbook book)
         {
-            DataTable ErrorFIle = new DataTable();
-            ErrorFIle.Columns.Add("A");
-            ErrorFIle.Columns.Add("B");
-            ErrorFIle.Columns.Add("C");
-            ErrorFIle.Columns.Add("D");
-            ErrorFIle.Columns.Add("E");
+            DataTable errorTable = new DataTable();
+            errorTable.Columns.Add("A");
+            errorTable.Columns.Add("B");
+            errorTable.Columns.Add("C");
+            errorTable.Columns.Add("D");
+            errorTable.Columns.Add("E");
             DataRow dr;
 
             Excel.Worksheet newsheetA = book.Sheets["New Microsoft Office Excel 97-2"] as Excel.Worksheet;
@@ -2042,7 +2042,7 @@ namespace FIUReporting.Classes
                 if (cellA.Value2 != null)
                 {
 
-                    dr = ErrorFIle.NewRow();
+                    dr = errorTable.NewRow();
 
                     cellA = (Excel.Range)newsheetA.Cells[i, "A"];
                     dr["A"] = cellA.Value2.ToString();
@@ -2062,11 +2062,11 @@ namespace FIUReporting.Classes
                     cell4A = (Excel.Range)newsheetA.Cells[i, "E"];
                     dr["E"] = (cell4A.Value2 == null) ? string.Empty : cell4A.Value2.ToString();
 
-                    ErrorFIle.Rows.Add(dr);
+                    errorTable.Rows.Add(dr);
                 }
                 else { break; }
             }
-            return ErrorFIle;
+            return errorTable;
         }
 
         /// <summary>
