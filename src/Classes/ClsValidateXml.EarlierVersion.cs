@@ -590,7 +590,6 @@ namespace FIUReporting.Classes
                             else if (element.Parent.Name.LocalName == "Account")
                             {
                                 string accnum = "";
-                                XElement element1 = null;
                                 string actnm = null;
 
                                 // The account number is found inside the AccountDetails child. The
@@ -598,19 +597,16 @@ namespace FIUReporting.Classes
                                 // element failed.
                                 foreach (XElement ele1 in element.Parent.Elements())
                                 {
-                                    element1 = ele1;
                                     bool accNumFound = false;
-                                    if (element1.Name.LocalName == "AccountDetails")
+                                    if (ele1.Name.LocalName == "AccountDetails")
                                     {
-                                        foreach (XElement ele2 in element1.Elements())
+                                        foreach (XElement ele2 in ele1.Elements())
                                         {
-                                            XElement element2 = ele2;
-
-                                            if (element2.Name.LocalName == "AccountNumber")
+                                            if (ele2.Name.LocalName == "AccountNumber")
                                             {
-                                                accnum = element2.Value.ToString();
+                                                accnum = ele2.Value.ToString();
                                                 accNumFound = true;
-                                                actnm = element2.Name.LocalName.ToString();
+                                                actnm = ele2.Name.LocalName.ToString();
                                                 break;
                                             }
 
@@ -674,17 +670,14 @@ namespace FIUReporting.Classes
                             else if (element.Parent.Name.LocalName == "AccountDetails")
                             {
                                 string accnum = "";
-                                XElement element1 = null;
                                 // An element directly under AccountDetails finds AccountNumber
                                 // among its siblings. The label uses the failing element's own
                                 // column mapping.
                                 foreach (XElement ele in element.Parent.Elements())
                                 {
-                                    element1 = ele;
-
-                                    if (element1.Name.LocalName == "AccountNumber")
+                                    if (ele.Name.LocalName == "AccountNumber")
                                     {
-                                        accnum = element1.Value.ToString();
+                                        accnum = ele.Value.ToString();
                                         break;
                                     }
                                 }
@@ -709,16 +702,13 @@ namespace FIUReporting.Classes
                             else if (element.Parent.Name.LocalName == "Branch")
                             {
                                 string branchRef = "";
-                                XElement element1 = null;
                                 // BranchRefNum is compared with ARFBRC column C without trimming,
                                 // so spaces around the cell text prevent a match.
                                 foreach (XElement ele in element.Parent.Elements())
                                 {
-                                    element1 = ele;
-
-                                    if (element1.Name.LocalName == "BranchRefNum")
+                                    if (ele.Name.LocalName == "BranchRefNum")
                                     {
-                                        branchRef = element1.Value.ToString();
+                                        branchRef = ele.Value.ToString();
                                         break;
                                     }
                                 }
@@ -745,16 +735,13 @@ namespace FIUReporting.Classes
                             else if (element.Parent.Name.LocalName == "BranchDetails")
                             {
                                 string branchRef = "";
-                                XElement element1 = null;
                                 // BranchDetails sits one level below the branch, so BranchRefNum
                                 // is searched among the grandparent's children.
                                 foreach (XElement ele in element.Parent.Parent.Elements())
                                 {
-                                    element1 = ele;
-
-                                    if (element1.Name.LocalName == "BranchRefNum")
+                                    if (ele.Name.LocalName == "BranchRefNum")
                                     {
-                                        branchRef = element1.Value.ToString();
+                                        branchRef = ele.Value.ToString();
                                         break;
                                     }
                                 }
@@ -780,16 +767,13 @@ namespace FIUReporting.Classes
                             else if (element.Parent.Name.LocalName == "BranchAddress")
                             {
                                 string branchRef = "";
-                                XElement element1 = null;
                                 // BranchAddress is nested two levels below the branch, so
                                 // BranchRefNum is searched among the great-grandparent's children.
                                 foreach (XElement ele in element.Parent.Parent.Parent.Elements())
                                 {
-                                    element1 = ele;
-
-                                    if (element1.Name.LocalName == "BranchRefNum")
+                                    if (ele.Name.LocalName == "BranchRefNum")
                                     {
-                                        branchRef = element1.Value.ToString();
+                                        branchRef = ele.Value.ToString();
                                         break;
                                     }
                                 }
@@ -816,16 +800,13 @@ namespace FIUReporting.Classes
                             else if (element.Parent.Name.LocalName == "BranchPhone")
                             {
                                 string branchRef = "";
-                                XElement element1 = null;
                                 // BranchPhone is nested at the same depth as BranchAddress, so the
                                 // same great-grandparent search applies.
                                 foreach (XElement ele in element.Parent.Parent.Parent.Elements())
                                 {
-                                    element1 = ele;
-
-                                    if (element1.Name.LocalName == "BranchRefNum")
+                                    if (ele.Name.LocalName == "BranchRefNum")
                                     {
-                                        branchRef = element1.Value.ToString();
+                                        branchRef = ele.Value.ToString();
                                         break;
                                     }
                                 }
@@ -853,17 +834,14 @@ namespace FIUReporting.Classes
                             {
                                 string transref = "";
                                 int count2 = 0;
-                                XElement element1 = null;
 
                                 // count2 records whether a TransactionID sibling exists. The value
                                 // is compared with ARFTRN column F without trimming.
                                 foreach (XElement ele in element.Parent.Elements())
                                 {
-
-                                    element1 = ele;
-                                    if (element1.Name.LocalName == "TransactionID")
+                                    if (ele.Name.LocalName == "TransactionID")
                                     {
-                                        transref = element1.Value.ToString();
+                                        transref = ele.Value.ToString();
                                         count2++;
                                         break;
 
@@ -902,17 +880,14 @@ namespace FIUReporting.Classes
                             {
                                 string transref = "";
                                 int count2 = 0;
-                                XElement element1 = null;
 
                                 // Fields of a ProductTransaction find TransactionID on the
                                 // enclosing transaction, one level up.
                                 foreach (XElement ele in element.Parent.Parent.Elements())
                                 {
-
-                                    element1 = ele;
-                                    if (element1.Name.LocalName == "TransactionID")
+                                    if (ele.Name.LocalName == "TransactionID")
                                     {
-                                        transref = element1.Value.ToString();
+                                        transref = ele.Value.ToString();
                                         count2++;
                                         break;
 
