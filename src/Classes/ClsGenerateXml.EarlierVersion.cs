@@ -1729,7 +1729,7 @@ namespace FIUReporting.Classes
         /// This kills every process named EXCEL whose window title contains "ErrorExcel", whoever
         /// opened it. The name comparison is exact, so upper case is required.
         /// </summary>
-        public void Fn(string Lst)
+        public void KillErrorExcelProcesses(string Lst)
         {
             int count = Process.GetProcesses().Count();
             foreach (Process p in Process.GetProcesses())

@@ -2996,7 +2996,7 @@ namespace FIUReporting.Classes
         /// Kills every process named exactly "EXCEL" (the comparison is case-sensitive) whose main
         /// window title contains "ErrorExcel", including instances not started by this class.
         /// </summary>
-        public void Fn(string Lst)
+        public void KillErrorExcelProcesses(string Lst)
         {
 
             int count = System.Diagnostics.Process.GetProcesses().Count();
