@@ -488,7 +488,7 @@ namespace FIUReporting.Classes
         /// This reads sheet "New Microsoft Office Excel 97-2" from row 2 to row 1000, columns A to
         /// F, into columns of the same names. It stops at the first row whose column A is empty.
         /// </summary>
-        private DataTable ErrorDTAble(Microsoft.Office.Interop.Excel.Workbook book)
+        private DataTable ErrorDataTable(Microsoft.Office.Interop.Excel.Workbook book)
         {
 
             DataTable dt = new DataTable();
@@ -545,7 +545,7 @@ namespace FIUReporting.Classes
         /// </summary>
         private void ErrorFileGenDQR(string TempExcelPath, string OriginalFileNm, Microsoft.Office.Interop.Excel.Workbook book)
         {
-            DataTable dt = ErrorDTAble(book);
+            DataTable dt = ErrorDataTable(book);
             List<string> ls = new List<string>();
             System.IO.StreamWriter sw = new System.IO.StreamWriter(OriginalFileNm);
             sw.WriteLine("<html><table border=" + "\"1\"" + "><tr><th>Sr.No.</th><th>Severity</th><th>Type</th><th>Description</th><th>Sheet Name</th><th>ColumnName</th><th>RowIndex</th></tr>");

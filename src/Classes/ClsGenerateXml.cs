@@ -492,7 +492,7 @@ namespace FIUReporting.Classes
         /// are seen even where a SaveAs was skipped. ErrorFileGenDQR reads these columns by
         /// position 0–5.
         /// </summary>
-        private DataTable ErrorDTAble(Microsoft.Office.Interop.Excel.Workbook book)
+        private DataTable ErrorDataTable(Microsoft.Office.Interop.Excel.Workbook book)
         {
             DataTable dt = new DataTable();
             dt.Columns.Add("A");
@@ -660,7 +660,7 @@ namespace FIUReporting.Classes
         /// </summary>
         private void ErrorFileGenDQR(string TempExcelPath,string OriginalFileNm, Microsoft.Office.Interop.Excel.Workbook book)
         {
-            DataTable dt = ErrorDTAble(book);
+            DataTable dt = ErrorDataTable(book);
             List<string> hs = new List<string>();
             StreamWriter writer = new StreamWriter(OriginalFileNm);
             //define the width of the columns(tags) in the html
@@ -1980,7 +1980,7 @@ namespace FIUReporting.Classes
                 _excelSheet6 = BookClient.Sheets["ARFRPT"] as Microsoft.Office.Interop.Excel.Worksheet;
                 // The sheet name is the first 31 characters of the startTemp file name, the
                 // sheet-name limit. Changing that prefix breaks this lookup and the one in
-                // ErrorDTAble.
+                // ErrorDataTable.
                 _excelSheet7 = Book.Sheets["New Microsoft Office Excel 97-2"] as Microsoft.Office.Interop.Excel.Worksheet;
                 #endregion
 
@@ -2873,7 +2873,7 @@ namespace FIUReporting.Classes
                                 else
                                 {
                                     // No rule matched, so the sheet, column and row cells are
-                                    // blanked. ErrorDTAble keys only on column A, so the row stays
+                                    // blanked. ErrorDataTable keys only on column A, so the row stays
                                     // in the list.
                                     range1.Value2 = "";
                                     range2.Value2 = "";
@@ -3075,7 +3075,7 @@ namespace FIUReporting.Classes
                 _excelSheet3 = BookClient.Sheets["CRFRPT"] as Microsoft.Office.Interop.Excel.Worksheet;
                 // The sheet name is the first 31 characters of the startTemp file name, the
                 // sheet-name limit. Changing that prefix breaks this lookup and the one in
-                // ErrorDTAble.
+                // ErrorDataTable.
                 _excelSheet4 = Book.Sheets["New Microsoft Office Excel 97-2"] as Microsoft.Office.Interop.Excel.Worksheet;
                 #endregion
 
