@@ -293,7 +293,7 @@ namespace FIUReporting.Classes
 
             // This name must keep its fixed prefix. Excel names the single sheet of an opened HTML
             // file after the file name, cut to 31 characters (the sheet name limit), which gives
-            // the sheet name looked up further down and in ErrorDTAble.
+            // the sheet name looked up further down and in ErrorDataTable.
             string destinationErrorExcelPath = OutFilePath + "\\New Microsoft Office Excel 97-2003 Worksheet" + DateTime.Now.ToString("dd_MM-yy_hh_mm_ss") + ".xls";
 
 
@@ -865,7 +865,7 @@ namespace FIUReporting.Classes
                                 string colNm = GetcolumnName(AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + ConfigurationManager.AppSettings["Path"] + "\\Column Mapping\\ARFTRN.xml", element.Name.LocalName.ToString());
                                 cell1.Value2 = element.Name.LocalName + "(" + colNm + ")";
                                 // With no TransactionID, column E gets six spaces instead of
-                                // staying empty. This keeps E non-null for ErrorDTAble, which
+                                // staying empty. This keeps E non-null for ErrorDataTable, which
                                 // reads every column as text.
                                 if (count2 == 0)
                                 {
@@ -1852,7 +1852,7 @@ namespace FIUReporting.Classes
         void ErrorFileGen(string TempExcelPath, Excel.Workbook book)
         {
 
-            DataTable errorDataTable = ErrorDTAble(book);
+            DataTable errorDataTable = ErrorDataTable(book);
 
             // To eliminate duplicate error rows
             List<string> valid = new List<string>();
@@ -1998,7 +1998,7 @@ namespace FIUReporting.Classes
         /// Copies columns A to E of the traced sheet into a table of strings. It starts at row 2
         /// and stops at the first blank column A, or after row 1000.
         /// </summary>
-        DataTable ErrorDTAble(Excel.Workbook book)
+        DataTable ErrorDataTable(Excel.Workbook book)
         {
             DataTable errorTable = new DataTable();
             errorTable.Columns.Add("A");

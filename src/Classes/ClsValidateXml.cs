@@ -588,7 +588,7 @@ namespace FIUReporting.Classes
                                         // Client-sheet data rows are searched from row 6 to row
                                         // 1000, and the first match wins. When nothing matches,
                                         // xmlRow stays empty and column E is written empty, which
-                                        // ErrorDTAble reads as an empty string.
+                                        // ErrorDataTable reads as an empty string.
                                         for (int er = 6; er <= 1000; er++)
                                         {
                                             clnRPT1 = xClientARFRPT.Cells[er, "B"] as Excel.Range;
@@ -2525,7 +2525,7 @@ namespace FIUReporting.Classes
 
         private void ErrorFileGen(string TempExcelPath, Excel.Workbook book)
         {
-            DataTable ErrTable = ErrorDTAble(book);
+            DataTable ErrTable = ErrorDataTable(book);
             List<string> ErrList = new List<string>();
 
             // Overwrites the file that write() produced, under the same name, so the user sees the
@@ -2580,7 +2580,7 @@ namespace FIUReporting.Classes
         /// </summary>
         private void ErrorFileGenEft(string TempExcelPath, Excel.Workbook book)
         {
-            DataTable ErrTable = ErrorDTAble(book);
+            DataTable ErrTable = ErrorDataTable(book);
             List<string> ErrList = new List<string>();
 
             System.IO.StreamWriter outputFile = new StreamWriter(OutFilePath + "\\" + Path.GetFileNameWithoutExtension(OutFilePath + "\\" + XmlFileName) + "_Schema_Errors.html");
@@ -2719,7 +2719,7 @@ namespace FIUReporting.Classes
         /// Copies the error sheet into a table whose columns A to E mirror the sheet columns, in
         /// sheet order.
         /// </summary>
-        private DataTable ErrorDTAble(Excel.Workbook book)
+        private DataTable ErrorDataTable(Excel.Workbook book)
         {
             DataTable Dt1 = new DataTable();
 
