@@ -60,7 +60,7 @@ namespace FIUReporting
         private Label label10;
         private Label label11;
         private Label label12;
-        private int val;
+        private int reportsPerBatch;
 
         protected override void Dispose(bool disposing)
         {
@@ -567,7 +567,7 @@ namespace FIUReporting
                 }
                 // TryParse accepts any int, so 0 and negative batch sizes pass this check and
                 // reach ClsGenerateXml.
-                if (!int.TryParse(this.txtNoOfReport.Text.Trim(), out val))
+                if (!int.TryParse(this.txtNoOfReport.Text.Trim(), out reportsPerBatch))
                 {
                     MessageBox.Show("Reports Per Batch Value is not a valid Number.", "Validation Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
@@ -626,7 +626,7 @@ namespace FIUReporting
                         // CmbReportTypeText holds the combo's value member, the report id, as
                         // text, so int.Parse recovers it.
                         ClsReport rptobj = new ClsReports().FunPubSelectByReportId(int.Parse(CmbReportTypeText));
-                        ClsGenerateXml clsGenXml = new ClsGenerateXml() { ProPubIntNoofReport = val };
+                        ClsGenerateXml clsGenXml = new ClsGenerateXml() { ProPubIntNoofReport = reportsPerBatch };
                         // BGWorker is passed in so ClsGenerateXml can add its own progress lines
                         // to the log.
                         clsGenXml.FunPubGenerateXml(TxtSourcePathText, TxtOutputPathText, CmbReportTypeText, rptobj.PropPubStrXSDFile, rptobj.PropPubStrXSLTFile, BGWorker);
