@@ -39,7 +39,7 @@ namespace FIUReporting
 
         #endregion
 
-        string InputFineNm = "";
+        string InputFileNm = "";
         string fileToOpen = "";
 
         

@@ -491,7 +491,7 @@ namespace FIUReporting
             set;
         }
         private IContainer components = null;
-        private string InputFineNm = "";
+        private string InputFileNm = "";
         private string fileToOpen = "";
         public FrmCreateXml()
         {
