@@ -101,7 +101,7 @@ namespace FIUReporting
             {
                 OpenFileDialog OpenFile = new System.Windows.Forms.OpenFileDialog();
                 OpenFile.ShowDialog();
-                TxtSourcePath.Text = OpenFile.FileName.ToString();
+                TxtSourcePath.Text = OpenFile.FileName;
             }
             catch (Exception ex)
             {
@@ -172,7 +172,7 @@ namespace FIUReporting
                     MessageBox.Show(ResFrmCreateXml.ValBlankOutputFolder, "Validation Message", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
                 }
-                string FileExtension = Path.GetExtension(TxtSourcePathText).ToString();
+                string FileExtension = Path.GetExtension(TxtSourcePathText);
 
                 // The comparison ignores case, and .xlsx files are rejected.
                 if (FileExtension.ToUpper() != ".XLS" && FileExtension.ToUpper() != ".XLSM")
@@ -433,11 +433,11 @@ namespace FIUReporting
                     {
                         if (strSB == null || strSB == string.Empty)
                         {
-                            strSB = strSB + strShortFileName.ToString();
+                            strSB = strSB + strShortFileName;
                         }
                         else
                         {
-                            strSB = strSB + "," + strShortFileName.ToString();
+                            strSB = strSB + "," + strShortFileName;
                         }
 
 
@@ -460,7 +460,7 @@ namespace FIUReporting
 
                     Excel.ApplicationClass excelApp = null;
                     Excel.Workbook oWB = null;
-                    string ExcelFilePath = AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + ConfigurationManager.AppSettings["Path"] + "\\AccountBased Excel.xls";
+                    string ExcelFilePath = AppDomain.CurrentDomain.BaseDirectory + "\\" + ConfigurationManager.AppSettings["Path"] + "\\AccountBased Excel.xls";
                     try
                     {
                         excelApp = new Excel.ApplicationClass();
@@ -1829,7 +1829,7 @@ namespace FIUReporting
                 // The extracted workbook becomes the source file for report generation, and its
                 // output folder is reused as the report output folder.
                 TxtSourcePath.Text = e.UserState.ToString();
-                TxtOutputPath.Text = TxtOutputExcelPath.Text.ToString();
+                TxtOutputPath.Text = TxtOutputExcelPath.Text;
                 
                 txtResult.Text = null;
             }

@@ -540,7 +540,7 @@ namespace FIUReporting
             {
                 OpenFileDialog selfile = new OpenFileDialog();
                 selfile.ShowDialog();
-                this.TxtSourcePath.Text = selfile.FileName.ToString();
+                this.TxtSourcePath.Text = selfile.FileName;
             }
             catch (Exception ex)
             {
@@ -611,7 +611,7 @@ namespace FIUReporting
                     MessageBox.Show(FIUReporting.Resources.ResFrmCreateXml.ValBlankOutputFolder, "Validation Message", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     return;
                 }
-                string extension = Path.GetExtension(TxtSourcePathText).ToString();
+                string extension = Path.GetExtension(TxtSourcePathText);
                 // Compared upper-cased, so .Xls and .XLSM pass, while .xlsx does not.
                 if (extension.ToUpper() != ".XLS" && extension.ToUpper() != ".XLSM")
                 {
@@ -813,7 +813,7 @@ namespace FIUReporting
 
                 Microsoft.Office.Interop.Excel.ApplicationClass eobj = null;
                 Microsoft.Office.Interop.Excel.Workbook wbk = null;
-                string cmdPath = AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] +"\\AccountBased Excel.xlsm";
+                string cmdPath = AppDomain.CurrentDomain.BaseDirectory + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] +"\\AccountBased Excel.xlsm";
                 try
                 {
                     eobj = new Microsoft.Office.Interop.Excel.ApplicationClass();
@@ -1930,7 +1930,7 @@ namespace FIUReporting
                 CmbReportType.Text = "--Select--";
                 TxtSourcePath.Text = e.UserState.ToString();
                 // The extract output folder also becomes the report output folder.
-                TxtOutputPath.Text = TxtOutputExcelPath.Text.ToString();
+                TxtOutputPath.Text = TxtOutputExcelPath.Text;
                 txtResult.Text = null;
             }
             else
