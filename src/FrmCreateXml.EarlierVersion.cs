@@ -1395,7 +1395,7 @@ namespace FIUReporting
                                 if (s == 6)
                                 {
                                     Excel.Range rng = (Excel.Range)WsBrc.Cells[5, STRdup];
-                                    string HelpText = ((object)rng.Value2).ToString().Trim();
+                                    string HelpText = rng.Value2.ToString().Trim();
                                     if (!chk)
                                     {
                                         writer.Write("\r\n\r\nARFBRC");
@@ -1413,7 +1413,7 @@ namespace FIUReporting
                                     if (eflag == 0)
                                     {
                                         Excel.Range rng = (Excel.Range)WsBrc.Cells[5, STRdup];
-                                        string HelpText = ((object)rng.Value2).ToString().Trim();
+                                        string HelpText = rng.Value2.ToString().Trim();
                                         if (!chk)
                                         {
                                             writer.Write("\r\n\r\nARFBRC");
@@ -1469,7 +1469,7 @@ namespace FIUReporting
                                 if (s == 6)
                                 {
                                     Excel.Range rng = (Excel.Range)WsAcc.Cells[5, STRdup];
-                                    string HelpText = ((object)rng.Value2).ToString().Trim();
+                                    string HelpText = rng.Value2.ToString().Trim();
                                     if (!chk)
                                     {
                                         writer.Write("\r\n\r\nARFACC");
@@ -1484,7 +1484,7 @@ namespace FIUReporting
                                     if (eflag == 0)
                                     {
                                         Excel.Range rng = (Excel.Range)WsAcc.Cells[5, STRdup];
-                                        string HelpText = ((object)rng.Value2).ToString().Trim();
+                                        string HelpText = rng.Value2.ToString().Trim();
                                         if (!chk)
                                         {
                                             writer.Write("\r\n\r\nARFACC");
@@ -1540,7 +1540,7 @@ namespace FIUReporting
                                 if (s == 6)
                                 {
                                     Excel.Range rng = (Excel.Range)WsNRD.Cells[5, STRdup];
-                                    string HelpText = ((object)rng.Value2).ToString().Trim();
+                                    string HelpText = rng.Value2.ToString().Trim();
                                     if (!chk)
                                     {
                                         writer.Write("\r\n\r\nARFTRN");
@@ -1555,7 +1555,7 @@ namespace FIUReporting
                                     if (eflag == 0)
                                     {
                                         Excel.Range rng = (Excel.Range)WsNRD.Cells[5, STRdup];
-                                        string HelpText = ((object)rng.Value2).ToString().Trim();
+                                        string HelpText = rng.Value2.ToString().Trim();
                                         if (!chk)
                                         {
                                             writer.Write("\r\n\r\nARFTRN");
@@ -1611,7 +1611,7 @@ namespace FIUReporting
                                 if (s == 6)
                                 {
                                     Excel.Range rng = (Excel.Range)WsInp.Cells[5, STRdup];
-                                    string HelpText = ((object)rng.Value2).ToString().Trim();
+                                    string HelpText = rng.Value2.ToString().Trim();
                                     if (!chk)
                                     {
                                         writer.Write("\r\n\r\nARFINP");
@@ -1626,7 +1626,7 @@ namespace FIUReporting
                                     if (eflag == 0)
                                     {
                                         Excel.Range rng = (Excel.Range)WsInp.Cells[5, STRdup];
-                                        string HelpText = ((object)rng.Value2).ToString().Trim();
+                                        string HelpText = rng.Value2.ToString().Trim();
                                         if (!chk)
                                         {
                                             writer.Write("\r\n\r\nARFINP");
@@ -1682,7 +1682,7 @@ namespace FIUReporting
                                 if (s == 6)
                                 {
                                     Excel.Range rng = (Excel.Range)WsLpe.Cells[5, STRdup];
-                                    string HelpText = ((object)rng.Value2).ToString().Trim();
+                                    string HelpText = rng.Value2.ToString().Trim();
                                     if (!chk)
                                     {
                                         writer.Write("\r\n\r\nARFLPE");
@@ -1697,7 +1697,7 @@ namespace FIUReporting
                                     if (eflag == 0)
                                     {
                                         Excel.Range rng = (Excel.Range)WsLpe.Cells[5, STRdup];
-                                        string HelpText = ((object)rng.Value2).ToString().Trim();
+                                        string HelpText = rng.Value2.ToString().Trim();
                                         if (!chk)
                                         {
                                             writer.Write("\r\n\r\nARFLPE");
@@ -1754,7 +1754,7 @@ namespace FIUReporting
                                if (s == 6)
                                {
                                    Excel.Range rng = (Excel.Range)WsRpt.Cells[5, STRdup];
-                                   string HelpText = ((object)rng.Value2).ToString().Trim();
+                                   string HelpText = rng.Value2.ToString().Trim();
                                    if (!chk)
                                    {
                                        writer.Write("\r\n\r\nARFRPT");
@@ -1769,7 +1769,7 @@ namespace FIUReporting
                                    if (eflag == 0)
                                    {
                                        Excel.Range rng = (Excel.Range)WsRpt.Cells[5, STRdup];
-                                       string HelpText = ((object)rng.Value2).ToString().Trim();
+                                       string HelpText = rng.Value2.ToString().Trim();
                                        if (!chk)
                                        {
                                            writer.Write("\r\n\r\nARFRPT");
