@@ -479,7 +479,7 @@ namespace FIUReporting
 
                         // The template must contain all six of these sheets; asking for a missing
                         // sheet name throws.
-                        Excel.Worksheet WsNRD = oWB.Sheets["ARFTRN"] as Excel.Worksheet;
+                        Excel.Worksheet WsTrn = oWB.Sheets["ARFTRN"] as Excel.Worksheet;
                         Excel.Worksheet WsINP = oWB.Sheets["ARFINP"] as Excel.Worksheet;
                         Excel.Worksheet WsAcc = oWB.Sheets["ARFACC"] as Excel.Worksheet;
                         Excel.Worksheet WsBrc = oWB.Sheets["ARFBRC"] as Excel.Worksheet;
@@ -509,13 +509,13 @@ namespace FIUReporting
                                 TestBg.ReportProgress(ProgressValue + 5);
                                 ProgressValue = ProgressValue + 5;
                                 string flpath = Path.GetDirectoryName(filename);
-                                PasteRpt(filename, WsRpt, WsAcc, WsNRD, WsINP, WsLpe, flpath);
+                                PasteRpt(filename, WsRpt, WsAcc, WsTrn, WsINP, WsLpe, flpath);
                                 TestBg.ReportProgress(ProgressValue + 5);
                                 ProgressValue = ProgressValue + 5;
                             }
                             else if (FileName.ToUpper() == "ARFTRN.TXT")
                             {
-                                PasteTrn(filename, WsNRD);
+                                PasteTrn(filename, WsTrn);
                                 TestBg.ReportProgress(ProgressValue + 5);
                                 ProgressValue = ProgressValue + 5;
                             }
@@ -671,7 +671,7 @@ namespace FIUReporting
                             Excel.Range c3 = WsAcc.get_Range("B6", "O" + (ds.Tables["ARFACC"].Rows.Count + 5));
                             c3.Value2 = accstrarr;
 
-                            Excel.Range c2 = WsNRD.get_Range("B6", "T" + (ds.Tables["ARFTRN"].Rows.Count + 5));
+                            Excel.Range c2 = WsTrn.get_Range("B6", "T" + (ds.Tables["ARFTRN"].Rows.Count + 5));
                             c2.Value2 = trnstrarr;
 
                             Excel.Range c5 = WsINP.get_Range("B6", "AG" + (ds.Tables["ARFINP"].Rows.Count + 5));
@@ -730,7 +730,7 @@ namespace FIUReporting
 
                             TestBg.ReportProgress(80);
                         
-                            CheckTrn(WsNRD, m_streamWriter);
+                            CheckTrn(WsTrn, m_streamWriter);
 
                             TestBg.ReportProgress(85);
 
@@ -801,7 +801,7 @@ namespace FIUReporting
         /// without leaving a gap: with 10 lines of which 2 are blank, rows 6 to 13 get data and
         /// rows 14 and 15 are written empty.
         /// </summary>
-        private void PasteTrn(string path, Excel.Worksheet WsNRD)
+        private void PasteTrn(string path, Excel.Worksheet WsTrn)
         {
             
             string[] Lines = File.ReadAllLines(path);
@@ -840,7 +840,7 @@ namespace FIUReporting
             }
             // C:T is 18 columns, so array indices 0 to 17 land in C to T and indices 18 and 19 are
             // never shown.
-            Excel.Range c2 = WsNRD.get_Range("C6", "T" + (Lines.Count() + 5));
+            Excel.Range c2 = WsTrn.get_Range("C6", "T" + (Lines.Count() + 5));
             c2.Value2 = strarr;
           
         }
@@ -1515,7 +1515,7 @@ namespace FIUReporting
         /// <summary>
         /// Same scan as CheckBrc, applied to the mandatory ARFTRN columns.
         /// </summary>
-        private void CheckTrn(Excel.Worksheet WsNRD, StreamWriter writer)
+        private void CheckTrn(Excel.Worksheet WsTrn, StreamWriter writer)
         {
             bool chk = false;
             int eflag = 0;
@@ -1526,10 +1526,10 @@ namespace FIUReporting
                 eflag = 0;
                 for (int s = 6; s <= 10000; s++)
                 {
-                    Excel.Range rngNRD = (Excel.Range)WsNRD.Cells[s, "A"];
+                    Excel.Range rngNRD = (Excel.Range)WsTrn.Cells[s, "A"];
                     if (rngNRD.Value2 != null && rngNRD.Value2 != string.Empty)
                     {
-                            Excel.Range rngGD = (Excel.Range)WsNRD.Cells[s, STRdup];
+                            Excel.Range rngGD = (Excel.Range)WsTrn.Cells[s, STRdup];
 
                             if (s == 6)
                             {
@@ -1539,7 +1539,7 @@ namespace FIUReporting
                             {
                                 if (s == 6)
                                 {
-                                    Excel.Range rng = (Excel.Range)WsNRD.Cells[5, STRdup];
+                                    Excel.Range rng = (Excel.Range)WsTrn.Cells[5, STRdup];
                                     string HelpText = rng.Value2.ToString().Trim();
                                     if (!chk)
                                     {
@@ -1554,7 +1554,7 @@ namespace FIUReporting
                                 {
                                     if (eflag == 0)
                                     {
-                                        Excel.Range rng = (Excel.Range)WsNRD.Cells[5, STRdup];
+                                        Excel.Range rng = (Excel.Range)WsTrn.Cells[5, STRdup];
                                         string HelpText = rng.Value2.ToString().Trim();
                                         if (!chk)
                                         {

@@ -827,7 +827,7 @@ namespace FIUReporting
 
                     // These sheet names must exist in the template. A missing one throws; the
                     // catch below reports it, and the finally block still ends Excel.
-                    Worksheet WsNRD = wbk.Sheets["ARFTRN"] as Worksheet;
+                    Worksheet WsTrn = wbk.Sheets["ARFTRN"] as Worksheet;
                     Worksheet WsINP = wbk.Sheets["ARFINP"] as Worksheet;
                     Worksheet WsAcc = wbk.Sheets["ARFACC"] as Worksheet;
                     Worksheet WsBrc = wbk.Sheets["ARFBRC"] as Worksheet;
@@ -847,7 +847,7 @@ namespace FIUReporting
                         else if (fileName.ToUpper() == "ARFRPT.TXT")
                             PasteRpt(path, WsRpt);
                         else if (fileName.ToUpper() == "ARFTRN.TXT")
-                            PasteTrn(path, WsNRD);
+                            PasteTrn(path, WsTrn);
                         else if (fileName.ToUpper()== "ARFINP.TXT")
                             PasteInp(path, WsINP);
                         else if (fileName.ToUpper() == "ARFLPE.TXT")
@@ -883,7 +883,7 @@ namespace FIUReporting
                         TestBg.ReportProgress(75);
                         CheckAcc(WsAcc, writer);
                         TestBg.ReportProgress(80);
-                        CheckTrn(WsNRD, writer);
+                        CheckTrn(WsTrn, writer);
                         TestBg.ReportProgress(85);
                         CheckInp(WsINP, writer);
                         TestBg.ReportProgress(90);
@@ -953,7 +953,7 @@ namespace FIUReporting
         /// throws ArgumentOutOfRangeException, which ends the whole extraction through the caller's
         /// catch.
         /// </summary>
-        private void PasteTrn(String path, Worksheet WsNRD)
+        private void PasteTrn(String path, Worksheet WsTrn)
         {
             var readFirst = File.ReadAllLines(path);
             int i = 0;
@@ -1008,7 +1008,7 @@ namespace FIUReporting
             // Rows run from 6 to count + 5, one per line, so a 3-line file fills A6:T8. The range
             // is 20 columns wide (A to T), matching the array's second dimension; the two must
             // change together.
-            var xlRangeWrite = WsNRD.Range["A6", "T" + (readFirst.Count() + 5)];
+            var xlRangeWrite = WsTrn.Range["A6", "T" + (readFirst.Count() + 5)];
             xlRangeWrite.Value2 = clipboardData;
         }
 
@@ -1616,7 +1616,7 @@ namespace FIUReporting
         /// Same scan as CheckBrc over the ARFTRN mandatory columns, but rows 6 to 7000 (at most
         /// 6995 rows). Here a row ends the scan only when its column A is null.
         /// </summary>
-        private void CheckTrn(Worksheet WsNRD, StreamWriter writer)
+        private void CheckTrn(Worksheet WsTrn, StreamWriter writer)
         {
             bool headerWritten = false;
             int countMissing = 0;
@@ -1628,15 +1628,15 @@ namespace FIUReporting
                 while (i <= 7000)
                 {
 
-                    Microsoft.Office.Interop.Excel.Range range = (Microsoft.Office.Interop.Excel.Range)WsNRD.Cells[i, "A"];
+                    Microsoft.Office.Interop.Excel.Range range = (Microsoft.Office.Interop.Excel.Range)WsTrn.Cells[i, "A"];
                     if (range.Value2 != null)
                     {
-                        Microsoft.Office.Interop.Excel.Range range1 = (Microsoft.Office.Interop.Excel.Range)WsNRD.Cells[i, col];
+                        Microsoft.Office.Interop.Excel.Range range1 = (Microsoft.Office.Interop.Excel.Range)WsTrn.Cells[i, col];
                         if (range1.Value2 == null)
                         {
                             if (i == 6)
                             {
-                                Microsoft.Office.Interop.Excel.Range range2 = (Microsoft.Office.Interop.Excel.Range)WsNRD.Cells[5, col];
+                                Microsoft.Office.Interop.Excel.Range range2 = (Microsoft.Office.Interop.Excel.Range)WsTrn.Cells[5, col];
                                 string attrName = range2.Value2.ToString().Trim();
                                 if (!headerWritten)
                                 {
@@ -1651,7 +1651,7 @@ namespace FIUReporting
                             {
                                 if (countMissing == 0)
                                 {
-                                    Microsoft.Office.Interop.Excel.Range range2 = (Microsoft.Office.Interop.Excel.Range)WsNRD.Cells[5, col];
+                                    Microsoft.Office.Interop.Excel.Range range2 = (Microsoft.Office.Interop.Excel.Range)WsTrn.Cells[5, col];
                                     string attrName = range2.Value2.ToString().Trim();
                                     if (!headerWritten)
                                     {
