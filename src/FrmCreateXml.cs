@@ -813,13 +813,13 @@ namespace FIUReporting
 
                 Microsoft.Office.Interop.Excel.ApplicationClass eobj = null;
                 Microsoft.Office.Interop.Excel.Workbook wbk = null;
-                string cmdPath = AppDomain.CurrentDomain.BaseDirectory + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] +"\\AccountBased Excel.xlsm";
+                string templatePath = AppDomain.CurrentDomain.BaseDirectory + "\\" + System.Configuration.ConfigurationManager.AppSettings["Path"] +"\\AccountBased Excel.xlsm";
                 try
                 {
                     eobj = new Microsoft.Office.Interop.Excel.ApplicationClass();
                     // Opened read-write without updating links. The template itself is not saved
                     // over, because SaveAs below writes a new, timestamped copy.
-                    wbk = eobj.Workbooks.Open(cmdPath, 0, false, 5, "", "", true,
+                    wbk = eobj.Workbooks.Open(templatePath, 0, false, 5, "", "", true,
                      Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0,
                      true, null, null);
 
@@ -860,8 +860,8 @@ namespace FIUReporting
                     eobj.DisplayAlerts = false;
                     // The name carries a timestamp of one-second resolution. Two runs into the
                     // same folder within the same second produce the same name.
-                    string belFilePath = excelOutputpath + "\\AccountBased Excel_Extracted_" + System.DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ".xlsm";
-                    wbk.SaveAs(belFilePath, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
+                    string workbookPath = excelOutputpath + "\\AccountBased Excel_Extracted_" + System.DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ".xlsm";
+                    wbk.SaveAs(workbookPath, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                    Type.Missing, Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange, Type.Missing, false,
                    Type.Missing, Type.Missing, Type.Missing);
                     TestBg.ReportProgress(65);
@@ -874,8 +874,8 @@ namespace FIUReporting
                     // check throws. Closing flushes the buffered text and releases the handle;
                     // otherwise the length could read zero, and File.Delete or Notepad could find
                     // the file still open.
-                    FileStream fsIn2 = new FileStream(savingPath, FileMode.Create, FileAccess.Write);
-                    using (StreamWriter writer = new StreamWriter(fsIn2))
+                    FileStream fsOut = new FileStream(savingPath, FileMode.Create, FileAccess.Write);
+                    using (StreamWriter writer = new StreamWriter(fsOut))
                     {
                         CheckRpt(WsRpt, writer);
                         TestBg.ReportProgress(70);
@@ -910,7 +910,7 @@ namespace FIUReporting
                         // Reported only when the user answers Yes. The finally block still reports
                         // 100 afterwards, which only refills progressBar2 and does not undo the
                         // panel switch.
-                        TestBg.ReportProgress(200, belFilePath);                        
+                        TestBg.ReportProgress(200, workbookPath);                        
                     }
                     else
                     {
