@@ -968,19 +968,19 @@ namespace FIUReporting
                 {
                     // Leading zeros are removed from the key fields. "000123" becomes "123", and
                     // an all-zero field becomes an empty string.
-                    var Balance = line.Substring(0, 6).Trim();
-                    if (Balance.StartsWith("0"))
+                    var lineNumber = line.Substring(0, 6).Trim();
+                    if (lineNumber.StartsWith("0"))
                     {
-                        Balance = Balance.TrimStart(new Char[] { '0' });
+                        lineNumber = lineNumber.TrimStart(new Char[] { '0' });
                     }
-                    clipboardData[i, 0] = Balance;
+                    clipboardData[i, 0] = lineNumber;
 
-                    var end = line.Substring(6, 8).Trim();
-                    if (end.StartsWith("0"))
+                    var reportSerialNum = line.Substring(6, 8).Trim();
+                    if (reportSerialNum.StartsWith("0"))
                     {
-                        end = end.TrimStart(new Char[] { '0' });
+                        reportSerialNum = reportSerialNum.TrimStart(new Char[] { '0' });
                     }
-                    clipboardData[i, 1] = end;
+                    clipboardData[i, 1] = reportSerialNum;
                     clipboardData[i, 2] = line.Substring(14, 20).Trim();
                     clipboardData[i, 3] = line.Substring(34, 20).Trim();
                     clipboardData[i, 4] = line.Substring(54, 10).Trim();
@@ -989,12 +989,12 @@ namespace FIUReporting
                     clipboardData[i, 6] = line.Substring(84, 1).Trim();
                     clipboardData[i, 7] = line.Substring(85, 1).Trim();
 
-                    var TotalbalanceSplit = line.Substring(86, 20).Trim();
-                    if (TotalbalanceSplit.StartsWith("0"))
+                    var amount = line.Substring(86, 20).Trim();
+                    if (amount.StartsWith("0"))
                     {
-                        TotalbalanceSplit = TotalbalanceSplit.TrimStart(new Char[] { '0' });
+                        amount = amount.TrimStart(new Char[] { '0' });
                     }
-                    clipboardData[i, 8] = TotalbalanceSplit;
+                    clipboardData[i, 8] = amount;
                     clipboardData[i, 9] = line.Substring(106, 3).Trim();
                     clipboardData[i, 10] = line.Substring(109, 32).Trim();
                     clipboardData[i, 12] = line.Substring(141, 2).Trim();
@@ -1025,12 +1025,12 @@ namespace FIUReporting
             {
                 if (line.Trim() != "")
                 {
-                    var Balance = line.Substring(0, 6).Trim();
-                    if (Balance.StartsWith("0"))
+                    var lineNumber = line.Substring(0, 6).Trim();
+                    if (lineNumber.StartsWith("0"))
                     {
-                        Balance = Balance.TrimStart(new Char[] { '0' });
+                        lineNumber = lineNumber.TrimStart(new Char[] { '0' });
                     }
-                    clipboardData[i, 0] = Balance;
+                    clipboardData[i, 0] = lineNumber;
                     clipboardData[i, 1] = line.Substring(6, 1).Trim();
                     clipboardData[i, 2] = line.Substring(7, 20).Trim();
                     var add1 = line.Substring(27, 80).Trim();
@@ -1074,19 +1074,19 @@ namespace FIUReporting
             {
                 if (line.Trim() != "")
                 {
-                    var Balance = line.Substring(0, 6).Trim();
-                    if (Balance.StartsWith("0"))
+                    var lineNumber = line.Substring(0, 6).Trim();
+                    if (lineNumber.StartsWith("0"))
                     {
-                        Balance = Balance.TrimStart(new Char[] { '0' });
+                        lineNumber = lineNumber.TrimStart(new Char[] { '0' });
                     }
-                    clipboardData[i, 0] = Balance;
+                    clipboardData[i, 0] = lineNumber;
 
-                    var end = line.Substring(6, 8).Trim();
-                    if (end.StartsWith("0"))
+                    var reportSerialNum = line.Substring(6, 8).Trim();
+                    if (reportSerialNum.StartsWith("0"))
                     {
-                        end = end.TrimStart(new Char[] { '0' });
+                        reportSerialNum = reportSerialNum.TrimStart(new Char[] { '0' });
                     }
-                    clipboardData[i, 1] = end;
+                    clipboardData[i, 1] = reportSerialNum;
                     clipboardData[i, 2] = line.Substring(14, 20).Trim();
                     clipboardData[i, 3] = line.Substring(34, 20).Trim();
                     clipboardData[i, 4] = line.Substring(54, 80).Trim();
@@ -1162,19 +1162,19 @@ namespace FIUReporting
             {
                 if (line.Trim() != "")
                 {
-                    var Balance = line.Substring(0, 6).Trim();
-                    if (Balance.StartsWith("0"))
+                    var lineNumber = line.Substring(0, 6).Trim();
+                    if (lineNumber.StartsWith("0"))
                     {
-                        Balance = Balance.TrimStart(new Char[] { '0' });
+                        lineNumber = lineNumber.TrimStart(new Char[] { '0' });
                     }
-                    clipboardData[i, 0] = Balance;
+                    clipboardData[i, 0] = lineNumber;
 
-                    var end = line.Substring(6, 8).Trim();
-                    if (end.StartsWith("0"))
+                    var reportSerialNum = line.Substring(6, 8).Trim();
+                    if (reportSerialNum.StartsWith("0"))
                     {
-                        end = end.TrimStart(new Char[] { '0' });
+                        reportSerialNum = reportSerialNum.TrimStart(new Char[] { '0' });
                     }
-                    clipboardData[i, 1] = end;
+                    clipboardData[i, 1] = reportSerialNum;
                     clipboardData[i, 2] = line.Substring(14, 20).Trim();
                     clipboardData[i, 3] = line.Substring(34, 20).Trim();
                     clipboardData[i, 4] = line.Substring(54, 2).Trim();
@@ -1212,19 +1212,19 @@ namespace FIUReporting
             {
                 if (line.Trim() != "")
                 {
-                    var Balance = line.Substring(0, 6).Trim();
-                    if (Balance.StartsWith("0"))
+                    var lineNumber = line.Substring(0, 6).Trim();
+                    if (lineNumber.StartsWith("0"))
                     {
-                        Balance = Balance.TrimStart(new Char[] { '0' });
+                        lineNumber = lineNumber.TrimStart(new Char[] { '0' });
                     }
-                    clipboardData[i, 0] = Balance;
+                    clipboardData[i, 0] = lineNumber;
 
-                    var end = line.Substring(6, 8).Trim();
-                    if (end.StartsWith("0"))
+                    var reportSerialNum = line.Substring(6, 8).Trim();
+                    if (reportSerialNum.StartsWith("0"))
                     {
-                        end = end.TrimStart(new Char[] { '0' });
+                        reportSerialNum = reportSerialNum.TrimStart(new Char[] { '0' });
                     }
-                    clipboardData[i, 1] = end;
+                    clipboardData[i, 1] = reportSerialNum;
                     clipboardData[i, 2] = line.Substring(14, 20).Trim();
                     clipboardData[i, 3] = line.Substring(34, 20).Trim();
                     clipboardData[i, 4] = line.Substring(54, 80).Trim();
@@ -1297,19 +1297,19 @@ namespace FIUReporting
             {
                 if (line.Trim() != "")
                 {
-                    var Balance = line.Substring(0, 6).Trim();
-                    if (Balance.StartsWith("0"))
+                    var lineNumber = line.Substring(0, 6).Trim();
+                    if (lineNumber.StartsWith("0"))
                     {
-                        Balance = Balance.TrimStart(new Char[] { '0' });
+                        lineNumber = lineNumber.TrimStart(new Char[] { '0' });
                     }
-                    clipboardData[i, 0] = Balance;
+                    clipboardData[i, 0] = lineNumber;
 
-                    var end = line.Substring(6, 8).Trim();
-                    if (end.StartsWith("0"))
+                    var reportSerialNum = line.Substring(6, 8).Trim();
+                    if (reportSerialNum.StartsWith("0"))
                     {
-                        end = end.TrimStart(new Char[] { '0' });
+                        reportSerialNum = reportSerialNum.TrimStart(new Char[] { '0' });
                     }
-                    clipboardData[i, 1] = end;
+                    clipboardData[i, 1] = reportSerialNum;
                     // The fixed values fill C, E, I–N, P and R–T. Together with B, these are
                     // exactly the columns CheckRpt treats as mandatory, so for RPT only an empty B
                     // can be reported.
