@@ -1103,8 +1103,7 @@ namespace FIUReporting
                     var party1 = line.Substring(145, 45).Trim();
                     var party2 = line.Substring(190, 45).Trim();
                     var party3 = line.Substring(235, 45).Trim();
-                    string party4 = "";
-                        party4 = line.Substring(280, 90).Trim();
+                    var party4 = line.Substring(280, 90).Trim();
                     // Four name parts are joined with single spaces; empty parts still leave their
                     // separator.
                     clipboardData[i, 7] = party1 + ' ' + party2 + ' ' + party3 + ' ' + party4;
@@ -1242,8 +1241,7 @@ namespace FIUReporting
                     var party1 = line.Substring(145, 45).Trim();
                     var party2 = line.Substring(190, 45).Trim();
                     var party3 = line.Substring(235, 45).Trim();
-                    string party4 = "";
-                    party4 = line.Substring(280, 90).Trim();
+                    var party4 = line.Substring(280, 90).Trim();
                     clipboardData[i, 7] = party1 + " " + party2 + " " + party3 + " " + party4;
                     clipboardData[i, 8] = line.Substring(370, 50).Trim();
 
@@ -1253,8 +1251,7 @@ namespace FIUReporting
                     var ln1 = line.Substring(434, 45).Trim();
                     var ln2 = line.Substring(479, 45).Trim();
                     var ln3 = line.Substring(524, 45).Trim();
-                    string ln4 = "";
-                    ln4 = line.Substring(569, 90).Trim();
+                    var ln4 = line.Substring(569, 90).Trim();
                     clipboardData[i, 12] = ln1 + " " + ln2 + " " + ln3 + " " + ln4;
                     clipboardData[i, 13] = line.Substring(659, 50).Trim();
                     clipboardData[i, 14] = line.Substring(709, 2).Trim();
