@@ -1100,13 +1100,13 @@ namespace FIUReporting
                     }
                     clipboardData[i, 6] = partyType;
 
-                    var party1 = line.Substring(145, 45).Trim();
-                    var party2 = line.Substring(190, 45).Trim();
-                    var party3 = line.Substring(235, 45).Trim();
-                    var party4 = line.Substring(280, 90).Trim();
-                    // Four name parts are joined with single spaces; empty parts still leave their
-                    // separator.
-                    clipboardData[i, 7] = party1 + ' ' + party2 + ' ' + party3 + ' ' + party4;
+                    var add1 = line.Substring(145, 45).Trim();
+                    var add2 = line.Substring(190, 45).Trim();
+                    var add3 = line.Substring(235, 45).Trim();
+                    var add4 = line.Substring(280, 90).Trim();
+                    // Four address parts are joined with single spaces; empty parts still leave
+                    // their separator.
+                    clipboardData[i, 7] = add1 + ' ' + add2 + ' ' + add3 + ' ' + add4;
                     if (line.Substring(370, 50).Trim() != "N/A")
                     {
                         clipboardData[i, 8] = line.Substring(370, 50).Trim();
@@ -1238,11 +1238,11 @@ namespace FIUReporting
                     {
                         clipboardData[i, 6] = "A";
                     }
-                    var party1 = line.Substring(145, 45).Trim();
-                    var party2 = line.Substring(190, 45).Trim();
-                    var party3 = line.Substring(235, 45).Trim();
-                    var party4 = line.Substring(280, 90).Trim();
-                    clipboardData[i, 7] = party1 + " " + party2 + " " + party3 + " " + party4;
+                    var add1 = line.Substring(145, 45).Trim();
+                    var add2 = line.Substring(190, 45).Trim();
+                    var add3 = line.Substring(235, 45).Trim();
+                    var add4 = line.Substring(280, 90).Trim();
+                    clipboardData[i, 7] = add1 + " " + add2 + " " + add3 + " " + add4;
                     clipboardData[i, 8] = line.Substring(370, 50).Trim();
 
                     clipboardData[i, 9] = line.Substring(420, 2).Trim();
