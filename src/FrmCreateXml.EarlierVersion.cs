@@ -542,7 +542,7 @@ namespace FIUReporting
                         // The HH format is a 24-hour clock, so 14:05:09 stays 14_05_09. Each
                         // DateTime.Now call is made separately, so the workbook, temporary and log
                         // names can differ by a second.
-                        string tt = outputdir + "\\AccountBased Excel_Extracted_" + DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ".xls";
+                        string ExtractedPath = outputdir + "\\AccountBased Excel_Extracted_" + DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ".xls";
                         string TempPath = outputdir + "\\AccountBased Excel_Extracted_" + DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + "_temp.xls";
 
                         // The pasted data is saved to a temporary copy first because the Jet
@@ -558,8 +558,8 @@ namespace FIUReporting
 
                         // Jet 4.0 reads the .xls through its Excel 8.0 driver. This provider is
                         // available only to 32-bit processes.
-                        string strFileName = "Provider=Microsoft.Jet.OLEDB.4.0; Data Source=" + TempPath + "; Extended Properties =Excel 8.0;";
-                        OleDbConnection OLDB_CON = new OleDbConnection(strFileName);
+                        string ConnStr = "Provider=Microsoft.Jet.OLEDB.4.0; Data Source=" + TempPath + "; Extended Properties =Excel 8.0;";
+                        OleDbConnection OLDB_CON = new OleDbConnection(ConnStr);
                         try
                         {
                             OLDB_CON.Open();
@@ -684,7 +684,7 @@ namespace FIUReporting
                             
                             // Saving under the final name moves the open workbook to that file.
                             // After that the temporary copy is no longer needed.
-                            oWB.SaveAs(tt, Type.Missing, Type.Missing, Type.Missing, Type.Missing, 
+                            oWB.SaveAs(ExtractedPath, Type.Missing, Type.Missing, Type.Missing, Type.Missing, 
                                 Type.Missing, Excel.XlSaveAsAccessMode.xlNoChange, Type.Missing, false, Type.Missing, Type.Missing, Type.Missing);
 
                             OLDB_CON.Close();
@@ -759,7 +759,7 @@ namespace FIUReporting
                             // 200 is not a percentage. TestBg_ProgressChanged treats it as the
                             // signal to switch to the report panel, with the new workbook path in
                             // UserState.
-                            TestBg.ReportProgress(200,tt);
+                            TestBg.ReportProgress(200,ExtractedPath);
                         }
                         else {
 
