@@ -86,7 +86,6 @@ namespace FIUReporting
                 if (d == DialogResult.OK)
                 {
                     TxtOutputPath.Text = fd1.SelectedPath;
-                    Environment.SpecialFolder root = fd1.RootFolder;
                 }
             }
             catch (Exception ex)
@@ -320,7 +319,6 @@ namespace FIUReporting
                 if (d == DialogResult.OK)
                 {
                     TxtClientExcel.Text = fd1.SelectedPath;
-                    Environment.SpecialFolder root = fd1.RootFolder;
                 }
             }
             catch (Exception ex)
@@ -339,7 +337,6 @@ namespace FIUReporting
                 if (d == DialogResult.OK)
                 {
                     TxtOutputExcelPath.Text = fd1.SelectedPath;
-                    Environment.SpecialFolder root = fd1.RootFolder;
                 }
             }
             catch (Exception ex)
@@ -809,7 +806,6 @@ namespace FIUReporting
             string[,] strarr = new string[Lines.Count(), 20];
             foreach (string Line in Lines)
             {
-                string[] PageList = new string[20];
                 if (Line.Trim() != "")
                 {
                     // Zeros are stripped before trimming, so "000123   " gives "123", and an
