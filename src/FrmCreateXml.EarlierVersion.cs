@@ -562,13 +562,13 @@ namespace FIUReporting
                             OLDB_CON.Open();
 
 
-                            foreach (Excel.Worksheet SheetName in oWB.Worksheets)
+                            foreach (Excel.Worksheet Sheet in oWB.Worksheets)
                             {
-                                DataTable ndt = new DataTable(SheetName.Name);
-                                DataTable ndt1 = new DataTable(SheetName.Name);
-                                if (SheetName.Name == "ARFACC" || SheetName.Name == "ARFTRN" || SheetName.Name == "ARFINP" || SheetName.Name == "ARFLPE")
+                                DataTable ndt = new DataTable(Sheet.Name);
+                                DataTable ndt1 = new DataTable(Sheet.Name);
+                                if (Sheet.Name == "ARFACC" || Sheet.Name == "ARFTRN" || Sheet.Name == "ARFINP" || Sheet.Name == "ARFLPE")
                                 {
-                                    myCommand = new OleDbCommand("SELECT * FROM [" + SheetName.Name + "$] where F1 <> null or F1 <> ''", OLDB_CON);
+                                    myCommand = new OleDbCommand("SELECT * FROM [" + Sheet.Name + "$] where F1 <> null or F1 <> ''", OLDB_CON);
                                     MyDataAdapter.SelectCommand = myCommand;
                                     MyDataAdapter.Fill(ndt);
                                     // FillSchema gives ndt1 the query's columns with no rows, so
@@ -586,13 +586,13 @@ namespace FIUReporting
                                     }
 
 
-                                    DataTable dtsorted = new DataTable(SheetName.Name);
+                                    DataTable dtsorted = new DataTable(Sheet.Name);
                                     // Rows are ordered by the numeric value of ReportSerialNum, so
                                     // "10" sorts after "9". int.Parse throws on an empty or
                                     // non-numeric value, and CopyToDataTable throws when no rows
                                     // are left. Either exception lands in the catch below.
                                     dtsorted = ndt1.AsEnumerable().OrderBy(r => int.Parse(r.Field<string>("ReportSerialNum"))).CopyToDataTable();
-                                    dtsorted.TableName = SheetName.Name;
+                                    dtsorted.TableName = Sheet.Name;
                                     // The first column is dropped after sorting. The remaining
                                     // columns are written back starting at column B, so column A
                                     // on the sheet is not rewritten.
@@ -612,51 +612,51 @@ namespace FIUReporting
                             string[,] lpestrarr = new string[ds.Tables["ARFLPE"].Rows.Count, 32];
 
 
-                            foreach (Excel.Worksheet SheetName in oWB.Worksheets)
+                            foreach (Excel.Worksheet Sheet in oWB.Worksheets)
                             {
                                 int col = 0;
 
-                                if (SheetName.Name == "ARFACC" || SheetName.Name == "ARFTRN" || SheetName.Name == "ARFINP" || SheetName.Name == "ARFLPE")
+                                if (Sheet.Name == "ARFACC" || Sheet.Name == "ARFTRN" || Sheet.Name == "ARFINP" || Sheet.Name == "ARFLPE")
                                 {
                                     // For ARFACC, col stays 15 because none of the else-if
                                     // branches below match that name.
-                                    if (SheetName.Name == "ARFACC")
+                                    if (Sheet.Name == "ARFACC")
                                     {
                                         col = 15;
                                     }
-                                    if (SheetName.Name == "ARFTRN")
+                                    if (Sheet.Name == "ARFTRN")
                                     {
                                         col = 20;
                                     }
-                                    else if (SheetName.Name == "ARFINP")
+                                    else if (Sheet.Name == "ARFINP")
                                     {
                                         col = 33;
                                     }
-                                    else if (SheetName.Name == "ARFLPE")
+                                    else if (Sheet.Name == "ARFLPE")
                                     {
                                         col = 32;
                                     }
 
-                                    for (int o = 0; o < ds.Tables[SheetName.Name].Rows.Count; o++)
+                                    for (int o = 0; o < ds.Tables[Sheet.Name].Rows.Count; o++)
                                     {
                                         for (int p = 0; p < col - 1; p++)
                                         {
-                                            if (SheetName.Name == "ARFACC")
+                                            if (Sheet.Name == "ARFACC")
                                             {
-                                                accstrarr[o, p] = Convert.ToString(ds.Tables[SheetName.Name].Rows[o].ItemArray[p]);
+                                                accstrarr[o, p] = Convert.ToString(ds.Tables[Sheet.Name].Rows[o].ItemArray[p]);
                                             }
 
-                                            if (SheetName.Name == "ARFTRN")
+                                            if (Sheet.Name == "ARFTRN")
                                             {
-                                                trnstrarr[o, p] = Convert.ToString(ds.Tables[SheetName.Name].Rows[o].ItemArray[p]);
+                                                trnstrarr[o, p] = Convert.ToString(ds.Tables[Sheet.Name].Rows[o].ItemArray[p]);
                                             }
-                                            else if (SheetName.Name == "ARFINP")
+                                            else if (Sheet.Name == "ARFINP")
                                             {
-                                                inpstrarr[o, p] = Convert.ToString(ds.Tables[SheetName.Name].Rows[o].ItemArray[p]);
+                                                inpstrarr[o, p] = Convert.ToString(ds.Tables[Sheet.Name].Rows[o].ItemArray[p]);
                                             }
-                                            else if (SheetName.Name == "ARFLPE")
+                                            else if (Sheet.Name == "ARFLPE")
                                             {
-                                                lpestrarr[o, p] = Convert.ToString(ds.Tables[SheetName.Name].Rows[o].ItemArray[p]);
+                                                lpestrarr[o, p] = Convert.ToString(ds.Tables[Sheet.Name].Rows[o].ItemArray[p]);
                                             }
                                         }
                                     }
