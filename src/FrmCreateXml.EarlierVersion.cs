@@ -915,38 +915,38 @@ namespace FIUReporting
             string[,] strarrTRN = new string[LinesTRN.Count(), 20];
             string[,] strarrINP = new string[LinesINP.Count(), 33];
             string[,] strarrLPE = new string[LinesLPE.Count(), 32];
-            List<string> au = new List<string>();
-            List<string> aunm = new List<string>();
+            List<string> accounts = new List<string>();
+            List<string> names = new List<string>();
 
-            string[,] auid = new string[Lines.Count(), 2];
-            string[,] auuiid = new string[Lines.Count(), 2];
+            string[,] rptNames = new string[Lines.Count(), 2];
+            string[,] rptAccounts = new string[Lines.Count(), 2];
             // i is the index of the next report row, and the row number written is i + 1. For
             // example, accounts X, Y, X, Z give report rows 1 for X, 2 for Y and 3 for Z. The
-            // second X line is skipped because au already holds X.
+            // second X line is skipped because accounts already holds X.
             foreach (string Line in Lines)
             {
 
                 if (Line.Trim() != "")
                 {
                     string account = Line.Substring(40, 14).Trim();
-                    if (!au.Contains(account))
+                    if (!accounts.Contains(account))
                         {
 
 
                         if (account != null && account != string.Empty)
                         {
-                            auid[i, 0] = Convert.ToString(i + 1);
-                            auid[i, 1] = Line.Substring(56, 80).Trim();
+                            rptNames[i, 0] = Convert.ToString(i + 1);
+                            rptNames[i, 1] = Line.Substring(56, 80).Trim();
 
-                            if (!aunm.Contains(auid[i, 1]) || !au.Contains(account))
+                            if (!names.Contains(rptNames[i, 1]) || !accounts.Contains(account))
                             {
-                                aunm.Add(auid[i, 1]);
+                                names.Add(rptNames[i, 1]);
 
-                                // The name (characters 56 to 135) goes into aunm even when it is
+                                // The name (characters 56 to 135) goes into names even when it is
                                 // empty. The report row is filled only for a non-empty name, but i
                                 // still advances. So an account without a name leaves a blank
                                 // report row, and its linked rows get no number in column B.
-                                if (auid[i, 1] != null && auid[i, 1] != string.Empty)
+                                if (rptNames[i, 1] != null && rptNames[i, 1] != string.Empty)
                                 {
                                     strarr[i, 3] = Line.Substring(56, 80).Trim();
                                     strarr[i, 0] = (i + 1).ToString();
@@ -1027,24 +1027,24 @@ namespace FIUReporting
                             }
                             else
                             {
-                                auid[i, 0] = null;
-                                auid[i, 1] = null;                                
+                                rptNames[i, 0] = null;
+                                rptNames[i, 1] = null;                                
 
                                 foreach (string accline in LinesACC)
                                 {
                                     if (accline.Trim() != "")
                                     {
 
-                                        if (aunm.Contains(accline.Substring(56, 80).Trim()))
+                                        if (names.Contains(accline.Substring(56, 80).Trim()))
                                         {
-                                            for (int l = 0; l <= aunm.Count; l++)
+                                            for (int l = 0; l <= names.Count; l++)
                                             {
-                                                if(accline.Substring(56,80).Trim()==auid[l,1])
+                                                if(accline.Substring(56,80).Trim()==rptNames[l,1])
                                                 {
-                                                    strarrACC[j, 1] = auid[l, 0].ToString();
+                                                    strarrACC[j, 1] = rptNames[l, 0].ToString();
 
-                                                    auuiid[j, 0] = auid[l, 0].ToString();
-                                                    auuiid[j, 1] = accline.Substring(40, 14).Trim();
+                                                    rptAccounts[j, 0] = rptNames[l, 0].ToString();
+                                                    rptAccounts[j, 1] = accline.Substring(40, 14).Trim();
                                                 }
                                             }
                                         }
@@ -1059,11 +1059,11 @@ namespace FIUReporting
                                    if (accline.Trim() != "")
                                     {
 
-                                        for (int l = 0; l <= au.Count; l++)
+                                        for (int l = 0; l <= accounts.Count; l++)
                                         {
-                                            if (accline.Substring(40, 14).Trim() == auuiid[l, 1])
+                                            if (accline.Substring(40, 14).Trim() == rptAccounts[l, 1])
                                             {
-                                              strarrTRN[j, 1] = auuiid[l, 0];
+                                              strarrTRN[j, 1] = rptAccounts[l, 0];
                                             }
                                         }
                                         j++;                                        
@@ -1077,11 +1077,11 @@ namespace FIUReporting
 
                                     if (accline.Trim() != "")
                                     {
-                                        for (int l = 0; l <= au.Count; l++)
+                                        for (int l = 0; l <= accounts.Count; l++)
                                         {
-                                            if (accline.Substring(40, 14).Trim() == auuiid[l, 1])
+                                            if (accline.Substring(40, 14).Trim() == rptAccounts[l, 1])
                                             {
-                                                strarrINP[j, 1] = auuiid[l, 0];
+                                                strarrINP[j, 1] = rptAccounts[l, 0];
                                             }
                                         }
                                         j++;
@@ -1093,10 +1093,10 @@ namespace FIUReporting
                                 foreach (string accline in LinesLPE)
                                 {
                                     if (accline.Trim() != "") {
-                                        for (int l = 0; l <= au.Count; l++)
+                                        for (int l = 0; l <= accounts.Count; l++)
                                             {
-                                                if (accline.Substring(40, 14).Trim() == auuiid[l, 1]) {
-                                                    strarrLPE[j, 1] = auuiid[l, 0];
+                                                if (accline.Substring(40, 14).Trim() == rptAccounts[l, 1]) {
+                                                    strarrLPE[j, 1] = rptAccounts[l, 0];
                                                 }
                                             }
                                         j++;
@@ -1111,11 +1111,11 @@ namespace FIUReporting
                         }
                         // This runs for every new account, including an empty one. An empty
                         // account number therefore still uses up a row number and leaves that
-                        // report row blank. Adding the account to au afterwards means later lines
-                        // with the same account, empty ones included, are skipped.
+                        // report row blank. Adding the account to accounts afterwards means
+                        // later lines with the same account, empty ones included, are skipped.
                         i++;
 
-                        au.Add(account);
+                        accounts.Add(account);
 
                     }
                     else
