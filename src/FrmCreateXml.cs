@@ -955,14 +955,14 @@ namespace FIUReporting
         /// </summary>
         private void PasteTrn(String path, Worksheet WsTrn)
         {
-            var readFirst = File.ReadAllLines(path);
+            var lines = File.ReadAllLines(path);
             int i = 0;
             // One array row is reserved per line, blank lines included. Blank lines are skipped
             // and i advances only on data rows, so data is packed upward and the rows reserved for
             // blank lines stay null at the bottom. Indices never assigned, such as 11 and 15 to
             // 19, leave those columns empty.
-            string[,] clipboardData = new string[readFirst.Count(), 20];
-            foreach (var line in readFirst)
+            string[,] clipboardData = new string[lines.Count(), 20];
+            foreach (var line in lines)
             {
                 if (line.Trim() != "")
                 {
@@ -1008,7 +1008,7 @@ namespace FIUReporting
             // Rows run from 6 to count + 5, one per line, so a 3-line file fills A6:T8. The range
             // is 20 columns wide (A to T), matching the array's second dimension; the two must
             // change together.
-            var xlRangeWrite = WsTrn.Range["A6", "T" + (readFirst.Count() + 5)];
+            var xlRangeWrite = WsTrn.Range["A6", "T" + (lines.Count() + 5)];
             xlRangeWrite.Value2 = clipboardData;
         }
 
@@ -1018,10 +1018,10 @@ namespace FIUReporting
         /// </summary>
         private void PasteBrc(string path, Worksheet WsBrc)
         {
-            var readFirst = File.ReadAllLines(path);
+            var lines = File.ReadAllLines(path);
             int i = 0;
-            string[,] clipboardData = new string[readFirst.Count(), 13];
-            foreach (var line in readFirst)
+            string[,] clipboardData = new string[lines.Count(), 13];
+            foreach (var line in lines)
             {
                 if (line.Trim() != "")
                 {
@@ -1057,7 +1057,7 @@ namespace FIUReporting
                 }
             }
 
-            var xlRangeWrite = WsBrc.Range["A6", "M" + (readFirst.Count() + 5)];
+            var xlRangeWrite = WsBrc.Range["A6", "M" + (lines.Count() + 5)];
             xlRangeWrite.Value2 = clipboardData;
         }
 
@@ -1067,10 +1067,10 @@ namespace FIUReporting
         /// </summary>
         private void PasteInp(string path, Worksheet WsINP)
         {
-            var readFirst = File.ReadAllLines(path);
+            var lines = File.ReadAllLines(path);
             int i = 0;
-            string[,] clipboardData = new string[readFirst.Count(), 33];
-            foreach (var line in readFirst)
+            string[,] clipboardData = new string[lines.Count(), 33];
+            foreach (var line in lines)
             {
                 if (line.Trim() != "")
                 {
@@ -1144,7 +1144,7 @@ namespace FIUReporting
                 }
             }
 
-            var xlRangeWrite = WsINP.Range["A6", "AG" + (readFirst.Count() + 5)];
+            var xlRangeWrite = WsINP.Range["A6", "AG" + (lines.Count() + 5)];
             xlRangeWrite.Value2 = clipboardData;
         }
 
@@ -1154,10 +1154,10 @@ namespace FIUReporting
         /// </summary>
         private void PasteAcc(string path, Worksheet WsAcc)
         {
-            var readFirst = File.ReadAllLines(path);
+            var lines = File.ReadAllLines(path);
             int i = 0;
-            string[,] clipboardData = new string[readFirst.Count(), 15];
-            foreach (var line in readFirst)
+            string[,] clipboardData = new string[lines.Count(), 15];
+            foreach (var line in lines)
             {
                 if (line.Trim() != "")
                 {
@@ -1194,7 +1194,7 @@ namespace FIUReporting
                 }
             }
 
-            var xlRangeWrite = WsAcc.Range["A6", "O" + (readFirst.Count() + 5)];
+            var xlRangeWrite = WsAcc.Range["A6", "O" + (lines.Count() + 5)];
             xlRangeWrite.Value2 = clipboardData;
         }
 
@@ -1204,10 +1204,10 @@ namespace FIUReporting
         /// </summary>
         private void PasteLpe(string path, Worksheet WsLpe)
         {
-            var readFirst = File.ReadAllLines(path);
+            var lines = File.ReadAllLines(path);
             int i = 0;
-            string[,] clipboardData = new string[readFirst.Count(), 32];
-            foreach (var line in readFirst)
+            string[,] clipboardData = new string[lines.Count(), 32];
+            foreach (var line in lines)
             {
                 if (line.Trim() != "")
                 {
@@ -1276,7 +1276,7 @@ namespace FIUReporting
                 }
             }
 
-            var xlRangeWrite = WsLpe.Range["A6", "AF" + (readFirst.Count() + 5)];
+            var xlRangeWrite = WsLpe.Range["A6", "AF" + (lines.Count() + 5)];
             xlRangeWrite.Value2 = clipboardData;
         }
 
@@ -1287,10 +1287,10 @@ namespace FIUReporting
         /// </summary>
         private void PasteRpt(String path, Worksheet WsRpt)
         {
-            var readFirst = File.ReadAllLines(path);
+            var lines = File.ReadAllLines(path);
             int i = 0;
-            string[,] clipboardData = new string[readFirst.Count(), 33];
-            foreach (var line in readFirst)
+            string[,] clipboardData = new string[lines.Count(), 33];
+            foreach (var line in lines)
             {
                 if (line.Trim() != "")
                 {
@@ -1329,7 +1329,7 @@ namespace FIUReporting
                 }
             }
 
-            var xlRangeWrite = WsRpt.Range["A6", "T" + (readFirst.Count() + 5)];
+            var xlRangeWrite = WsRpt.Range["A6", "T" + (lines.Count() + 5)];
             xlRangeWrite.Value2 = clipboardData;
         }
 
@@ -1343,11 +1343,11 @@ namespace FIUReporting
             string savingPath = OutPath + "\\MissingFields_AccountNumber_" + DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + ".txt";
             FileStream fsOut = new FileStream(savingPath, FileMode.OpenOrCreate, FileAccess.Write);
             StreamWriter writer = new StreamWriter(fsOut);
-            var readFirst = File.ReadAllLines(path);
+            var lines = File.ReadAllLines(path);
             int lineNumber = 0;
             bool headerWritten = false;
             List<string> accNumbers = new List<string>();
-            foreach (var line in readFirst)
+            foreach (var line in lines)
             {
                 if (line.Trim() != "")
                 {
@@ -1404,11 +1404,11 @@ namespace FIUReporting
             string savingPath = OutPath + "\\MissingFields_AccountNumber_" + DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + ".txt";
             FileStream fsOut = new FileStream(savingPath, FileMode.OpenOrCreate, FileAccess.Write);
             StreamWriter writer = new StreamWriter(fsOut);
-            var readFirst = File.ReadAllLines(path);
+            var lines = File.ReadAllLines(path);
             int lineNumber = 0;
             bool headerWritten = false;
             List<string> accKeys = new List<string>();
-            foreach (var line in readFirst)
+            foreach (var line in lines)
             {
                 if (line.Trim() != "")
                 {
