@@ -66,7 +66,7 @@ namespace FIUReporting
             this.menuStrip1 = new System.Windows.Forms.MenuStrip();
             this.extractToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.iREPORTToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.TestBg = new System.ComponentModel.BackgroundWorker();
+            this.ExtractBg = new System.ComponentModel.BackgroundWorker();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
             this.panel1.SuspendLayout();
             this.panel2.SuspendLayout();
@@ -360,11 +360,11 @@ namespace FIUReporting
             this.iREPORTToolStripMenuItem.Name = "iREPORTToolStripMenuItem";
             this.iREPORTToolStripMenuItem.Click += new System.EventHandler(this.iREPORTToolStripMenuItem_Click);
             // 
-            // TestBg
+            // ExtractBg
             // 
-            this.TestBg.WorkerReportsProgress = true;
-            this.TestBg.DoWork += new System.ComponentModel.DoWorkEventHandler(this.TestBg_DoWork);
-            this.TestBg.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(this.TestBg_ProgressChanged);
+            this.ExtractBg.WorkerReportsProgress = true;
+            this.ExtractBg.DoWork += new System.ComponentModel.DoWorkEventHandler(this.ExtractBg_DoWork);
+            this.ExtractBg.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(this.ExtractBg_ProgressChanged);
             // 
             // FrmCreateXml
             // 
@@ -436,6 +436,6 @@ namespace FIUReporting
         private System.Windows.Forms.MenuStrip menuStrip1;
         private System.Windows.Forms.ToolStripMenuItem extractToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem iREPORTToolStripMenuItem;
-        private System.ComponentModel.BackgroundWorker TestBg;
+        private System.ComponentModel.BackgroundWorker ExtractBg;
     }
 }

@@ -370,11 +370,11 @@ namespace FIUReporting
             
            // RunWorkerAsync throws InvalidOperationException if the previous extraction is still
            // running.
-           TestBg.RunWorkerAsync(new string[] { TxtClientExcel.Text, TxtOutputExcelPath.Text });
+           ExtractBg.RunWorkerAsync(new string[] { TxtClientExcel.Text, TxtOutputExcelPath.Text });
 
         }
 
-        private void TestBg_DoWork(object sender, DoWorkEventArgs e)
+        private void ExtractBg_DoWork(object sender, DoWorkEventArgs e)
         {
             // The input and output folders come from button1_Click, read on the UI thread.
             string outputdir = ((string[])e.Argument)[1];
@@ -453,7 +453,7 @@ namespace FIUReporting
                 else
                 {
 
-                    TestBg.ReportProgress(10);
+                    ExtractBg.ReportProgress(10);
 
                     Excel.ApplicationClass excelApp = null;
                     Excel.Workbook oWB = null;
@@ -471,7 +471,7 @@ namespace FIUReporting
                             false, 0, true, null, null);
 
 
-                        TestBg.ReportProgress(20);
+                        ExtractBg.ReportProgress(20);
 
 
                         // The template must contain all six of these sheets; asking for a missing
@@ -497,41 +497,41 @@ namespace FIUReporting
                             if (FileName.ToUpper() == "ARFBRC.TXT")
                             {
                                 PasteBrc(filename, WsBrc);
-                                TestBg.ReportProgress(ProgressValue + 5);
+                                ExtractBg.ReportProgress(ProgressValue + 5);
                                 ProgressValue = ProgressValue + 5;
                             }
                             else if (FileName.ToUpper() == "ARFACC.TXT")
                             {
                                 PasteAcc(filename, WsAcc);
-                                TestBg.ReportProgress(ProgressValue + 5);
+                                ExtractBg.ReportProgress(ProgressValue + 5);
                                 ProgressValue = ProgressValue + 5;
                                 string flpath = Path.GetDirectoryName(filename);
                                 PasteRpt(filename, WsRpt, WsAcc, WsTrn, WsINP, WsLpe, flpath);
-                                TestBg.ReportProgress(ProgressValue + 5);
+                                ExtractBg.ReportProgress(ProgressValue + 5);
                                 ProgressValue = ProgressValue + 5;
                             }
                             else if (FileName.ToUpper() == "ARFTRN.TXT")
                             {
                                 PasteTrn(filename, WsTrn);
-                                TestBg.ReportProgress(ProgressValue + 5);
+                                ExtractBg.ReportProgress(ProgressValue + 5);
                                 ProgressValue = ProgressValue + 5;
                             }
                             else if (FileName.ToUpper() == "ARFINP.TXT")
                             {
                                 PasteInp(filename, WsINP);
-                                TestBg.ReportProgress(ProgressValue + 5);
+                                ExtractBg.ReportProgress(ProgressValue + 5);
                                 ProgressValue = ProgressValue + 5;
                             }
                             else if (FileName.ToUpper() == "ARFLPE.TXT")
                             {
                                 PasteLpe(filename, WsLpe);
-                                TestBg.ReportProgress(ProgressValue + 5);
+                                ExtractBg.ReportProgress(ProgressValue + 5);
                                 ProgressValue = ProgressValue + 5;
                             }
 
                         }
 
-                        TestBg.ReportProgress(45);
+                        ExtractBg.ReportProgress(45);
 
                         // This keeps Excel prompts, such as overwrite confirmations on SaveAs,
                         // from blocking the hidden instance.
@@ -677,7 +677,7 @@ namespace FIUReporting
                             Excel.Range c6 = WsLpe.get_Range("B6", "AF" + (ds.Tables["ARFLPE"].Rows.Count + 5));
                             c6.Value2 = lpestrarr;
 
-                            TestBg.ReportProgress(60);
+                            ExtractBg.ReportProgress(60);
                             
                             // Saving under the final name moves the open workbook to that file.
                             // After that the temporary copy is no longer needed.
@@ -703,7 +703,7 @@ namespace FIUReporting
                         }
 
 
-                        TestBg.ReportProgress(65);
+                        ExtractBg.ReportProgress(65);
                         
 
                         string missingfilename = outputdir + "\\MissingFields_Mandetory_" + DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ".txt";
@@ -717,28 +717,28 @@ namespace FIUReporting
                         {
                             CheckRpt(WsRpt, m_streamWriter);
 
-                            TestBg.ReportProgress(70);
+                            ExtractBg.ReportProgress(70);
 
                             CheckBrc(WsBrc, m_streamWriter);
 
-                            TestBg.ReportProgress(75);
+                            ExtractBg.ReportProgress(75);
 
                             CheckAcc(WsAcc, m_streamWriter);
 
-                            TestBg.ReportProgress(80);
+                            ExtractBg.ReportProgress(80);
                         
                             CheckTrn(WsTrn, m_streamWriter);
 
-                            TestBg.ReportProgress(85);
+                            ExtractBg.ReportProgress(85);
 
                             CheckInp(WsINP, m_streamWriter);
 
-                            TestBg.ReportProgress(90);
+                            ExtractBg.ReportProgress(90);
 
                             CheckLpe(WsLpe, m_streamWriter);
                         }
 
-                        TestBg.ReportProgress(100);
+                        ExtractBg.ReportProgress(100);
 
                         if (MessageBox.Show("Excel Generated Successfully.Click Yes to continue to Report Generation", "Success", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                         {
@@ -753,10 +753,10 @@ namespace FIUReporting
                                 MessageBox.Show("Some mandetory fields are missing", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 Process.Start("notepad.exe", missingfilename);
                             }
-                            // 200 is not a percentage. TestBg_ProgressChanged treats it as the
+                            // 200 is not a percentage. ExtractBg_ProgressChanged treats it as the
                             // signal to switch to the report panel, with the new workbook path in
                             // UserState.
-                            TestBg.ReportProgress(200,ExtractedPath);
+                            ExtractBg.ReportProgress(200,ExtractedPath);
                         }
                         else {
 
@@ -786,7 +786,7 @@ namespace FIUReporting
                             GC.Collect();
                         }
                         GC.Collect();
-                        TestBg.ReportProgress(100);
+                        ExtractBg.ReportProgress(100);
                     }
                 }
             }
@@ -1812,9 +1812,9 @@ namespace FIUReporting
                     p.Kill();
         }
         
-        private void TestBg_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        private void ExtractBg_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            // 200 is the hand-over signal from TestBg_DoWork and carries the extracted workbook
+            // 200 is the hand-over signal from ExtractBg_DoWork and carries the extracted workbook
             // path. Every other value goes to progressBar2, which accepts only 0 to 100.
             if (e.ProgressPercentage == 200)
             {

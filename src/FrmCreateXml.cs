@@ -55,7 +55,7 @@ namespace FIUReporting
         private MenuStrip menuStrip1;
         private ToolStripMenuItem extractToolStripMenuItem;
         private ToolStripMenuItem iREPORTToolStripMenuItem;
-        private BackgroundWorker TestBg;
+        private BackgroundWorker ExtractBg;
         private TextBox txtNoOfReport;
         private Label label10;
         private Label label11;
@@ -115,7 +115,7 @@ namespace FIUReporting
             this.menuStrip1 = new System.Windows.Forms.MenuStrip();
             this.extractToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.iREPORTToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.TestBg = new System.ComponentModel.BackgroundWorker();
+            this.ExtractBg = new System.ComponentModel.BackgroundWorker();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
             this.panel1.SuspendLayout();
             this.panel2.SuspendLayout();
@@ -439,11 +439,11 @@ namespace FIUReporting
             this.iREPORTToolStripMenuItem.Name = "iREPORTToolStripMenuItem";
             this.iREPORTToolStripMenuItem.Click += new System.EventHandler(this.iREPORTToolStripMenuItem_Click);
             // 
-            // TestBg
+            // ExtractBg
             // 
-            this.TestBg.WorkerReportsProgress = true;
-            this.TestBg.DoWork += new System.ComponentModel.DoWorkEventHandler(this.TestBg_DoWork);
-            this.TestBg.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(this.TestBg_ProgressChanged);
+            this.ExtractBg.WorkerReportsProgress = true;
+            this.ExtractBg.DoWork += new System.ComponentModel.DoWorkEventHandler(this.ExtractBg_DoWork);
+            this.ExtractBg.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(this.ExtractBg_ProgressChanged);
             // 
             // FrmCreateXml
             // 
@@ -786,14 +786,14 @@ namespace FIUReporting
             else if (TxtOutputExcelPath.Text == "")
                 MessageBox.Show("Please Select Output Folder", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             else
-                TestBg.RunWorkerAsync(new string[] { TxtClientExcel.Text, TxtOutputExcelPath.Text });
+                ExtractBg.RunWorkerAsync(new string[] { TxtClientExcel.Text, TxtOutputExcelPath.Text });
         }
 
         /// <summary>
         /// Fills the template sheets from the extracts, saves a timestamped copy, writes the
         /// missing-fields report and ends Excel. Progress runs 10, 20, 45, 65, 70 to 90, then 100.
         /// </summary>
-        private void TestBg_DoWork(object sender, DoWorkEventArgs e)
+        private void ExtractBg_DoWork(object sender, DoWorkEventArgs e)
         {
             // The input and output folders come from button1_Click, read on the UI thread.
             string excelOutputpath = ((string[])e.Argument)[1];
@@ -809,7 +809,7 @@ namespace FIUReporting
             }
             else
             {
-                TestBg.ReportProgress(10);
+                ExtractBg.ReportProgress(10);
 
                 Microsoft.Office.Interop.Excel.ApplicationClass eobj = null;
                 Microsoft.Office.Interop.Excel.Workbook wbk = null;
@@ -823,7 +823,7 @@ namespace FIUReporting
                      Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t", false, false, 0,
                      true, null, null);
 
-                    TestBg.ReportProgress(20);
+                    ExtractBg.ReportProgress(20);
 
                     // These sheet names must exist in the template. A missing one throws; the
                     // catch below reports it, and the finally block still ends Excel.
@@ -855,7 +855,7 @@ namespace FIUReporting
                         
                     }
 
-                    TestBg.ReportProgress(45);
+                    ExtractBg.ReportProgress(45);
                     //Save file to the specified output location
                     eobj.DisplayAlerts = false;
                     // The name carries a timestamp of one-second resolution. Two runs into the
@@ -864,7 +864,7 @@ namespace FIUReporting
                     wbk.SaveAs(workbookPath, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                    Type.Missing, Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange, Type.Missing, false,
                    Type.Missing, Type.Missing, Type.Missing);
-                    TestBg.ReportProgress(65);
+                    ExtractBg.ReportProgress(65);
 
                     string savingPath = excelOutputpath + "\\MissingFields_Mandatory_" + DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ".txt";
                     // All six checks share this writer, so sections appear in call order: RPT,
@@ -878,18 +878,18 @@ namespace FIUReporting
                     using (StreamWriter writer = new StreamWriter(fsOut))
                     {
                         CheckRpt(WsRpt, writer);
-                        TestBg.ReportProgress(70);
+                        ExtractBg.ReportProgress(70);
                         CheckBrc(WsBrc, writer);
-                        TestBg.ReportProgress(75);
+                        ExtractBg.ReportProgress(75);
                         CheckAcc(WsAcc, writer);
-                        TestBg.ReportProgress(80);
+                        ExtractBg.ReportProgress(80);
                         CheckTrn(WsTrn, writer);
-                        TestBg.ReportProgress(85);
+                        ExtractBg.ReportProgress(85);
                         CheckInp(WsINP, writer);
-                        TestBg.ReportProgress(90);
+                        ExtractBg.ReportProgress(90);
                         CheckLpe(WsLpe, writer);
                     }
-                    TestBg.ReportProgress(100);
+                    ExtractBg.ReportProgress(100);
                     DialogResult dialogResult= MessageBox.Show("Excel Generated Successfully.Click Yes to continue to Report Generation", "Success", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                     if (dialogResult == DialogResult.Yes)
                     {
@@ -910,7 +910,7 @@ namespace FIUReporting
                         // Reported only when the user answers Yes. The finally block still reports
                         // 100 afterwards, which only refills progressBar2 and does not undo the
                         // panel switch.
-                        TestBg.ReportProgress(200, workbookPath);                        
+                        ExtractBg.ReportProgress(200, workbookPath);                        
                     }
                     else
                     {
@@ -943,7 +943,7 @@ namespace FIUReporting
                     GC.Collect();
                     // Fills progressBar2 whatever the outcome, including runs that ended in the
                     // catch.
-                    TestBg.ReportProgress(100);
+                    ExtractBg.ReportProgress(100);
                 }
             }
         }
@@ -1896,10 +1896,10 @@ namespace FIUReporting
         }
 
         /// <summary>
-        /// Ends the Excel process started by TestBg_DoWork. Excel's main window handle is mapped to
-        /// its owning process id, and only the Excel process with that id is killed, so other Excel
-        /// windows the user has open keep running. The workbook is never closed first, so anything
-        /// that must survive has to be saved before this runs.
+        /// Ends the Excel process started by ExtractBg_DoWork. Excel's main window handle is mapped
+        /// to its owning process id, and only the Excel process with that id is killed, so other
+        /// Excel windows the user has open keep running. The workbook is never closed first, so
+        /// anything that must survive has to be saved before this runs.
         /// </summary>
         private void ExcelKiller(Microsoft.Office.Interop.Excel.ApplicationClass eobj)
         {
@@ -1914,9 +1914,9 @@ namespace FIUReporting
             }
         }
 
-        private void TestBg_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        private void ExtractBg_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            // 200 is not a percentage. It is a hand-off signal from TestBg_DoWork, and UserState
+            // 200 is not a percentage. It is a hand-off signal from ExtractBg_DoWork, and UserState
             // then carries the saved workbook path. The form switches to the report panel, with
             // that workbook as source and the extract output folder as output. Every other value
             // must stay within 0–100, since ProgressBar.Value throws outside its range.

@@ -82,7 +82,7 @@ namespace FIUReporting.Tests
                 frm.Show();
                 ((TextBox)TestSupport.Field(frm, "TxtClientExcel")).Text = input;
                 ((TextBox)TestSupport.Field(frm, "TxtOutputExcelPath")).Text = output;
-                BackgroundWorker worker = (BackgroundWorker)TestSupport.Field(frm, "TestBg");
+                BackgroundWorker worker = (BackgroundWorker)TestSupport.Field(frm, "ExtractBg");
                 TestSupport.Call(frm, "button1_Click", null, EventArgs.Empty);
                 Assert.True(TestSupport.PumpUntil(() => !worker.IsBusy, 120));
                 TextBox source = (TextBox)TestSupport.Field(frm, "TxtSourcePath");
