@@ -31,7 +31,7 @@ namespace FIUReporting
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FrmRegistration));
             this.btnReg = new System.Windows.Forms.Button();
-            this.lblRag = new System.Windows.Forms.Label();
+            this.lblReg = new System.Windows.Forms.Label();
             this.txtReg = new System.Windows.Forms.TextBox();
             this.SuspendLayout();
             // 
@@ -48,16 +48,16 @@ namespace FIUReporting
             this.btnReg.UseVisualStyleBackColor = true;
             this.btnReg.Click += new System.EventHandler(this.btnReg_Click);
             // 
-            // lblRag
+            // lblReg
             // 
-            this.lblRag.AutoSize = true;
-            this.lblRag.BackColor = System.Drawing.Color.Transparent;
-            this.lblRag.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.lblRag.Location = new System.Drawing.Point(25, 43);
-            this.lblRag.Name = "lblRag";
-            this.lblRag.Size = new System.Drawing.Size(122, 16);
-            this.lblRag.TabIndex = 1;
-            this.lblRag.Text = "Registration Key";
+            this.lblReg.AutoSize = true;
+            this.lblReg.BackColor = System.Drawing.Color.Transparent;
+            this.lblReg.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblReg.Location = new System.Drawing.Point(25, 43);
+            this.lblReg.Name = "lblReg";
+            this.lblReg.Size = new System.Drawing.Size(122, 16);
+            this.lblReg.TabIndex = 1;
+            this.lblReg.Text = "Registration Key";
             // 
             // txtReg
             // 
@@ -74,7 +74,7 @@ namespace FIUReporting
             this.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("$this.BackgroundImage")));
             this.ClientSize = new System.Drawing.Size(402, 219);
             this.Controls.Add(this.txtReg);
-            this.Controls.Add(this.lblRag);
+            this.Controls.Add(this.lblReg);
             this.Controls.Add(this.btnReg);
             this.MaximizeBox = false;
             this.MaximumSize = new System.Drawing.Size(418, 257);
@@ -91,7 +91,7 @@ namespace FIUReporting
         #endregion
 
         private System.Windows.Forms.Button btnReg;
-        private System.Windows.Forms.Label lblRag;
+        private System.Windows.Forms.Label lblReg;
         private System.Windows.Forms.TextBox txtReg;
 
 
