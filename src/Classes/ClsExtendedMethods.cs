@@ -9,7 +9,7 @@ namespace FIUReporting.Classes
         public static string Chr(this int p_intByte)
         {
             int intTempModulus;
-            int intTempQuotent;
+            int intTempQuotient;
             if (p_intByte > 0 && p_intByte <= 26)//Single Chars
             {
                 return alphabets[p_intByte - 1].ToString();
@@ -19,11 +19,11 @@ namespace FIUReporting.Classes
             {
                 // Subtracting 1 keeps a multiple of 26 on the earlier first letter. 28 gives
                 // floor(27/26)=1, so "A", and remainder 2 gives "B".
-                intTempQuotent = Convert.ToInt32(Math.Floor((p_intByte - 1) / 26d));
+                intTempQuotient = Convert.ToInt32(Math.Floor((p_intByte - 1) / 26d));
                 intTempModulus = p_intByte % 26;
                 // A multiple of 26 ends in Z: 52 gives remainder 0, taken as 26, so "AZ".
                 if (intTempModulus == 0) intTempModulus = 26;
-                return alphabets[intTempQuotent - 1] + alphabets[intTempModulus - 1].ToString();
+                return alphabets[intTempQuotient - 1] + alphabets[intTempModulus - 1].ToString();
             }
             return Na;
         }
