@@ -586,12 +586,11 @@ namespace FIUReporting
                                     }
 
 
-                                    DataTable dtsorted = new DataTable(Sheet.Name);
                                     // Rows are ordered by the numeric value of ReportSerialNum, so
                                     // "10" sorts after "9". int.Parse throws on an empty or
                                     // non-numeric value, and CopyToDataTable throws when no rows
                                     // are left. Either exception lands in the catch below.
-                                    dtsorted = ndt1.AsEnumerable().OrderBy(r => int.Parse(r.Field<string>("ReportSerialNum"))).CopyToDataTable();
+                                    DataTable dtsorted = ndt1.AsEnumerable().OrderBy(r => int.Parse(r.Field<string>("ReportSerialNum"))).CopyToDataTable();
                                     dtsorted.TableName = Sheet.Name;
                                     // The first column is dropped after sorting. The remaining
                                     // columns are written back starting at column B, so column A
